@@ -1,0 +1,9 @@
+namespace Ixdalin.WindowsPlatform.Akka.Messages.Queries
+{
+    using System;
+
+    /// <summary>
+    /// Without an argument, each message gets a new random RequesterId.
+    /// </summary>
+    public record MapHardwareInfo(Guid RequesterId) { public MapHardwareInfo() : this(Guid.NewGuid()) { } }
+}

@@ -1,0 +1,9 @@
+namespace SelreDor.Security.Akka.Features.Signature.Services.Contracts;
+
+/// <summary>
+/// Returns the signature and the remaining content as two separate strings.
+/// </summary>
+public interface ISignatureFileSplitter
+{
+    (string SignatureContent, string UnsignedContent) Split(string contentWithSignature);
+}

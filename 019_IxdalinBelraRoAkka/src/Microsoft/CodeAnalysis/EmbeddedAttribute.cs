@@ -1,0 +1,11 @@
+namespace Microsoft.CodeAnalysis
+{
+    /// <summary>
+    /// Types carrying this marker are hidden from other assemblies that reference this one, so each
+    /// assembly may define its own copy.
+    /// </summary>
+    [global::System.AttributeUsage(global::System.AttributeTargets.Class | global::System.AttributeTargets.Struct | global::System.AttributeTargets.Enum | global::System.AttributeTargets.Constructor | global::System.AttributeTargets.Method | global::System.AttributeTargets.Property | global::System.AttributeTargets.Field | global::System.AttributeTargets.Event | global::System.AttributeTargets.Interface | global::System.AttributeTargets.Delegate)]
+    internal sealed class EmbeddedAttribute : global::System.Attribute
+    {
+    }
+}

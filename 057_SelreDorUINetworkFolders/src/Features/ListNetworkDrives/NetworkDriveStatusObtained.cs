@@ -1,0 +1,14 @@
+using SelreDor.UI.NetworkFolders.Abstractions.Domain.Interfaces;
+using SelreDor.UI.Components.Messaging;
+
+namespace SelreDor.UI.NetworkFolders.Features.ListNetworkDrives;
+
+internal sealed record NetworkDriveStatusObtained(
+    Guid Id,
+    NetworkDriveStatus Status) : IMessage
+{
+    /// <summary>
+    /// Only Success counts as connected; Unknown and NotDefined both read as false.
+    /// </summary>
+    public bool Connected => Status == NetworkDriveStatus.Success;
+}

@@ -1,0 +1,7 @@
+namespace SelreDor.UI.Akka.Contracts.V1;
+
+/// <summary>
+/// Same JSON shape and conversion as a V1 package description.
+/// </summary>
+internal record PackageDisplayInfoAttributes
+    : PackageDescriptionAttributes;

@@ -1,0 +1,11 @@
+using SelreDor.Core;
+
+using SelreDor.Data.Commands;
+using SelreDor.Data.Enumerations.Update.Installation;
+
+namespace SelreDor.UI.Akka.Features.Installation.Messages.Events;
+
+/// <summary>
+/// Carries no data, so any two instances compare equal under record value equality.
+/// </summary>
+public record InstallationStarted();

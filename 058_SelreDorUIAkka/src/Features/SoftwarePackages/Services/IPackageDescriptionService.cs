@@ -1,0 +1,11 @@
+using SelreDor.UI.Akka.Features.SoftwarePackages.ValueObjects;
+
+namespace SelreDor.UI.Akka.Features.SoftwarePackages.Services;
+
+public interface IPackageDescriptionService
+{
+    /// <summary>
+    /// Builds a PackageDescriptionSummary from the raw text of a package description.
+    /// </summary>
+    PackageDescriptionSummary ParsePackageDescriptionValues(string content);
+}

@@ -1,0 +1,170 @@
+using Akka.Actor;
+using Akka.Cluster.Tools.PublishSubscribe;
+using Ixdalin.Foundation;
+using Ixdalin.Foundation.Akka.LogHandler;
+using Ixdalin.Foundation.Collections.Generic;
+using InstallationDomain.Akka.DTO.Interface;
+using InstallationDomain.Akka.Messages.Events;
+using InstallationDomain.Akka.Messages.Queries;
+using ServiceBus.Akka;
+using ServiceBus.Akka.DTO;
+using ServiceBus.Akka.DTO.Interface;
+using ServiceBus.Akka.Messages.Commands;
+using ServiceBus.Akka.Messages.Events;
+using SharedDomain.Messages.Commands;
+using UpdateManagement.Domain.Nodes.Package.Operation;
+using Akka.Logger.Serilog;
+using static ServiceBus.Akka.ClientOperationStatus;
+
+namespace InstallationDomain.Akka.ServiceBus.Actors;
+
+/// <summary>
+/// Translates between service bus topics and installation domain topics. Each incoming message is
+/// republished, on the topic named after the outgoing message type, with the requester and
+/// correlation ids carried over unchanged.
+/// </summary>
+public class ServiceBusInstallationDomainMapActor : ReceiveActor
+{
+    public const string Name = "ServiceBusInstallationDomainMapActor";
+    private readonly ILogging _log;
+    private readonly IActorRef _mediator;
+    /// <summary>
+    /// Topic names are the message type names, so publishers must use the same nameof strings for
+    /// messages to reach this actor.
+    /// </summary>
+    private readonly IEnumerable<string> _topicsSubscribe = new List<string>
+        {
+            nameof(CollectPackagesInstalled),
+            
+            nameof(ComponentsInstalledCollected),
+            
+            nameof(RequestInstallPackage),
+            nameof(InstallationStatusChanged)
+        };
+
+    public ServiceBusInstallationDomainMapActor()
+    {
+        _log = new Logging(Name, Context.GetLogger<SerilogLoggingAdapter>());
+        _mediator = DistributedPubSub.Get(Context.System).Mediator;
+        // Registers the handlers. Message types not listed in Ready are unhandled.
+        Become(Ready);
+    }
+
+    public static Props CreateProps()
+    {
+        return Props.Create<ServiceBusInstallationDomainMapActor>();
+    }
+
+    protected override void PreStart()
+    {
+        _log.Debug( "started.");
+        // Subscriptions begin only once the actor has started, so anything published earlier is
+        // not received.
+        _topicsSubscribe.ForEach(topic => _mediator.Tell(new Subscribe(topic, Self)));
+        
+        base.PreStart();
+    }
+
+    protected override void PostStop()
+    {
+        _log.Debug( "stopped.");
+        _topicsSubscribe.ForEach(topic => _mediator.Tell(new Unsubscribe(topic, Self)));
+        base.PostStop();
+    }
+
+    private void Ready()
+    {
+        Receive<CollectPackagesInstalled>(msg =>
+        {
+            _log.Info( nameof(CollectPackagesInstalled), $"RequesterId: {msg.RequestorId}");
+            var request = new CollectComponentsInstalled(msg.RequestorId);
+            _mediator.Tell(new Publish(nameof(CollectComponentsInstalled), request));
+        });
+        
+        Receive<ComponentsInstalledCollected>(msg =>
+        {
+            _log.Info(nameof(ComponentsInstalledCollected), $"RequesterId: {msg.RequestorId}");
+            
+            // An empty Components collection still produces a reply with an empty package map.
+            var packages = new Dictionary<string, IPackageRepresentation>();
+
+            msg.Components.ForEach(component =>
+            {
+                _log.Info( $"Component Name: {component.Value.Name} - Component Version: {component.Value.Version} - Component Owner: {component.Value.Owner}");
+                // Dictionary.Add throws on a repeated key, which would end this handler before any
+                // reply is published.
+                packages.Add(component.Key, ConvertToPackageRepresentation(component.Value));
+            });
+            
+            var response = new CollectedPackagesInstalled(msg.RequestorId, packages);
+            _mediator.Tell(new Publish(nameof(CollectedPackagesInstalled), response));
+        });
+
+        Receive<RequestInstallPackage>(msg =>
+        {
+            _log.Info(nameof(RequestInstallPackage),
+                $"RequesterId: {msg.RequesterId} - CorrelationID: {msg.CorrelationId} - Package Name: {msg.Package.Name} - Package Version: {msg.Package.Version} - Package Owner: {msg.Package.Owner} - Timeout: {msg.Timeout} - MetadataURL: {msg.MetadataURL}");
+            
+            // The correlation id travels with the command so that later InstallationStatusChanged
+            // events can be tied back to this request.
+            var request = new SelreDorCommand(
+                msg.RequesterId,
+                CommandType.INSTALL,
+                msg.Package.Name,
+                msg.Package.Version,
+                new SharedDomain.Timeout(msg.Timeout),
+                msg.MetadataURL,
+                msg.CorrelationId);
+            _mediator.Tell(new Publish(nameof(SelreDorCommand), request));
+        });
+        
+        Receive<InstallationStatusChanged>(msg =>
+        {
+            _log.Info( nameof(InstallationStatusChanged), $"RequesterId: {msg.RequesterId} - CorrelationID: {msg.CorrelationId} - Status: {msg.Status.Name}");
+            
+            // The domain description is passed through as-is, while the status is collapsed into
+            // the smaller client set.
+            var response = new RequestedInstallPackageStatus(
+                msg.CorrelationId, 
+                msg.RequesterId,
+                ConvertToClientOperationStatus(msg.Status),
+                msg.Status.Description);
+            _mediator.Tell(new Publish(nameof(RequestedInstallPackageStatus), response));
+        });
+    }
+
+    private IPackageRepresentation ConvertToPackageRepresentation(IComponentDetails componentDetails)
+    {
+        return new PackageRepresentation(componentDetails.Name, componentDetails.Version, componentDetails.Owner);
+    }
+    
+    private ClientOperationStatus ConvertToClientOperationStatus(InstallationStatus installation)
+    {
+        // Statuses are matched by their Name string. Any name not listed here maps to UNKNOWN
+        // rather than throwing. The "START" case is a literal, so it does not follow a rename the
+        // way the nameof cases do.
+        return installation.Name switch
+        { 
+            "START" => STARTED, 
+            nameof(InstallationStatus.UPDATE_METADATA) => INSTALLING, 
+            nameof(InstallationStatus.INSTALLING) => INSTALLING, 
+            nameof(InstallationStatus.FINISHED_SUCCESS) => FINISHED_SUCCESS, 
+            nameof(InstallationStatus.BUSY) => FINISHED_ERROR, 
+            nameof(InstallationStatus.COMMAND_ERROR) => FINISHED_ERROR, 
+            nameof(InstallationStatus.OPERATION_NOT_ALLOWED) => FINISHED_ERROR, 
+            nameof(InstallationStatus.UPDATE_METADATA_ERROR_FILE) => FINISHED_ERROR_METADATA, 
+            nameof(InstallationStatus.UPDATE_METADATA_ERROR_DOWNLOAD_UNKNOWN) => FINISHED_ERROR, 
+            nameof(InstallationStatus.UPDATE_METADATA_ERROR_DOWNLOAD_CONNECTION) => FINISHED_ERROR, 
+            nameof(InstallationStatus.UPDATE_METADATA_ERROR_DOWNLOAD_TIMEOUT) => FINISHED_ERROR, 
+            nameof(InstallationStatus.UPDATE_METADATA_ERROR_EXTRACTION) => FINISHED_ERROR, 
+            nameof(InstallationStatus.UPDATE_METADATA_ERROR_EXTRACTION_CONTENT) => FINISHED_ERROR_METADATA, 
+            nameof(InstallationStatus.UPDATE_METADATA_ERROR_EXTRACTION_MISSING_METADATA) => FINISHED_ERROR_METADATA, 
+            nameof(InstallationStatus.UPDATE_METADATA_ERROR_SYNC) => FINISHED_ERROR_METADATA, 
+            nameof(InstallationStatus.UPDATE_METADATA_ERROR_UNKNOWN) => FINISHED_ERROR_METADATA, 
+            nameof(InstallationStatus.ALREADY_UPDATED) => FINISHED_ERROR_ALREADYUPDATED, 
+            nameof(InstallationStatus.INSTALLATION_ERROR_METADATA_FILE) => FINISHED_ERROR_METADATA, 
+            nameof(InstallationStatus.INSTALLATION_ERROR) => FINISHED_ERROR, 
+            _ => UNKNOWN
+        };
+    }
+}

@@ -1,0 +1,8 @@
+using Microsoft.AspNetCore.Components;
+using SelreDor.UI.Resources;
+
+namespace SelreDor.UI.Layout;
+
+public partial class Header : ComponentBase
+{
+}

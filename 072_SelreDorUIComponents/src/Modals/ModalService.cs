@@ -1,0 +1,23 @@
+namespace SelreDor.UI.Components.Modals;
+public sealed class ModalService
+{
+    private TaskCompletionSource<bool> _tcs;
+
+    /// <summary>
+    /// The task completes only when SetResult is called; with no subscribed container it stays
+    /// pending.
+    /// </summary>
+    public Task<bool> ShowAsync(ShowModalArgs args)
+    {
+        this._tcs = new TaskCompletionSource<bool>();
+        this.OnShowModal?.Invoke(args);
+        return this._tcs.Task;
+    }
+
+    internal event Action<ShowModalArgs>? OnShowModal;
+
+    /// <summary>
+    /// Completing the same source a second time throws InvalidOperationException.
+    /// </summary>
+    internal void SetResult(bool result) => this._tcs?.SetResult(result);
+}
