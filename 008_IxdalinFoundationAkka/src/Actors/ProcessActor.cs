@@ -244,7 +244,7 @@ namespace Ixdalin.Foundation.Akka.Actors
 
                     // results
                     string stdOut = null;
-                    if (proc.StartInfo.RedirectStandardOutput)
+                    if (StartInfoOf(proc).RedirectStandardOutput)
                     {
                         stdOut = proc.StandardOutput.ReadToEnd();
                         if (!string.IsNullOrEmpty(stdOut))
@@ -254,7 +254,7 @@ namespace Ixdalin.Foundation.Akka.Actors
                     }
 
                     string stdErr = null;
-                    if (proc.StartInfo.RedirectStandardError)
+                    if (StartInfoOf(proc).RedirectStandardError)
                     {
                         stdErr = proc.StandardError.ReadToEnd();
                         if (!string.IsNullOrEmpty(stdErr))
@@ -263,7 +263,7 @@ namespace Ixdalin.Foundation.Akka.Actors
                         }
                     }
 
-                    var processResult = new KillProcessByIdExecuted(processId, proc.ExitCode, stdOut, stdErr);
+                    var processResult = new KillProcessByIdExecuted(processId, ExitCodeOf(proc), stdOut, stdErr);
                     return Result.Ok<KillProcessByIdExecuted, ProcessIdError>(processResult);
                 }
                 else
@@ -276,6 +276,38 @@ namespace Ixdalin.Foundation.Akka.Actors
                 var messageOut = ex.FlattenedMessages();
                 _log.Error(messageOut ?? "");
                 return Result.Error<KillProcessByIdExecuted, ProcessIdError>(new ProcessIdError("process does not exist", $"Message: {ex.Message} Stack trace: {ex.StackTrace}", processId, 0, null, null));
+            }
+        }
+
+        /// <summary>
+        /// StartInfo throws for a process that this object did not start, such as one found by its
+        /// id; nothing of such a process is redirected.
+        /// </summary>
+        private static ProcessStartInfo StartInfoOf(Process process)
+        {
+            try
+            {
+                return process.StartInfo;
+            }
+            catch (InvalidOperationException)
+            {
+                return new ProcessStartInfo();
+            }
+        }
+
+        /// <summary>
+        /// Off Windows the exit code of a process that this object did not start is unknown; a
+        /// killed one then gives -1, as Windows gives for a process ended by Kill.
+        /// </summary>
+        private static int ExitCodeOf(Process process)
+        {
+            try
+            {
+                return process.ExitCode;
+            }
+            catch (InvalidOperationException)
+            {
+                return -1;
             }
         }
 

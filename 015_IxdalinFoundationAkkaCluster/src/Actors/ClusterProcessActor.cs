@@ -8,9 +8,7 @@ using Ixdalin.Foundation.Akka.Actors;
 using Ixdalin.Foundation.Akka.Cluster.Commands;
 using Ixdalin.Foundation.Akka.Cluster.Events;
 using Ixdalin.Foundation.Akka.Commands;
-using Ixdalin.Foundation.Akka.Commands.Contracts;
 using Ixdalin.Foundation.Akka.Events;
-using Ixdalin.Foundation.Akka.Events.Contracts;
 using Ixdalin.Foundation.Collections.Generic;
 using Collection = Ixdalin.Foundation.Collections.Generic;
 
@@ -99,9 +97,9 @@ namespace Ixdalin.Foundation.Akka.Cluster.Actors
         private object handleTimeout(Exception ex)
         {
             _log.Warning("Ask Timeout Exceeded");
-            var results = new List<Collection.Result<ProcessExecuted, ProcessError>>();
+            var results = new List<Result<ProcessExecuted, ProcessError>>();
             var error = new ProcessError(ex.InnerException.ToString(), 408);
-            results.Add(Collection.Result.Error<ProcessExecuted, ProcessError>(error));
+            results.Add(Result.Error<ProcessExecuted, ProcessError>(error));
             return new ProcessSequenceExecuted(results);
         }
         #endregion

@@ -1,0 +1,6 @@
+namespace Ixdalin.Foundation.Messaging;
+
+public interface ICommandCorrelation<out TCommandId>
+{
+    TCommandId CommandCorrelationId { get; }
+}
