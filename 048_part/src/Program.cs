@@ -54,7 +54,7 @@ internal class Program
                     })
                     .WithCustomSerializer("hyperion", new[] { typeof(System.Object) },
                         x => new Akka.Serialization.HyperionSerializer(x,
-                            HyperionSerializerSettings.Create(x).WithDisallowUnsafeType(true)))
+                            HyperionSerializerSettings.Default.WithDisallowUnsafeType(true)))
                     .WithRemoting(hostname: $"localhost", port: 5374)
                     .WithClustering(new ClusterOptions()
                     {
@@ -68,7 +68,7 @@ internal class Program
                                 "ClusterProcessActor");
                         registry.TryRegister<ClusterProcessActor>(clusterProcessActor);
                     })
-                    .AddHoconFile(Directory.GetParent(AppContext.BaseDirectory).FullName + "\\config.hocon",HoconAddMode.Prepend);
+                    .AddHoconFile(Path.Combine(Directory.GetParent(AppContext.BaseDirectory).FullName, "config.hocon"),HoconAddMode.Prepend);
                 });
             })
             .UseSerilog((context, loggerConfiguration) =>

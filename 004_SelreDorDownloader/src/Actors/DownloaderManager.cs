@@ -49,7 +49,7 @@ internal sealed class DownloaderManager : UntypedActor
     /// </summary>
     public static IActorRef CreateActor(ActorSystem system, IActorRegistry registry)
     {
-        var actor = system.ActorOf(system.DI().Props<DownloaderManager>(), nameof(DownloaderManager));
+        var actor = system.ActorOf(DependencyResolver.For(system).Props<DownloaderManager>(), nameof(DownloaderManager));
 
         registry.Register<DownloaderManager>(actor);
 

@@ -1,7 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using SelreDor.Downloader.Client.Contract;
 using SelreDor.Downloader.Actors.Services;
-using SelreDor.Downloader.Client.Api;
 using Akka.Hosting;
 using SelreDor.Downloader.Actors;
 using Akka.Actor;

@@ -15,8 +15,8 @@ public interface IDownloaderClient
     /// </summary>
     void DownloadFile(
         Guid requestId,
-        DownloadSource source,
-        DirectoryInfo destination,
+        DownloadSource downloadSource,
+        DirectoryInfo destinationDirectory,
         Action<DownloadProgressChanged> progressChanged,
         Action<DownloadFinished> downloadFinished);
 

@@ -1,0 +1,8 @@
+namespace SelreDor.Downloader.Actors.Commands;
+
+/// <summary>
+/// Marks the messages that DownloaderManager handles.
+/// </summary>
+public interface IDownloaderCommand
+{
+}
