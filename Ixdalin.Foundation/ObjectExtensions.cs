@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Ixdalin.Foundation;
 
@@ -52,4 +53,10 @@ public static class ObjectExtensions
     }
 
     public static T ParseToObject<T>(this string json) => JsonConvert.DeserializeObject<T>(json)!;
+
+    /// <summary>
+    /// The object as a JSON object; null members are left out unless Include is asked for.
+    /// </summary>
+    public static JObject ToJObject(this object value, NullValueHandling nullValueHandling = NullValueHandling.Ignore)
+        => JObject.FromObject(value, new JsonSerializer { NullValueHandling = nullValueHandling });
 }

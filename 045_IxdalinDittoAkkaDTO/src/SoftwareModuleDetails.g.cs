@@ -9,7 +9,7 @@ public record SoftwareModuleDetails : Ditto.Akka.DTO.Interface.ISoftwareModuleDe
     private readonly string _type;
 
     /// <summary>Minimalistic and generic software module representation.</summary>
-    public SoftwareModuleDetails(string name, string version, string group, string type)
+    public SoftwareModuleDetails(string name, string version, string group, string type = null)
     {
         _name = name;
         _version = version;

@@ -244,7 +244,7 @@ namespace Ixdalin.Ditto.Akka.Actors
         {
             var actorName = GetProperActorName(msgType);
 
-            var workerActor = _actorFactory.CreateActor(actorName, this.Context);
+            var workerActor = _actorFactory.CreateActor(actorName, Context);
 
             // Sender names the requester only while this Map message is being handled, so it is
             // captured here. The RequestorId must not already be pending: Dictionary.Add throws

@@ -73,15 +73,15 @@ namespace Ixdalin.Ditto.Akka.Actors
             switch (msg)
             {
                 case MapHardwareDrivesFeature:
-                    MapActor = nameof(Services.Mappers.Features.HardwareDrivesFeatureMapper);
+                    MapActor = nameof(Features.HardwareDrives.Actors.HardwareDrivesFeatureMapper);
                     break;
 
                 case MapTypePlateFeature:
-                    MapActor = nameof(Services.Mappers.Features.TypePlateFeatureMapper);
+                    MapActor = nameof(Features.TypePlate.Actors.TypePlateFeatureMapper);
                     break;
 
                 case MapNetworkInterfaceFeature:
-                    MapActor = nameof(Services.Mappers.Features.NetworkInterfacesFeatureMapper);
+                    MapActor = nameof(Features.NetworkInterfaces.Actors.NetworkInterfacesFeatureMapper);
                     break;
 
                 // Whole-feature and single-property messages of one feature share the same mapper.
@@ -89,22 +89,22 @@ namespace Ixdalin.Ditto.Akka.Actors
                 case MapSoftwareUpdatableInstalledDependenciesProperty:
                 case MapSoftwareUpdatableLastOperationProperty:
                 case MapSoftwareUpdatableLastFailedOperationProperty:
-                    MapActor = nameof(Services.Mappers.Features.SoftwareUpdatableFeatureMapper);
+                    MapActor = nameof(Features.SoftwareUpdatable.Actors.SoftwareUpdatableFeatureMapper);
                     break;
                 case MapDeviceHealthFeature:
                 case MapDeviceHealthActiveSensorsProperty:
                 case MapDeviceHealthActiveSensorProperty:
                 case MapDeviceHealthStateProperty:
                 case MapDeviceHealthLastPingProperty:
-                    MapActor = nameof(Services.Mappers.Features.DeviceHealthFeatureMapper);
+                    MapActor = nameof(Features.DeviceHealth.Actors.DeviceHealthFeatureMapper);
                     break;
 
                 case MapSoftwareLicenseFeature:
-                    MapActor = nameof(Services.Mappers.Features.SoftwareLicenseFeatureMapper);
+                    MapActor = nameof(Features.SoftwareLicenses.Actors.SoftwareLicenseFeatureMapper);
                     break;
 
                 case MapGatewayServiceFeature:
-                    MapActor = nameof(Services.Mappers.Features.GatewayServiceFeatureMapper);
+                    MapActor = nameof(Features.GatewayService.Actors.GatewayServiceFeatureMapper);
                     break;
 
                 default:
@@ -125,10 +125,10 @@ namespace Ixdalin.Ditto.Akka.Actors
             switch (msg)
             {
                 case MapSoftwareUpdatableOperation:
-                    MapActor = nameof(Services.Mappers.Operations.SoftwareUpdatableOperationsMapper);
+                    MapActor = nameof(Features.SoftwareUpdatable.Actors.SoftwareUpdatableOperationsMapper);
                     break;
                 case MapRebootOperation:
-                    MapActor = nameof(Services.Mappers.Operations.ThingOperationsMapper);
+                    MapActor = nameof(Features.Thing.Actors.ThingOperationsMapper);
                     break;
 
                 default:

@@ -18,7 +18,7 @@ internal sealed class DeviceHealthPayload : DittoFunctionBlock
     {
         // Every health payload carries this definition id. Changing it changes the definition that
         // each emitted feature declares.
-        Definition = new FunctionDefinition<string>("com.ixdalin.io.devicehealth:DeviceHealth:1.0.0");
+        Definition = new DittoDefinition<string>("com.ixdalin.io.devicehealth:DeviceHealth:1.0.0");
         Properties = new DeviceHealthProperties
         {
             Status = new DeviceHealthStatus

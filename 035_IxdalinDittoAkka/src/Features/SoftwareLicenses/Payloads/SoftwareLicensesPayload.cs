@@ -18,7 +18,7 @@ internal sealed class SoftwareLicensesPayload : DittoFunctionBlock
     public SoftwareLicensesPayload(DittoDataType[] licenses)
     {
         // Fixed definition id with a version; it names the shape of the properties below.
-        Definition = new("com.ixdalin.io:SoftwareLicenses:1.0.0");
+        Definition = new DittoDefinition<string>("com.ixdalin.io:SoftwareLicenses:1.0.0");
         // Gives the JSON shape properties.status.licenses. The given array is stored as it is, not
         // copied.
         Properties = new SoftwareLicenseProperties

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Akka.Util.Internal;
+using global::Akka.Util.Internal;
 
 using Ixdalin.Ditto.Akka.Features.SoftwareLicenses.DTOs;
 using Ixdalin.Ditto.Akka.Features.SoftwareLicenses.Payloads;

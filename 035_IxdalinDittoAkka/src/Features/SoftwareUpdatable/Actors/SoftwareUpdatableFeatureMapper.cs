@@ -2,15 +2,14 @@ namespace Ixdalin.Ditto.Akka.Features.SoftwareUpdatable.Actors;
 
 using System;
 
-using Akka.Actor;
-using Akka.Event;
+using global::Akka.Actor;
+using global::Akka.Event;
 
 using Ixdalin.Ditto.Akka.DTO;
 using Ixdalin.Ditto.Akka.Extensions;
 using Ixdalin.Ditto.Akka.Features.SoftwareUpdatable.Messages.Commands;
 using Ixdalin.Ditto.Akka.Features.SoftwareUpdatable.Messages.Events;
 using Ixdalin.Ditto.Akka.Features.SoftwareUpdatable.ValueObject;
-using Ixdalin.Ditto.Akka.Messages.Commands;
 using Ixdalin.Ditto.Akka.Services.Contract;
 /// <summary>
 /// An actor class to map the SoftwareUpdatable feature to ditto.

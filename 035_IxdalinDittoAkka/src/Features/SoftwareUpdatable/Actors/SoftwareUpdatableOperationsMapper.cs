@@ -2,8 +2,8 @@ namespace Ixdalin.Ditto.Akka.Features.SoftwareUpdatable.Actors;
 
 using System;
 
-using Akka.Actor;
-using Akka.Event;
+using global::Akka.Actor;
+using global::Akka.Event;
 
 using Ixdalin.Ditto.Akka.Extensions;
 using Ixdalin.Ditto.Akka.Features.SoftwareUpdatable.Messages.Commands;

@@ -1,8 +1,8 @@
 namespace Ixdalin.Ditto.Akka.Features.DeviceHealth.Messages.Commands;
 
 using System;
-using Ditto.Akka.Features.DeviceHealth.DTOs;
-using Ditto.Akka.Messages.Commands.Contract;
+using Ixdalin.Ditto.Akka.Features.DeviceHealth.DTOs;
+using Ixdalin.Ditto.Akka.Messages.Commands.Contract;
 
 public record MapDeviceHealthActiveSensorProperty : MapToDittoWithProviderId
 {

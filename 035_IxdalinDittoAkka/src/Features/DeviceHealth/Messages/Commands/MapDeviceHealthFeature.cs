@@ -3,8 +3,8 @@ namespace Ixdalin.Ditto.Akka.Features.DeviceHealth.Messages.Commands;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ditto.Akka.Features.DeviceHealth.DTOs;
-using Ditto.Akka.Messages.Commands.Contract;
+using Ixdalin.Ditto.Akka.Features.DeviceHealth.DTOs;
+using Ixdalin.Ditto.Akka.Messages.Commands.Contract;
 
 public record MapDeviceHealthFeature :
     MapToDittoWithProviderId

@@ -1,7 +1,7 @@
 namespace Ixdalin.Ditto.Akka.Features.DeviceHealth.Messages.Commands;
 
 using System;
-using Ditto.Akka.Messages.Commands.Contract;
+using Ixdalin.Ditto.Akka.Messages.Commands.Contract;
 
 public record MapDeviceHealthLastPingProperty : MapToDittoWithProviderId
 {

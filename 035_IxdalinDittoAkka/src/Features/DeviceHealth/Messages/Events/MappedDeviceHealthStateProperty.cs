@@ -1,8 +1,8 @@
 namespace Ixdalin.Ditto.Akka.Features.DeviceHealth.Messages.Events;
 
 using System;
-using Ditto.Akka.DTO;
-using Ditto.Akka.Messages.Events.Contract;
+using Ixdalin.Ditto.Akka.DTO;
+using Ixdalin.Ditto.Akka.Messages.Events.Contract;
 
 /// <summary>
 /// Reports the state mapping result: one constructor for success, the other for failure.
