@@ -121,7 +121,11 @@ namespace ApplianceFinder
                             p = Process.Start(programName);
                         }
                         // This mode uses a fixed estimate of 1200000 ms, which is 20 minutes,
-                        // instead of installer details.
+                        // instead of installer details. The progress timer reads the command's
+                        // process, name and estimate from the fields below.
+                        m_installProcess = p;
+                        INSTALLER = programName;
+                        m_installationDurationMS = 1200000;
                         AFView.TheView.EnableProgessBar(programName, 1200000);
                         AFControl.TheController.StartProgressBarTimer();
                         // Polls every 100 ms with await so the dispatcher keeps drawing the
@@ -297,9 +301,10 @@ namespace ApplianceFinder
                 m_installationDurationMS = Convert.ToInt32(details.DurationInMinutes) * 60 * 1000;
                 m_installProcess.StartInfo.FileName = tempInstallerFileName;
                 m_installProcess.StartInfo.Arguments = details.Parameters;
-                // "RunAs" together with shell execute, the .NET Framework default, requests
-                // elevation through UAC.
+                // "RunAs" together with shell execute, the .NET Framework default and set here for
+                // .NET, requests elevation through UAC.
                 m_installProcess.StartInfo.Verb = "RunAs";
+                m_installProcess.StartInfo.UseShellExecute = true;
                 m_installProcess.Start();
                 StartProgressBarTimer();
 

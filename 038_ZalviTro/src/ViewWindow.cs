@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace ZalviTro
+{
+    /// <summary>
+    /// The window a ContainerView is shown in.
+    /// </summary>
+    public class ViewWindow : Window
+    {
+    }
+}

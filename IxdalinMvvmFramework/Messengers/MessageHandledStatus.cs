@@ -1,0 +1,8 @@
+namespace IxdalinMvvmFramework.Messengers
+{
+    public enum MessageHandledStatus
+    {
+        NotHandled,
+        Handled
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxdalinMvvmFramework.Messengers
+{
+    public enum MessageTypes
+    {
+        ShowSideMenu
+    }
+}
