@@ -7,6 +7,7 @@ using Ixdalin.Foundation.Collections.Generic;
 using Ixdalin.M2Mqtt.Akka.Messages;
 using Ixdalin.M2Mqtt.Akka.Messages.Commands;
 using Ixdalin.M2Mqtt.Akka.Messages.Events;
+using MqttBodyMessage = Ixdalin.M2Mqtt.Akka.Messages.MqttBodyMessage;
 using Microsoft.Extensions.Options;
 using System.Collections.Generic;
 using System.Text;

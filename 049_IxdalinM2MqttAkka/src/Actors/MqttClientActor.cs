@@ -5,6 +5,7 @@ using Ixdalin.Foundation.Akka.LogHandler;
 using Ixdalin.M2Mqtt.Akka.Messages;
 using Ixdalin.M2Mqtt.Akka.Messages.Commands;
 using Ixdalin.M2Mqtt.Akka.Messages.Events;
+using MqttBodyMessage = Ixdalin.M2Mqtt.Akka.Messages.MqttBodyMessage;
 using Ixdalin.M2Mqtt.Akka.Services;
 using System;
 using System.Collections.Generic;

@@ -3,6 +3,7 @@ using Ixdalin.M2Mqtt.Akka.Services.Contract;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
+using IMqttClientService = Ixdalin.M2Mqtt.Akka.Services.Contract.IMqttClientService;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Ixdalin.M2Mqtt.Akka.Configurations;

@@ -16,7 +16,7 @@ public class ActorFactory : IActorFactory
     /// <summary>
     /// A reference to be used to pass the <see cref="IMqttClientService"/> to the <see cref="MqttClientManager"/> when it is created.
     /// </summary>
-    private readonly IMqttClientService _mqttClientService;
+    private readonly Contract.IMqttClientService _mqttClientService;
 
     /// <summary>
     /// Options of the MQTT client.
@@ -27,7 +27,7 @@ public class ActorFactory : IActorFactory
     /// Both dependencies are checked here, so a missing registration fails when the factory is
     /// built rather than when an actor is created.
     /// </summary>
-    public ActorFactory(IOptions<MqttClientOptions> options, IMqttClientService mqttClientService)
+    public ActorFactory(IOptions<MqttClientOptions> options, Contract.IMqttClientService mqttClientService)
     {
         ArgumentNullException.ThrowIfNull(options);
         ArgumentNullException.ThrowIfNull(mqttClientService);

@@ -8,7 +8,7 @@ namespace Ixdalin.M2Mqtt.Akka.Services;
 /// <summary>
 /// The actual M2Mqtt Client Handler Service.
 /// </summary>
-public class MqttClientHandler : IMqttClientService
+public class MqttClientHandler : Contract.IMqttClientService
 {
     /// <summary>
     /// The Mqtt Client of the M2Mqtt library.

@@ -26,4 +26,17 @@ namespace Ixdalin.M2Mqtt.Akka.Messages.Commands
 
     public string? Password => password;
   }
+
+  /// <summary>
+  /// The older members of MqttConnect: a connect made without an id gets a new one, which is also its CommandId,
+  /// so the MqttConnected reply carries it back.
+  /// </summary>
+  public partial record MqttConnect : IMqttCommand<Guid>
+  {
+    public MqttConnect(string clientId, string? userName, string? password) : this(Guid.NewGuid(), clientId, userName, password)
+    {
+    }
+
+    public Guid CommandId => CorrelationId;
+  }
 }

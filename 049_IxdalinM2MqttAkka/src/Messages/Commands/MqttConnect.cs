@@ -4,7 +4,7 @@ using System;
 
 namespace Ixdalin.M2Mqtt.Akka.Messages.Commands;
 
-public record MqttConnect : MessageIdentifiable<Guid>
+public partial record MqttConnect : MessageIdentifiable<Guid>
 {
   
 

@@ -7,4 +7,7 @@ namespace Ixdalin.M2Mqtt.Akka.Messages.Commands;
 /// </summary>
 public sealed record MqttDisconnect(Guid correlationId) : MessageIdentifiable<Guid>(correlationId)
 {
+  public MqttDisconnect() : this(Guid.NewGuid())
+  {
+  }
 }

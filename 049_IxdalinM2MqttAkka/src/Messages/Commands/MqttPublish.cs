@@ -40,6 +40,14 @@ public sealed record MqttPublish : MqttTopicQoSMessage<Guid>
   {
   }
 
+  public MqttPublish(Guid correlationId, string topic, byte[] body, byte qos) : this(correlationId, topic, body, qos, false)
+  {
+  }
+
+  public MqttPublish(string topic, byte[] body, byte qos, bool retain) : this(Guid.NewGuid(), topic, body, qos, retain)
+  {
+  }
+
   public byte[] Body { get; }
   public bool Retain { get; }
 }

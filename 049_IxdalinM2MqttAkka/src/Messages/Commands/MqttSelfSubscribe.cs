@@ -17,5 +17,7 @@ public sealed record MqttSelfSubscribe(Guid correlationId,
   MqttTopicsQoSMessage<Guid>(correlationId, topics, qos)
 
 {
-  
+  public MqttSelfSubscribe(string[] topics, byte[] qos) : this(Guid.NewGuid(), topics, qos)
+  {
+  }
 }

@@ -24,5 +24,7 @@ public sealed record MqttSubscribe(Guid correlationId,
   MqttTopicsQoSMessage<Guid>(correlationId, topics, QoS)
 
 {
- 
+  public MqttSubscribe(IActorRef subscriber, string[] topics, byte[] qos) : this(Guid.NewGuid(), topics, qos, subscriber)
+  {
+  }
 }

@@ -15,7 +15,11 @@ public sealed record MqttUnsubscribe(Guid correlationId,
                                      IActorRef Subscriber) :
   MqttTopicsMessage<Guid>(correlationId, topics)
 {
- 
+  public MqttUnsubscribe(IActorRef subscriber, string[] topics) : this(Guid.NewGuid(), topics, subscriber)
+  {
+  }
 
-
+  public MqttUnsubscribe(Guid correlationId, string[] topics) : this(correlationId, topics, null)
+  {
+  }
 }

@@ -38,4 +38,6 @@ public abstract record MqttTopicsQoSMessage<T> : MqttTopicsMessage<T>
     /// Gets the QoSes.
     /// </summary>
     public byte[] QoS => _qos;
+
+    public byte[] QosLevels => _qos;
 }

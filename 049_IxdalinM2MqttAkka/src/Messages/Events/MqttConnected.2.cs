@@ -10,4 +10,12 @@ namespace Ixdalin.M2Mqtt.Akka.Messages.Events
   public record MqttConnected<TId, TCommandId>(TId EventId, TCommandId CommandCorrelationId) : MqttEvent<TId, TCommandId>(EventId, CommandCorrelationId)
   {
   }
+
+  /// <summary>
+  /// The older member of MqttConnected: the id of the command it answers is its correlation id.
+  /// </summary>
+  public partial record MqttConnected : ICommandCorrelation<Guid>
+  {
+    public Guid CommandCorrelationId => CorrelationId;
+  }
 }
