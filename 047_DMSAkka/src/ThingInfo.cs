@@ -1,4 +1,3 @@
-using Ixdalin.Foundation.Converters;
 using Newtonsoft.Json;
 
 namespace DMS.Akka;

@@ -33,22 +33,22 @@ public sealed class ConfigurationProviderDMSMapService : IConfigurationProviderD
         }
         foreach (var configurationCommand in configurationCommands)
         {
-            // Command types other than Remove, Update and Add produce no device command; output
+            // Command types other than remove, modify and add produce no device command; output
             // keeps input order.
             switch (configurationCommand.Command)
             {
-                case ConfigurationCommandType.Remove:
+                case ConfigurationCommandType.remove:
                     // Remove needs only the component id; URL and credentials are not passed.
-                    result.Add(new DMSCommand(configurationCommand.RequesterId, DMSCommandType.Remove,
+                    result.Add(new DMSCommand(configurationCommand.RequesterId, DMSCommandType.removeCamera,
                         configurationCommand.Component.Id));
                     break;
-                case ConfigurationCommandType.Update:
-                    result.Add(new DMSCommand(configurationCommand.RequesterId, DMSCommandType.Update,
+                case ConfigurationCommandType.modify:
+                    result.Add(new DMSCommand(configurationCommand.RequesterId, DMSCommandType.modifyCamera,
                         configurationCommand.Component.Id, configurationCommand.Component.URL,
                         configurationCommand.Component.Username, configurationCommand.Component.Password));
                     break;
-                case ConfigurationCommandType.Add:
-                    result.Add(new DMSCommand(configurationCommand.RequesterId, DMSCommandType.Add,
+                case ConfigurationCommandType.add:
+                    result.Add(new DMSCommand(configurationCommand.RequesterId, DMSCommandType.addCamera,
                         configurationCommand.Component.Id, configurationCommand.Component.URL,
                         configurationCommand.Component.Username, configurationCommand.Component.Password));
                     break;

@@ -1,10 +1,8 @@
 using Akka.Event;
 using Ixdalin.Foundation;
-using Ixdalin.Foundation.ErrorHandling;
 using DMS.Akka.Messages.Events;
 using DMS.Akka.Messages.Queries;
 using DMS.Akka.Services.Interfaces;
-using DMS.SharedDomain.Models;
 
 namespace DMS.Akka.Actors;
 /// <summary>

@@ -353,11 +353,11 @@ namespace DMS.Akka.Actors
                 else
                 {
                     var responseCodeValidation = _dmsService.IsHttpCodeExpected(response.Ok);
-                    if (!responseCodeValidation.expected)
+                    if (!responseCodeValidation.Valid)
                     {
                         validated = false;
                         _log.Error(
-                            $"Response Status Code Not Expected ({string.Join(" or ", responseCodeValidation.expectedStatus)}) - Http Request: {request.Request.Name}, StatusCode: {response.Ok.ResponseCode}, URL: {request.URL}, Body: {request.Body}");
+                            $"Response Status Code Not Expected ({string.Join(" or ", responseCodeValidation.supportedCodes)}) - Http Request: {request.Request.Name}, StatusCode: {response.Ok.ResponseCode}, URL: {request.URL}, Body: {request.Body}");
                     }
                 }
             }

@@ -2,7 +2,6 @@ using Akka.Actor;
 using Akka.Event;
 using Ixdalin.Foundation;
 using Ixdalin.Foundation.Collections.Generic;
-using Ixdalin.Foundation.ErrorHandling;
 using DMS.Akka.Messages.Commands;
 using DMS.Akka.Messages.Events;
 using DMS.Akka.Services.Interfaces;

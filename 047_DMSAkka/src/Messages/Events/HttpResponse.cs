@@ -1,5 +1,4 @@
 using Ixdalin.Foundation;
-using Ixdalin.Foundation.Diagnostics.CodeAnalysis;
 using System.Diagnostics.CodeAnalysis;
 using DMS.Akka.Messages.Commands;
 

@@ -1,6 +1,5 @@
 using DMS.Akka.Messages.Commands;
 using DMS.Akka.Messages.Events;
-using DMS.SharedDomain.Models;
 
 namespace DMS.Akka.Services.Interfaces;
 /// <summary>
