@@ -10,5 +10,7 @@ namespace SelreDor.UI.SignalR
         public static HashSet<string> SoftwareHub_ConnectedIds = new();        
 
         public static HashSet<string> CloudConnectorHub_ConnectedIds = new();        
+
+        public static HashSet<string> HardwareHub_ConnectedIds = new();
     }
 }

@@ -7,5 +7,6 @@ public enum CircularLoadingSize
 {
     ExtraSmall,
     Small,
-    Medium
+    Medium,
+    Large
 }

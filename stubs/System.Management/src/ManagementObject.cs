@@ -1,0 +1,132 @@
+// Stand-in for the WMI object types of System.Management (ManagementBaseObject, ManagementObject,
+// ManagementObjectCollection, PropertyDataCollection, PropertyData), with the members the product calls. An object
+// holds the properties the stand-in read for its class; WMI methods are not carried out here.
+using System.Collections;
+using System.Text.RegularExpressions;
+
+namespace System.Management;
+
+public class ManagementBaseObject : IDisposable
+{
+    private protected IReadOnlyDictionary<string, object?>? _properties;
+
+    internal ManagementBaseObject(string className, IReadOnlyDictionary<string, object?>? properties)
+    {
+        ClassName = className;
+        _properties = properties;
+    }
+
+    internal string ClassName { get; }
+
+    /// <summary>
+    /// A name the class does not have throws "Not found", as WMI does.
+    /// </summary>
+    public object? this[string propertyName] => Properties[propertyName].Value;
+
+    public PropertyDataCollection Properties => new(Bind());
+
+    private protected virtual IReadOnlyDictionary<string, object?> Bind() => _properties!;
+
+    public void Dispose()
+    {
+    }
+}
+
+public class ManagementObject : ManagementBaseObject
+{
+    private static readonly Regex PathPattern = new(
+        @"^(?:(?<namespace>[^:]+):)?(?<class>\w+)\.(?<key>\w+)\s*=\s*(?<q>[""'])(?<value>.*)\k<q>$",
+        RegexOptions.CultureInvariant);
+
+    private readonly string? _path;
+
+    internal ManagementObject(string className, IReadOnlyDictionary<string, object?> properties, ManagementScope scope)
+        : base(className, properties)
+    {
+        Scope = scope;
+    }
+
+    /// <summary>
+    /// A path such as Win32_ComputerSystem.Name='HOST', bound to its instance on first use.
+    /// </summary>
+    public ManagementObject(string path) : base(PathPattern.Match(path).Groups["class"].Value, null)
+    {
+        _path = path;
+        var match = PathPattern.Match(path);
+        Scope = match.Groups["namespace"].Success ? new ManagementScope(match.Groups["namespace"].Value) : new ManagementScope();
+    }
+
+    public ManagementScope Scope { get; set; }
+
+    /// <summary>
+    /// The instance is bound first, so a path that names none throws "Not found". The stand-in carries out no WMI
+    /// method (renaming the machine, changing its network settings): each throws "Not supported".
+    /// </summary>
+    public object InvokeMethod(string methodName, object[]? args)
+    {
+        _ = Bind();
+        throw new ManagementException(ManagementStatus.NotSupported, $"Not supported: {ClassName}.{methodName} is not carried out on this host.");
+    }
+
+    private protected override IReadOnlyDictionary<string, object?> Bind()
+    {
+        if (_properties != null)
+            return _properties;
+
+        var match = PathPattern.Match(_path!);
+        if (!match.Success)
+            throw new ManagementException(ManagementStatus.InvalidParameter, "Invalid object path");
+        var key = match.Groups["key"].Value;
+        var value = match.Groups["value"].Value;
+        _properties = WmiProvider.GetInstances(Scope.NamespaceName, ClassName)
+            .FirstOrDefault(x => x.TryGetValue(key, out var v) && string.Equals(v?.ToString(), value, StringComparison.OrdinalIgnoreCase))
+            ?? throw new ManagementException(ManagementStatus.NotFound, "Not found");
+        return _properties;
+    }
+}
+
+public class ManagementObjectCollection : IEnumerable, IDisposable
+{
+    private readonly IReadOnlyList<ManagementBaseObject> _objects;
+
+    internal ManagementObjectCollection(IReadOnlyList<ManagementBaseObject> objects)
+    {
+        _objects = objects;
+    }
+
+    public int Count => _objects.Count;
+
+    public IEnumerator GetEnumerator() => _objects.GetEnumerator();
+
+    public void Dispose()
+    {
+    }
+}
+
+public class PropertyDataCollection
+{
+    private readonly IReadOnlyDictionary<string, object?> _properties;
+
+    internal PropertyDataCollection(IReadOnlyDictionary<string, object?> properties)
+    {
+        _properties = properties;
+    }
+
+    public PropertyData this[string propertyName] =>
+        _properties.TryGetValue(propertyName, out var value)
+            ? new PropertyData(_properties.Keys.First(x => x.Equals(propertyName, StringComparison.OrdinalIgnoreCase)), value)
+            : throw new ManagementException(ManagementStatus.NotFound, "Not found");
+}
+
+public class PropertyData
+{
+    internal PropertyData(string name, object? value)
+    {
+        Name = name;
+        Value = value;
+    }
+
+    public string Name { get; }
+
+    public object? Value { get; set; }
+}
