@@ -2,8 +2,9 @@ using Akka.Actor;
 using Akka.Logger.Serilog;
 
 using Ixdalin.Foundation;
-using Ixdalin.Foundation.Akka.Handlers;
 using Ixdalin.Foundation.Akka.LogHandler;
+using Ixdalin.WindowsPlatform.Akka.DTO;
+using Ixdalin.WindowsPlatform.Akka.DTO.Interface;
 using Ixdalin.WindowsPlatform.Akka.Messages.Queries;
 using Ixdalin.WindowsPlatform.Akka.Services.Contract;
 
@@ -48,13 +49,13 @@ public class WindowsHardwareActor : ReceiveActor
 
     protected override void PreStart()
     {
-        _ = _log.Debug("Started.");
+        _log.Debug("Started.");
         base.PreStart();
     }
 
     protected override void PostStop()
     {
-        _ = _log.Debug("Stopped.");
+        _log.Debug("Stopped.");
         base.PostStop();
     }
 
@@ -100,13 +101,13 @@ public class WindowsHardwareActor : ReceiveActor
     private void HandleRequestHardwareDrivesInfo(MapHardwareDrivesInfo msg)
     {
         var result = _hardwareInfoService.GetHardDriveInfos();
-        Sender.Tell(new MappedHardwareDrivesInfo(msg.RequesterId, result));
+        Sender.Tell(new MappedHardwareDrivesInfo(msg.RequesterId, new HardwareDrivesDetails(result.ToDictionary(x => x.Key, x => (IHardwareDriveDetails)x.Value))));
     }
 
     private void HandleRequestNetworkInterfacesInfo(MapNetworkInterfacesInfo msg)
     {
         var result = _networkInfoService.GetNetworkInterfacesInfo();
-        Sender.Tell(new MappedNetworkInterfacesInfo(msg.RequesterId, result));
+        Sender.Tell(new MappedNetworkInterfacesInfo(msg.RequesterId, new NetworkInterfacesDetails(result.ToDictionary(x => x.Key, x => (INetworkInterfaceDetails)x.Value))));
     }
 
     private void ReportException(Exception cause, object? message, IActorRef Sender)

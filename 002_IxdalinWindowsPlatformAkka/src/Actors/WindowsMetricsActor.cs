@@ -1,7 +1,6 @@
 using Akka.Actor;
 using Akka.Logger.Serilog;
 
-using Ixdalin.Foundation.Akka.Handlers;
 using Ixdalin.Foundation.Akka.LogHandler;
 using Ixdalin.WindowsPlatform.Akka.Messages.Queries;
 using Ixdalin.WindowsPlatform.Akka.Services.Contract;
@@ -30,13 +29,13 @@ public class WindowsMetricsActor : ReceiveActor
 
     protected override void PreStart()
     {
-        _ = _log.Debug("Started.");
+        _log.Debug("Started.");
         base.PreStart();
     }
 
     protected override void PostStop()
     {
-        _ = _log.Debug("Stopped.");
+        _log.Debug("Stopped.");
         base.PostStop();
     }
 

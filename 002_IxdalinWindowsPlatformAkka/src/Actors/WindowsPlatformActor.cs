@@ -66,7 +66,7 @@ public class WindowsPlatformActor : ReceiveActor
 
         Receive<MappedHardwareInfo>(msg =>
                                     {
-                                        _log.Info(msgType: nameof(MappedHardwareInfo),
+                                        _log.Info(msg: nameof(MappedHardwareInfo),
                                                   $"Requestor: {msg.RequesterId}");
                                         HandleMappedInfo(msg.RequesterId, msg);
                                     });
@@ -82,7 +82,7 @@ public class WindowsPlatformActor : ReceiveActor
         
         Receive<MappedHardwareDrivesInfo>(msg =>
                                           {
-                                              _log.Info(msgType: nameof(MappedHardwareDrivesInfo),
+                                              _log.Info(msg: nameof(MappedHardwareDrivesInfo),
                                                         $"Requestor: {msg.RequesterId}");
                                               HandleMappedInfo(msg.RequesterId, msg);
                                           });
@@ -98,7 +98,7 @@ public class WindowsPlatformActor : ReceiveActor
         
         Receive<MappedNetworkInterfacesInfo>(msg =>
                                              {
-                                                 _log.Info(msgType: nameof(MappedNetworkInterfacesInfo),
+                                                 _log.Info(msg: nameof(MappedNetworkInterfacesInfo),
                                                            $"Requestor: {msg.RequesterId}");
                                                  HandleMappedInfo(msg.RequesterId, msg);
                                              });
@@ -113,7 +113,7 @@ public class WindowsPlatformActor : ReceiveActor
 
         Receive<MappedOperationSystemInfo>(msg =>
                                            {
-                                               _log.Info(msgType: nameof(MappedOperationSystemInfo),
+                                               _log.Info(msg: nameof(MappedOperationSystemInfo),
                                                          $"Requestor: {msg.RequesterId}");
                                                HandleMappedInfo(msg.RequesterId, msg);
                                            });
@@ -128,7 +128,7 @@ public class WindowsPlatformActor : ReceiveActor
 
         Receive<MappedSoftwareInfo>(msg =>
                                     {
-                                        _log.Info(msgType: nameof(MappedSoftwareInfo), $"Requestor: {msg.RequesterId}");
+                                        _log.Info(msg: nameof(MappedSoftwareInfo), $"Requestor: {msg.RequesterId}");
                                         HandleMappedInfo(msg.RequesterId, msg);
                                     });
         
@@ -143,7 +143,7 @@ public class WindowsPlatformActor : ReceiveActor
 
         Receive<MappedUpTimeInfo>(msg =>
                                   {
-                                      _log.Info(msgType: nameof(MappedUpTimeInfo), $"Requestor: {msg.RequesterId}");
+                                      _log.Info(msg: nameof(MappedUpTimeInfo), $"Requestor: {msg.RequesterId}");
                                       HandleMappedInfo(msg.RequesterId, msg);
                                   });
     }

@@ -2,6 +2,8 @@ using Akka.Actor;
 using Akka.Logger.Serilog;
 using Ixdalin.Foundation;
 using Ixdalin.Foundation.Akka.LogHandler;
+using Ixdalin.WindowsPlatform.Akka.DTO;
+using Ixdalin.WindowsPlatform.Akka.DTO.Interface;
 using Ixdalin.WindowsPlatform.Akka.Messages.Queries;
 using Ixdalin.WindowsPlatform.Akka.Services.Contract;
 
@@ -66,14 +68,14 @@ public class WindowsSoftwareActor : ReceiveActor
         
         Receive<MapOperationSystemInfo>(msg =>
                                         {
-                                            _log.Info(msgType: nameof(MapOperationSystemInfo),
+                                            _log.Info(msg: nameof(MapOperationSystemInfo),
                                                       $"Requestor: {msg.RequesterId}");
                                             CollectOperationSystemInformation(msg);
                                         });
 
         Receive<MapSoftwareInfo>(msg =>
                                  {
-                                     _log.Info(msgType: nameof(MapSoftwareInfo), $"Requestor: {msg.RequesterId}");
+                                     _log.Info(msg: nameof(MapSoftwareInfo), $"Requestor: {msg.RequesterId}");
                                      CollectSoftwareInformation(msg);
                                  });
     }
@@ -83,14 +85,14 @@ public class WindowsSoftwareActor : ReceiveActor
         var operationalSystemsDetails = _operationalSystemService.GetOperationalSystemInfo();
 
         // Replies to Sender, which is the platform actor when the query came through it.
-        Sender.Tell(new MappedOperationSystemInfo(msg.RequesterId, operationalSystemsDetails));
+        Sender.Tell(new MappedOperationSystemInfo(msg.RequesterId, new OperationSystemsDetails(operationalSystemsDetails.ToDictionary(x => x.Key, x => (IOperationSystemDetails)x.Value))));
     }
     
     private void CollectSoftwareInformation(MapSoftwareInfo msg)
     {
         var softwaresDetails = _softwareService.GetSoftwaresInfo();
 
-        Sender.Tell(new MappedSoftwareInfo(msg.RequesterId, softwaresDetails));
+        Sender.Tell(new MappedSoftwareInfo(msg.RequesterId, new SoftwaresDetails(softwaresDetails.ToDictionary(x => x.Key, x => (ISoftwareDetails)x.Value))));
     }
     
     /// <summary>

@@ -13,5 +13,5 @@ namespace Ixdalin.WindowsPlatform.Akka.DTO
         string MAC,
         string Description,
         NetworkInterfaceType Type,
-        OperationalStatus Status);
+        OperationalStatus Status) : Interface.INetworkInterfaceDetails;
 }

@@ -6,4 +6,4 @@ namespace Ixdalin.WindowsPlatform.Akka.DTO;
 /// Sealed record, so equality compares all six fields by value and instances cannot be subclassed.
 /// </summary>
 public sealed record OperationSystemDetails(string Name, string Version, string BuildNumber, string UpdateBuildRevision,
-    DateTime InstallDate, long LastBootUpTimeStamp);
+    DateTime InstallDate, long LastBootUpTimeStamp) : Interface.IOperationSystemDetails;

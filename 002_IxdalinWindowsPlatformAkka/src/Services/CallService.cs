@@ -4,7 +4,6 @@ using Ixdalin.WindowsPlatform.Akka.DTO;
 using Ixdalin.WindowsPlatform.Akka.Messages.Commands;
 using Ixdalin.WindowsPlatform.Akka.Messages.Events;
 using Ixdalin.WindowsPlatform.Akka.Services.Contract;
-using System.Management.Automation;
 using System.Threading.Tasks;
 using Akka.Util.Internal;
 

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using SelreDor.Security.Akka.Features.Hash.Actors;
-using SelreDor.Security.Akka.Features.Hash.Enums;
+using static SelreDor.Security.Akka.Features.Hash.Enums;
 using SelreDor.Security.Akka.Messages.Contracts;
 using System.Security.Cryptography;
 

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using SelreDor.Security.Akka.Features.Hash.Enums;
+using static SelreDor.Security.Akka.Features.Hash.Enums;
 using SelreDor.Security.Akka.Features.Signature.Actors;
 using SelreDor.Security.Akka.Messages.Contracts;
 using System.Security.Cryptography;

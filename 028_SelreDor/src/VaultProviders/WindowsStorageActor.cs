@@ -11,6 +11,10 @@ namespace VaultProviders;
 internal class WindowsStorageActor : Storage
 {
     internal const string ActorName = "WindowsStorage";
+
+    public WindowsStorageActor() : base(Handle, Handle, Handle)
+    {
+    }
     
     /// <summary>
     /// Never overwrites: an existing credential throws before any key is created. The credential is

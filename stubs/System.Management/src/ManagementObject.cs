@@ -96,10 +96,36 @@ public class ManagementObjectCollection : IEnumerable, IDisposable
 
     public int Count => _objects.Count;
 
-    public IEnumerator GetEnumerator() => _objects.GetEnumerator();
+    public ManagementObjectEnumerator GetEnumerator() => new(_objects.GetEnumerator());
+
+    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
     public void Dispose()
     {
+    }
+
+    /// <summary>
+    /// Gives each result typed as <see cref="ManagementBaseObject"/>, so <c>foreach (var x in searcher.Get())</c> reads
+    /// its properties as with WMI.
+    /// </summary>
+    public class ManagementObjectEnumerator : IEnumerator, IDisposable
+    {
+        private readonly IEnumerator<ManagementBaseObject> _inner;
+
+        internal ManagementObjectEnumerator(IEnumerator<ManagementBaseObject> inner)
+        {
+            _inner = inner;
+        }
+
+        public ManagementBaseObject Current => _inner.Current;
+
+        object IEnumerator.Current => Current;
+
+        public bool MoveNext() => _inner.MoveNext();
+
+        public void Reset() => _inner.Reset();
+
+        public void Dispose() => _inner.Dispose();
     }
 }
 

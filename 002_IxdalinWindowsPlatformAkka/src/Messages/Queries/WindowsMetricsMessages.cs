@@ -31,7 +31,6 @@ public record MappedSoftwareInfo(Guid RequesterId, Result<DTO.Interface.ISoftwar
     }
 }
 
-internal record MapOperationSystemInfo(Guid RequesterId);
 
 public record MappedOperationSystemInfo(Guid RequesterId, Result<DTO.Interface.IOperationSystemsDetails, Exception> Info)
 {

@@ -8,7 +8,6 @@ using SelreDor.Security.Akka.Features.Signature.Services.Contracts;
 using SelreDor.Security.Akka.Messages.Contracts;
 using System.Security.Cryptography;
 using System.IO.Abstractions;
-using SelreDor.Security.Akka.Features.Traits;
 using SelreDor.Security.Akka.Actors;
 
 namespace SelreDor.Security.Akka.Features.Signature.Actors;

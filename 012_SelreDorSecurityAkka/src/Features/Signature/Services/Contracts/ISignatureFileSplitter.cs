@@ -5,5 +5,5 @@ namespace SelreDor.Security.Akka.Features.Signature.Services.Contracts;
 /// </summary>
 public interface ISignatureFileSplitter
 {
-    (string SignatureContent, string UnsignedContent) Split(string contentWithSignature);
+    (string ContentWithoutSignature, string Signature) Split(string contentWithSignature);
 }
