@@ -87,7 +87,7 @@ namespace SystemManager.UninstallGartevo
 				// The log is written on every exit, including early returns and exceptions.
 				var d = DateTime.Now.ToString("yyyyMMddhhmmss");
                 var f = args.Any() ? $"DIVAR_IP_System_Manager_{args.First()}_{d}_SystemManager.UninstallGartevo.log" : $"DIVAR_IP_System_Manager_{d}_SystemManager.UninstallGartevo.log";
-                File.WriteAllLines(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Temp\\" + f, s);
+                File.WriteAllLines(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Temp", f), s);
 			}
 		}
 

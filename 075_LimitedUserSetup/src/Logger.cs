@@ -11,7 +11,7 @@ namespace LimitedUserSetup
     public class Logger
     {
         private readonly string m_logFilename = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), 
-            @"Ixdalin\DivarIP\log\LimitedUserSetup.log");
+            "Ixdalin", "DivarIP", "log", "LimitedUserSetup.log");
         
         /// <summary>
         /// Lazy's default mode builds the instance once even under concurrent first access.

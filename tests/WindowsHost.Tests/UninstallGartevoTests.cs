@@ -9,6 +9,7 @@ namespace WindowsHost.Tests;
 /// stubs/bin: it reads the model and SKU through WMI, the operation mode and the installed products from the
 /// registry, and starts msiexec.exe to uninstall the video management system on a legacy DIP in iSCSI mode.
 /// </summary>
+[Collection("WindowsHost")]
 public sealed class UninstallGartevoTests : IDisposable
 {
     private const string PRODUCT_CODE = "{6A2C7D3E-1B4F-4C8A-9E5D-0F1A2B3C4D5E}";
@@ -90,13 +91,14 @@ public sealed class UninstallGartevoTests : IDisposable
         start.Environment["WINDOWS_HOST"] = Path.Combine(_folder, "host");
         start.Environment["WINDOWS_HOST_DMI"] = Path.Combine(_folder, "dmi");
         start.Environment["PATH"] = StubsBin() + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH");
-        // The program writes its log to LocalApplicationData + "\Temp\" + name, one file name in _folder here.
-        start.Environment["XDG_DATA_HOME"] = Directory.CreateDirectory(Path.Combine(_folder, "data")).FullName;
+        // The program writes its log to LocalApplicationData\Temp, a folder that Windows has and that is made here.
+        var temp = Directory.CreateDirectory(Path.Combine(_folder, "data", "Temp")).FullName;
+        start.Environment["XDG_DATA_HOME"] = Path.GetDirectoryName(temp);
 
         using var process = Process.Start(start)!;
         Assert.True(process.WaitForExit(60000));
         Assert.Equal(0, process.ExitCode);
-        return File.ReadAllText(Directory.GetFiles(_folder, "*SystemManager.UninstallGartevo.log").Single());
+        return File.ReadAllText(Directory.GetFiles(temp, "*SystemManager.UninstallGartevo.log").Single());
     }
 
     private string Requests()
