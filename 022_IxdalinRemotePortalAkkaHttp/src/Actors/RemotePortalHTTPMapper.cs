@@ -27,17 +27,33 @@ public class RemotePortalHTTPMapper : ReceiveActor
     // ReSharper disable once CollectionNeverQueried.Local
     private readonly Type[] _eventStreamTopics =
     {
-
+        Ixdalin.Http.Akka.Messages.Events.HttpRequestExecuted.TOPIC
     };
 
     /// <summary>
-    /// The mapper subscribes to the same topic it publishes results to, so its own published events
-    /// come back to it.
+    /// The mapper takes the collect commands; the collected results it publishes go to the other
+    /// topic.
     /// </summary>
     private readonly string[] _topicsSubscribe =
     {
-        CollectedUserCompanies.TOPIC
+        CollectUserCompanies.TOPIC
     };
+
+    public RemotePortalHTTPMapper(IRemotePortalActorHttpFactory actorFactory)
+    {
+        ArgumentNullException.ThrowIfNull(actorFactory, nameof(actorFactory));
+
+        _actorFactory = actorFactory;
+        _log = global::Akka.Event.Logging.GetLogger(Context);
+        _mediator = DistributedPubSub.Get(Context.System).Mediator;
+        _workers = new Dictionary<Guid, IActorRef>();
+
+        Receive<CollectUserCompanies>(OnCollectUserCompanies);
+        Receive<CollectedUserCompanies>(OnCollectedUserCompanies);
+        // Workers hand their HTTP requests here; the event-stream HTTP actor runs them.
+        Receive<Ixdalin.Http.Akka.Messages.Commands.HttpRequest>(msg => Context.System.EventStream.Publish(msg));
+        Receive<Ixdalin.Http.Akka.Messages.Events.HttpRequestExecuted>(OnHttpRequestExecuted);
+    }
 
     // APPLICATION
 

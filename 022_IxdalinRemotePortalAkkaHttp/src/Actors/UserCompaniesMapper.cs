@@ -9,8 +9,8 @@ using Ixdalin.Http.Akka.ValueObject;
 using Ixdalin.RemotePortal.Akka.Actors;
 using Ixdalin.RemotePortal.Akka.DTO;
 using Ixdalin.RemotePortal.Akka.Extensions;
+using Ixdalin.Foundation.Collections.Generic;
 using Ixdalin.RemotePortal.Akka.Http.Configurations;
-using Ixdalin.RemotePortal.Akka.Http.Extensions;
 using Ixdalin.RemotePortal.Akka.Http.Payloads;
 using Ixdalin.RemotePortal.Akka.Messages.Commands;
 using Ixdalin.RemotePortal.Akka.Messages.Events;
@@ -51,6 +51,8 @@ namespace Ixdalin.RemotePortal.Akka.Http.Actors
         }
 
         public static Props CreateProps(RemotePortalHttpOptions options) => Props.Create(() => new UserCompaniesMapper(options));
+
+        private new void Receive<T>(Predicate<T> predicate, Action<T> handler) => base.Receive(predicate, handler);
 
         /// <summary>
         /// Replies UNKNOWN to whoever sent the message that failed, so that requester still gets an
@@ -246,7 +248,7 @@ namespace Ixdalin.RemotePortal.Akka.Http.Actors
 
                     var request = new HttpRequest(
                         correlationId: msg.CorrelationId
-                        , type: HttpRequestType.GET
+                        , request: HttpRequestType.GET
                         , url: url
                         , headers: _headers.AsReadOnly()
                     );

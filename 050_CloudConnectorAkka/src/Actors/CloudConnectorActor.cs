@@ -264,7 +264,7 @@ internal class CloudConnectorActor : ReceiveActor
             _options.InitialDelay,
             _options.PoolingInterval,
             Self,
-            new FetchRegistrationStatus(id: _idRegistration),
+            new FetchRegistrationStatus(RequesterId: _idRegistration),
             ActorRefs.NoSender);
     }
 
@@ -274,7 +274,7 @@ internal class CloudConnectorActor : ReceiveActor
             _options.InitialDelay,
             _options.PoolingInterval,
             Self,
-            new FetchConnectionStatus(id: _idConnection),
+            new FetchConnectionStatus(RequesterId: _idConnection),
             ActorRefs.NoSender);
     }
 }

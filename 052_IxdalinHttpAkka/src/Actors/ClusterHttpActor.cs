@@ -113,8 +113,8 @@ namespace Ixdalin.Http.Akka.Actors
 
         private string GetProperActorName(string msgType) =>
             msgType switch {
-                Configurations.HttpAkka.Topics.Commands.HttpRequest => HttpActor.NAME,
-                Configurations.HttpAkka.Topics.Commands.HttpRequestSequence => HttpSequenceActor.NAME,
+                Configurations.HttpAkka.Topics.Commands.HttpRequest => HttpActor.Name,
+                Configurations.HttpAkka.Topics.Commands.HttpRequestSequence => HttpSequenceActor.Name,
                 _ => string.Empty,
             };
 

@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 
 using DIP.Akka.Features.GARTEVO.Configurations;
-using DIP.Akka.Features.Hardware.Configurations;
 using DIP.Akka.Features.Hardware.Services;
 using DIP.Akka.Features.Hardware.Services.Contract;
 using DIP.Akka.Features.VRM.Services;

@@ -161,7 +161,7 @@ namespace CloudConnector.Akka.Http.Actors
                 {
                     // A result with no live worker for its RequesterId, because it already
                     // finished or is unknown, is dropped.
-                    if (_workers.TryGetValue(msg.RequesterId, out var worker))
+                    if (_workers.TryGetValue(msg.CorrelationId, out var worker))
                     {
                         worker.Tell(msg);
                     }

@@ -91,7 +91,7 @@ namespace CloudConnector.Akka.Http.Actors
                 var response = msg.Response.Ok;
 
                 // Default msg
-                var updStatus = new ConnectionStatusUpdated(msg.RequesterId, ConnectionStatus.UNKNOWN);
+                var updStatus = new ConnectionStatusUpdated(msg.CorrelationId, ConnectionStatus.UNKNOWN);
 
                 // Answer code is "OK" 200
                 if (response.StatusCode.Equals(200))
@@ -101,7 +101,7 @@ namespace CloudConnector.Akka.Http.Actors
                             "\"connected\":true",
                             StringComparison.OrdinalIgnoreCase))
                     {
-                        updStatus = new ConnectionStatusUpdated(msg.RequesterId, ConnectionStatus.ONLINE);
+                        updStatus = new ConnectionStatusUpdated(msg.CorrelationId, ConnectionStatus.ONLINE);
 
                     }
 
@@ -111,7 +111,7 @@ namespace CloudConnector.Akka.Http.Actors
                             StringComparison.OrdinalIgnoreCase))
                     {
                         // This check runs second, so if both texts appear OFFLINE wins.
-                        updStatus = new ConnectionStatusUpdated(msg.RequesterId, ConnectionStatus.OFFLINE);
+                        updStatus = new ConnectionStatusUpdated(msg.CorrelationId, ConnectionStatus.OFFLINE);
                     }
                 }
 
@@ -122,7 +122,7 @@ namespace CloudConnector.Akka.Http.Actors
             Receive<HttpRequestExecuted>(msg => msg.Response.IsError, msg =>
             {
                 // Error: Cloud Connector is not available.
-                var error = new ConnectionStatusUpdated(msg.RequesterId, ConnectionStatus.CLOUD_CONNECTOR_DOWN);
+                var error = new ConnectionStatusUpdated(msg.CorrelationId, ConnectionStatus.CLOUD_CONNECTOR_DOWN);
                 Sender.Tell(error);
             });
         }

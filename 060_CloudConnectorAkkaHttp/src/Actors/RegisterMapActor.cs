@@ -91,14 +91,14 @@ namespace CloudConnector.Akka.Http.Actors
         _log.Info(nameof(HttpRequestExecuted), "Http request executed success");
 
         Ixdalin.Http.Akka.ValueObject.HttpResponse httpResponse = msg.Response.Ok;
-        DeviceRegistered deviceRegistered = new DeviceRegistered(msg.RequesterId, RegisterStatus.SUCCESS);
+        DeviceRegistered deviceRegistered = new DeviceRegistered(msg.CorrelationId, RegisterStatus.SUCCESS);
 
         // Any status but exactly 200, including other 2xx codes, is mapped from status and body.
         if (!httpResponse.StatusCode.Equals(200))
         {
           RegisterStatus registerStatus = RegisterStatus.GetRegisterStatus(httpResponse.StatusCode, httpResponse.Content);
           _log.Warning(nameof(HttpRequestExecuted), "Http request fail to execute - " + registerStatus.Name);
-          deviceRegistered = new DeviceRegistered(msg.RequesterId, registerStatus);
+          deviceRegistered = new DeviceRegistered(msg.CorrelationId, registerStatus);
         }
 
         Sender.Tell(deviceRegistered);
@@ -110,7 +110,7 @@ namespace CloudConnector.Akka.Http.Actors
       {
         _log.Warning(nameof(HttpRequestExecuted), "Http request fail to execute");
 
-        DeviceRegistered deviceRegistered = new DeviceRegistered(msg.RequesterId, RegisterStatus.CLOUD_CONNECTOR_DOWN);
+        DeviceRegistered deviceRegistered = new DeviceRegistered(msg.CorrelationId, RegisterStatus.CLOUD_CONNECTOR_DOWN);
 
         Sender.Tell(deviceRegistered);
       });

@@ -92,13 +92,13 @@ namespace CloudConnector.Akka.Http.Actors
         Ixdalin.Http.Akka.ValueObject.HttpResponse httpResponse = msg.Response.Ok;
 
         // A non-200 response is DATA_UNAVAILABLE by default; only a 200 body is parsed.
-        RegistrationInfoMapped registrationInfoMapped = new RegistrationInfoMapped(msg.RequesterId, RegistrationInfoErrorCode.DATA_UNAVAILABLE);
+        RegistrationInfoMapped registrationInfoMapped = new RegistrationInfoMapped(msg.CorrelationId, RegistrationInfoErrorCode.DATA_UNAVAILABLE);
         if (httpResponse.StatusCode.Equals(200))
         {
           RemoteInfoResponsePayload result = JsonConvert.DeserializeObject<RemoteInfoResponsePayload>(httpResponse.Content)!;
           // Each level may be missing. A missing level yields RegistrationData with a null id
           // rather than an error code.
-          registrationInfoMapped = new RegistrationInfoMapped(msg.RequesterId,
+          registrationInfoMapped = new RegistrationInfoMapped(msg.CorrelationId,
             new ValueObject.RegistrationData(result.Remote_Thing?.Attributes?.RemotePortal?.RemoteId));
         }
 
@@ -109,7 +109,7 @@ namespace CloudConnector.Akka.Http.Actors
       Receive<HttpRequestExecuted>(msg => msg.Response.IsError, msg =>
       {
         _log.Warning(nameof(HttpRequestExecuted), "Http request fail to execute");
-        RegistrationInfoMapped registrationInfoMapped = new RegistrationInfoMapped(msg.RequesterId, RegistrationInfoErrorCode.CLOUD_CONNECTOR_DOWN);
+        RegistrationInfoMapped registrationInfoMapped = new RegistrationInfoMapped(msg.CorrelationId, RegistrationInfoErrorCode.CLOUD_CONNECTOR_DOWN);
 
         Sender.Tell(registrationInfoMapped);
       });

@@ -73,17 +73,17 @@ namespace CloudConnector.Akka.Http.Actors
       {
         Ixdalin.Http.Akka.ValueObject.HttpResponse httpResponse = msg.Response.Ok;
         // UNKNOWN stays when the status is not 200 or the body holds neither marker.
-        RegistrationStatusUpdated registrationStatusUpdated = new RegistrationStatusUpdated(msg.RequesterId, RegistrationStatus.UNKNOWN);
+        RegistrationStatusUpdated registrationStatusUpdated = new RegistrationStatusUpdated(msg.CorrelationId, RegistrationStatus.UNKNOWN);
         if (httpResponse.StatusCode.Equals(200))
         {
           // This is a raw, case-insensitive substring match with no whitespace allowed, so
           // "\"provisioned\": true" leaves UNKNOWN.
           if (httpResponse.Content.Contains("\"provisioned\":true", StringComparison.OrdinalIgnoreCase))
-            registrationStatusUpdated = new RegistrationStatusUpdated(msg.RequesterId, RegistrationStatus.REGISTERED);
+            registrationStatusUpdated = new RegistrationStatusUpdated(msg.CorrelationId, RegistrationStatus.REGISTERED);
 
           // Checked after the true case, so a body containing both markers ends as NOT_REGISTERED.
           if (httpResponse.Content.Contains("\"provisioned\":false", StringComparison.OrdinalIgnoreCase))
-            registrationStatusUpdated = new RegistrationStatusUpdated(msg.RequesterId, RegistrationStatus.NOT_REGISTERED);
+            registrationStatusUpdated = new RegistrationStatusUpdated(msg.CorrelationId, RegistrationStatus.NOT_REGISTERED);
         }
 
         Sender.Tell(registrationStatusUpdated);
@@ -92,7 +92,7 @@ namespace CloudConnector.Akka.Http.Actors
       // An unreachable gateway is reported as CLOUD_CONNECTOR_DOWN, separate from UNKNOWN.
       Receive<HttpRequestExecuted>(msg => msg.Response.IsError, msg =>
       {
-        RegistrationStatusUpdated registrationStatusUpdated = new RegistrationStatusUpdated(msg.RequesterId, RegistrationStatus.CLOUD_CONNECTOR_DOWN);
+        RegistrationStatusUpdated registrationStatusUpdated = new RegistrationStatusUpdated(msg.CorrelationId, RegistrationStatus.CLOUD_CONNECTOR_DOWN);
 
         Sender.Tell(registrationStatusUpdated);
       });

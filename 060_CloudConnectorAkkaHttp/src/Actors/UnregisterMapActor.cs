@@ -94,14 +94,14 @@ namespace CloudConnector.Akka.Http.Actors
              {
                  _log.Info(nameof(HttpRequestExecuted), "Http request executed success");
                  HttpResponse httpResponse = msg.Response.Ok;
-                 var evt = new DeviceUnregistered(msg.RequesterId, UnregisterStatus.SUCCESS);
+                 var evt = new DeviceUnregistered(msg.CorrelationId, UnregisterStatus.SUCCESS);
                  // Only exactly 200 counts as success; any other status, such as 204, is mapped
                  // from the code and body.
                  if (!httpResponse.StatusCode.Equals(200))
                  {
                      var status = UnregisterStatus.GetUnregisterStatus(httpResponse.StatusCode, httpResponse.Content);
                      _log.Warning(nameof(HttpRequestExecuted), "Http request fail to execute - " + status.Name);
-                     evt = new DeviceUnregistered(msg.RequesterId, status);
+                     evt = new DeviceUnregistered(msg.CorrelationId, status);
                  }
                  Sender.Tell(evt);
              });
@@ -109,7 +109,7 @@ namespace CloudConnector.Akka.Http.Actors
               {
                   _log.Warning(nameof(HttpRequestExecuted), "Http request fail to execute");
                   // An error result carries no response, so the service is reported as down.
-                  var evt = new DeviceUnregistered(msg.RequesterId, UnregisterStatus.CLOUD_CONNECTOR_DOWN);
+                  var evt = new DeviceUnregistered(msg.CorrelationId, UnregisterStatus.CLOUD_CONNECTOR_DOWN);
                   Sender.Tell(evt);
               });
         }

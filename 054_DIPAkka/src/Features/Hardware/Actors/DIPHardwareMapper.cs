@@ -7,7 +7,6 @@ using Akka.Event;
 using Akka.Hosting;
 using Akka.Util.Internal;
 using DIP.Akka.Extensions;
-using DIP.Akka.Features.Hardware.Configurations;
 using DIP.Akka.Features.Hardware.Messages.Commands;
 using DIP.Akka.Features.Hardware.Messages.Events;
 using DIP.Akka.Features.Hardware.Services.Contract;

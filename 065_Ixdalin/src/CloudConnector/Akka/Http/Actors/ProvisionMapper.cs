@@ -90,9 +90,9 @@ namespace CloudConnector.Akka.Http.Actors
 
                 var request = new HttpRequest(
                     correlationId: msg.CorrelationId,
-                    type: HttpRequestType.POST,
-                    resource: resource,
-                    content: content,
+                    request: HttpRequestType.POST,
+                    url: resource,
+                    body: content,
                     headers: _headers.AsReadOnly()
                 );
 

@@ -49,8 +49,8 @@ namespace CloudConnector.Akka.Http.Actors
 
                 var request = new HttpRequest(
                     correlationId: msg.CorrelationId,
-                    type: HttpRequestType.GET,
-                    resource: resource
+                    request: HttpRequestType.GET,
+                    url: resource
                 );
 
                 Sender.Tell(request);

@@ -53,8 +53,8 @@ namespace CloudConnector.Akka.Http.Actors
 
                 var request = new HttpRequest(
                     correlationId: msg.CorrelationId,
-                    type: HttpRequestType.GET,
-                    resource: resource
+                    request: HttpRequestType.GET,
+                    url: resource
                 );
 
                 Sender.Tell(request);

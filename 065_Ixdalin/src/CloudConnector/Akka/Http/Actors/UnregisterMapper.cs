@@ -1,6 +1,5 @@
 using Ixdalin.CloudConnector.Akka.Extensions;
 using Ixdalin.CloudConnector.Akka.Http.Configurations;
-using Ixdalin.CloudConnector.Akka.Messages.Requests;
 using Ixdalin.CloudConnector.Akka.Features.Register.Messages.Commands;
 using Ixdalin.CloudConnector.Akka.Features.Register.Messages.Events;
 using Ixdalin.Http.Akka;
@@ -57,7 +56,7 @@ public class UnregisterMapper : ReceiveActor
                 new(msg.CorrelationId, HttpRequestType.DELETE, clientCertificateResourceFullUrl);
             
             HttpRequestSequence sequence = new(msg.CorrelationId, 
-                deleteClientCertificateRequest, deleteProvisionRequest);
+                new[] { deleteClientCertificateRequest, deleteProvisionRequest });
             
             Sender.Tell(sequence);
         });
