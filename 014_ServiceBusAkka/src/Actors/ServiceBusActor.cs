@@ -139,7 +139,7 @@ namespace ServiceBus.Akka.Actors
 
                     // Only Success and Error remove the entry. Unknown status names also map to
                     // Error, so they end tracking too. Other statuses keep it.
-                    if (status.Equals(InstallationStatus.Success) || status.Equals(Ixdalin.SelreDor.SDK.InstallationStatus.Error))
+                    if (status.Equals(InstallationStatus.FINISH_SUCCESS) || status.Equals(Ixdalin.SelreDor.SDK.InstallationStatus.FINISH_ERROR))
                     {
                         _requesters.Remove(msg.RequesterId);
                         // Persisted after every removal so the stored map matches memory.
@@ -254,15 +254,15 @@ namespace ServiceBus.Akka.Actors
         /// <summary>
         /// Matched on the status Name text. Any name not listed maps to Error.
         /// </summary>
-        private InstallationStatus ConvertToSDKInstallationStatus(Akka.Messages.Enums.ClientOperationStatus status) => status.Name switch
+        private InstallationStatus ConvertToSDKInstallationStatus(ClientOperationStatus status) => status.Name switch
         {
-            "STARTED" => InstallationStatus.Started,
-            "INSTALLING" => InstallationStatus.InProgress,
-            "FINISHED_SUCCESS" => InstallationStatus.Success,
-            "FINISHED_ERROR" => InstallationStatus.Error,
-            "FINISHED_ERROR_ALREADYUPDATED" => InstallationStatus.AlreadyUpdated,
-            "FINISHED_ERROR_METADATA" => InstallationStatus.InvalidMetadata,
-            _ => InstallationStatus.Error,
+            "STARTED" => InstallationStatus.START,
+            "INSTALLING" => InstallationStatus.INSTALLING,
+            "FINISHED_SUCCESS" => InstallationStatus.FINISH_SUCCESS,
+            "FINISHED_ERROR" => InstallationStatus.FINISH_ERROR,
+            "FINISHED_ERROR_ALREADYUPDATED" => InstallationStatus.FINISH_ERROR_ALREADYUPDATED,
+            "FINISHED_ERROR_METADATA" => InstallationStatus.FINISH_ERROR_METADATA,
+            _ => InstallationStatus.FINISH_ERROR,
         };
 
         #endregion

@@ -8,8 +8,8 @@ namespace ServiceBus.Akka.Services
     /// </summary>
     public interface IRequestersPersistance
     {
-        public IDictionary<Guid, (ICanTell, string, IPackageRepresentation?)> GetRequestersPersisted(IUntypedActorContext Context);
+        public IDictionary<Guid, (ICanTell requester, string actorPath, IPackageRepresentation? package)> GetRequestersPersisted(IUntypedActorContext Context);
 
-        public void PersistRequesters(IDictionary<Guid, (ICanTell, string, IPackageRepresentation?)> requesters);
+        public void PersistRequesters(IDictionary<Guid, (ICanTell requester, string actorPath, IPackageRepresentation? package)> requesters);
     }
 }

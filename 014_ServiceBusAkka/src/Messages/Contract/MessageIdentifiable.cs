@@ -7,14 +7,14 @@ namespace ServiceBus.Akka.Messages.Contract;
 /// Base for bus messages keyed by a correlation id. Equality and hashing combine the concrete type
 /// with that id.
 /// </summary>
-public abstract class MessageIdentifiable<T>(T correlationId) : IEquatable<MessageIdentifiable<T>>
+public abstract record MessageIdentifiable<T>(T correlationId) : IEquatable<MessageIdentifiable<T>>
 {
     /// <summary>
     /// A null reference-type id throws; a Guid id can never be null.
     /// </summary>
     public T CorrelationId { get; } = correlationId ?? throw new ArgumentNullException( nameof( correlationId ) );
 
-    public abstract MessageIdentifiable<T> ToCopy();
+    public virtual MessageIdentifiable<T> ToCopy() => this with { };
 
     /// <summary>
     /// Each derived type returns its own type here, so messages of different types with the same id
@@ -45,33 +45,13 @@ public abstract class MessageIdentifiable<T>(T correlationId) : IEquatable<Messa
         return true;
     }
 
-    public static bool operator ==(MessageIdentifiable<T>? left, MessageIdentifiable<T>? right)
-    {
-        return left == (object)right || ((object)left != null && left.Equals(right));
-    }
-
-    public static bool operator !=(MessageIdentifiable<T> left, MessageIdentifiable<T> right)
-    {
-        return !(left == right);
-    }
-
     public override int GetHashCode()
     {
         return EqualityComparer<Type>.Default.GetHashCode(EqualityContract) * -1521134295 + EqualityComparer<T>.Default.GetHashCode(CorrelationId);
     }
 
-    public override bool Equals(object? obj)
-    {
-        return Equals((object)obj as MessageIdentifiable<T>);
-    }
-
     public virtual bool Equals(MessageIdentifiable<T> other)
     {
         return (object)this == other || ((object)other != null && EqualityContract == other.EqualityContract && EqualityComparer<T>.Default.Equals(CorrelationId, other.CorrelationId));
-    }
-
-    protected MessageIdentifiable(MessageIdentifiable<T> original)
-    : this(original.CorrelationId)
-    {
     }
 }

@@ -7,7 +7,6 @@ using static Ixdalin.SelreDor.SDK.Configurations.SelreDorSDKAkka;
 using Akka.Actor;
 using Akka.Logger.Serilog;
 using Akka.Cluster.Tools.PublishSubscribe;
-using Ixdalin.Foundation.Akka.LogHandler.Extensions;
 
 namespace Ixdalin.SelreDor.SDK.Akka.Actors
 {

@@ -3,7 +3,6 @@ using Akka.Cluster.Tools.PublishSubscribe;
 using Akka.Logger.Serilog;
 using Ixdalin.Foundation;
 using Ixdalin.Foundation.Akka.LogHandler;
-using Ixdalin.Foundation.Akka.LogHandler.Extensions;
 using Ixdalin.SelreDor.SDK.Messages.Commands;
 using Ixdalin.SelreDor.SDK.Messages.Events;
 using System;

@@ -1,5 +1,4 @@
 using Ixdalin.SelreDor.SDK.Messages.Commands.Interfaces;
-using Ixdalin.SelreDor.SDK.Messages.Results;
 
 namespace Ixdalin.SelreDor.SDK.Messages.Commands;
 

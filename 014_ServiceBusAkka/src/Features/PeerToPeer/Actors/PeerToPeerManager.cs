@@ -22,6 +22,7 @@ using Ixdalin.SelreDor.SDK.Features.Software.DTOs;
 using Ixdalin.SelreDor.SDK.Features.Software.Messages.Commands;
 using Ixdalin.SelreDor.SDK.Features.Software.Messages.Events;
 using InstallationStatusChanged = ServiceBus.Akka.Features.Subscription.Messages.Events.PackageInstallationStatusChanged;
+using CollectedPackagesInstalled = ServiceBus.Akka.Features.Subscription.Messages.Events.CollectedPackagesInstalled;
 
 namespace ServiceBus.Akka.Features.PeerToPeer.Actors;
 
@@ -382,7 +383,7 @@ public class PeerToPeerManager : ReceiveActor
                 // FINISHED_ERROR_* statuses keep the entry, so any later update for the same id
                 // still reaches the requester. Unknown status names also land here, because the
                 // converter maps them to FINISHED_ERROR.
-                if (mapStatus == InstallationStatus.FINISHED_SUCCESS || mapStatus == InstallationStatus.FINISHED_ERROR)
+                if (mapStatus == InstallationStatus.FINISH_SUCCESS || mapStatus == InstallationStatus.FINISH_ERROR)
                 {
                     _requesters.Remove(msg.CorrelationId);
                     _dataPersistence.SaveRequesters(_requesters);
@@ -475,17 +476,17 @@ public class PeerToPeerManager : ReceiveActor
     {
         return status.Name switch
         {
-            nameof(InstallationOperationStatus.STARTED) => Ixdalin.SelreDor.SDK.InstallationStatus.STARTED,
+            nameof(InstallationOperationStatus.STARTED) => Ixdalin.SelreDor.SDK.InstallationStatus.START,
             nameof(InstallationOperationStatus.PREPARING) => Ixdalin.SelreDor.SDK.InstallationStatus.PREPARING,
             nameof(InstallationOperationStatus.DOWNLOADING) => Ixdalin.SelreDor.SDK.InstallationStatus.DOWNLOADING,
             nameof(InstallationOperationStatus.INSTALLING) => Ixdalin.SelreDor.SDK.InstallationStatus.INSTALLING,
-            nameof(InstallationOperationStatus.FINISHED_SUCCESS) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISHED_SUCCESS,
-            nameof(InstallationOperationStatus.FINISHED_ERROR) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISHED_ERROR,
-            nameof(InstallationOperationStatus.FINISHED_ERROR_ALREADYUPDATED) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISHED_ERROR_ALREADYUPDATED,
-            nameof(InstallationOperationStatus.FINISHED_ERROR_METADATA) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISHED_ERROR_METADATA,
-            nameof(InstallationOperationStatus.FINISHED_ERROR_TIMEOUT_METADATA) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISHED_ERROR_TIMEOUT_METADATA,
-            nameof(InstallationOperationStatus.FINISHED_ERROR_DOWNLOADING) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISHED_ERROR_DOWNLOADING,
-            _ => Ixdalin.SelreDor.SDK.InstallationStatus.FINISHED_ERROR
+            nameof(InstallationOperationStatus.FINISHED_SUCCESS) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISH_SUCCESS,
+            nameof(InstallationOperationStatus.FINISHED_ERROR) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISH_ERROR,
+            nameof(InstallationOperationStatus.FINISHED_ERROR_ALREADYUPDATED) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISH_ERROR_ALREADYUPDATED,
+            nameof(InstallationOperationStatus.FINISHED_ERROR_METADATA) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISH_ERROR_METADATA,
+            nameof(InstallationOperationStatus.FINISHED_ERROR_TIMEOUT_METADATA) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISH_ERROR_TIMEOUT_METADATA,
+            nameof(InstallationOperationStatus.FINISHED_ERROR_DOWNLOADING) => Ixdalin.SelreDor.SDK.InstallationStatus.FINISH_ERROR_DOWNLOAD_BINARIES,
+            _ => Ixdalin.SelreDor.SDK.InstallationStatus.FINISH_ERROR
         };
     }
 

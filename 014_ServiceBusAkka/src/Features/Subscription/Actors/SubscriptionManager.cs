@@ -210,17 +210,17 @@ public sealed class SubscriptionManager : ReceiveActor
 	/// </summary>
 	private SelreDorInstallationStatus ConvertToSDKInstallationStatus(InstallationOperationStatus status) => status.Name switch
 	{
-		nameof(InstallationOperationStatus.STARTED) => SelreDorInstallationStatus.STARTED,
+		nameof(InstallationOperationStatus.STARTED) => SelreDorInstallationStatus.START,
 		nameof(InstallationOperationStatus.PREPARING) => SelreDorInstallationStatus.PREPARING,
 		nameof(InstallationOperationStatus.INSTALLING) => SelreDorInstallationStatus.INSTALLING,
 		nameof(InstallationOperationStatus.DOWNLOADING) => SelreDorInstallationStatus.DOWNLOADING,
-		nameof(InstallationOperationStatus.FINISHED_SUCCESS) => SelreDorInstallationStatus.FINISHED_SUCCESS,
-		nameof(InstallationOperationStatus.FINISHED_ERROR) => SelreDorInstallationStatus.FINISHED_ERROR,
-		nameof(InstallationOperationStatus.FINISHED_ERROR_ALREADYUPDATED) => SelreDorInstallationStatus.FINISHED_ERROR_ALREADYUPDATED,
-		nameof(InstallationOperationStatus.FINISHED_ERROR_METADATA) => SelreDorInstallationStatus.FINISHED_ERROR_METADATA,
-		nameof(InstallationOperationStatus.FINISHED_ERROR_TIMEOUT_METADATA) => SelreDorInstallationStatus.FINISHED_ERROR_TIMEOUT_METADATA,
-		nameof(InstallationOperationStatus.FINISHED_ERROR_DOWNLOADING) => SelreDorInstallationStatus.FINISHED_ERROR_DOWNLOADING,
-		_ => SelreDorInstallationStatus.FINISHED_ERROR,
+		nameof(InstallationOperationStatus.FINISHED_SUCCESS) => SelreDorInstallationStatus.FINISH_SUCCESS,
+		nameof(InstallationOperationStatus.FINISHED_ERROR) => SelreDorInstallationStatus.FINISH_ERROR,
+		nameof(InstallationOperationStatus.FINISHED_ERROR_ALREADYUPDATED) => SelreDorInstallationStatus.FINISH_ERROR_ALREADYUPDATED,
+		nameof(InstallationOperationStatus.FINISHED_ERROR_METADATA) => SelreDorInstallationStatus.FINISH_ERROR_METADATA,
+		nameof(InstallationOperationStatus.FINISHED_ERROR_TIMEOUT_METADATA) => SelreDorInstallationStatus.FINISH_ERROR_TIMEOUT_METADATA,
+		nameof(InstallationOperationStatus.FINISHED_ERROR_DOWNLOADING) => SelreDorInstallationStatus.FINISH_ERROR_DOWNLOAD_BINARIES,
+		_ => SelreDorInstallationStatus.FINISH_ERROR,
 	};
 	#endregion
 }

@@ -20,7 +20,7 @@ public sealed class InstallPackageManager : ReceiveActor
 {
     public const string Name = "InstallPackageManager";
 
-    private readonly Akka.Event.ILoggingAdapter _log;
+    private readonly global::Akka.Event.ILoggingAdapter _log;
 
     private readonly ISelreDorPeerToPeerHandler _selreDorHandler;
 

@@ -18,7 +18,7 @@ public class PackagesInstalledMapper : ReceiveActor
 {
     public const string Name = "PackagesInstalledMapper";
 
-    private readonly Akka.Event.ILoggingAdapter _log;
+    private readonly global::Akka.Event.ILoggingAdapter _log;
     private readonly ISelreDorPeerToPeerHandler _selredorHandler;
 
     private Guid _operationId;

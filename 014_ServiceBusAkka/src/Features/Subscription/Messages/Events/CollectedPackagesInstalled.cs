@@ -11,7 +11,7 @@ namespace ServiceBus.Akka.Features.Subscription.Messages.Events;
 ///   Anti-Corruption Layer (ACL): Adoption of Software Bill 
 ///   of Material (SBOM)/Common Security and Trust Model (CoSTM) idea (in AKKA project).
 /// </remarks>
-public class CollectedPackagesInstalled : MessageIdentifiable<Guid>, IEquatable<CollectedPackagesInstalled>
+public record CollectedPackagesInstalled : MessageIdentifiable<Guid>, IEquatable<CollectedPackagesInstalled>
 {
   /// <summary>
   /// Filled from a new dictionary at construction, so later changes to the caller's sequence do not
@@ -62,32 +62,12 @@ public class CollectedPackagesInstalled : MessageIdentifiable<Guid>, IEquatable<
     return true;
   }
 
-  public static bool operator ==(CollectedPackagesInstalled? left, CollectedPackagesInstalled? right)
-  {
-    return left == (object)right || ((object)left != null && left.Equals(right));
-  }
-
-  public static bool operator !=(CollectedPackagesInstalled left, CollectedPackagesInstalled right)
-  {
-    return !(left == right);
-  }
-
   public override int GetHashCode()
   {
     // The default comparer for the dictionary interface compares by reference. Two events built
     // from identical packages are unequal; only an instance and its copies, which share the
     // dictionary, compare equal.
     return base.GetHashCode() * -1521134295 + EqualityComparer<IReadOnlyDictionary<string, PackageSummary>>.Default.GetHashCode(_Packages);
-  }
-
-  public override bool Equals(object? obj)
-  {
-    return Equals(obj as CollectedPackagesInstalled);
-  }
-
-  public sealed override bool Equals(MessageIdentifiable<Guid>? other)
-  {
-    return Equals((object)other);
   }
 
   public virtual bool Equals(CollectedPackagesInstalled other)

@@ -7,7 +7,7 @@ namespace ServiceBus.Akka.Features.Subscription.Messages.Events;
 /// Progress report for one install: the parent package, the sub-package in work, the status and
 /// optional download figures.
 /// </summary>
-public sealed class PackageInstallationStatusChanged : MessageIdentifiable<Guid>, IEquatable<PackageInstallationStatusChanged>
+public sealed record PackageInstallationStatusChanged : MessageIdentifiable<Guid>, IEquatable<PackageInstallationStatusChanged>
 {
   /// <summary>
   /// Parameters share their properties' names, so the body needs this. to assign properties rather
@@ -109,16 +109,6 @@ public sealed class PackageInstallationStatusChanged : MessageIdentifiable<Guid>
     return true;
   }
 
-  public static bool operator ==( PackageInstallationStatusChanged? left, PackageInstallationStatusChanged? right )
-  {
-    return left == (object?)right || ( (object?)left != null && left.Equals( right ) );
-  }
-
-  public static bool operator !=( PackageInstallationStatusChanged? left, PackageInstallationStatusChanged? right )
-  {
-    return !( left == right );
-  }
-
   public override int GetHashCode()
   {
     // Same factor as the base types; multiplication wraps silently on overflow. Every field feeds
@@ -141,19 +131,6 @@ public sealed class PackageInstallationStatusChanged : MessageIdentifiable<Guid>
     // to 0.
     hash = hash * factor + EqualityComparer<DownloadDetails?>.Default.GetHashCode( DownloadDetails );
     return hash;
-  }
-
-  public override bool Equals( object? obj )
-  {
-    return Equals( obj as PackageInstallationStatusChanged );
-  }
-
-  /// <summary>
-  /// Sealed so that comparisons through the base type still check every field below.
-  /// </summary>
-  public sealed override bool Equals( MessageIdentifiable<Guid>? other )
-  {
-    return Equals( (object?)other );
   }
 
   public bool Equals( PackageInstallationStatusChanged? other )
