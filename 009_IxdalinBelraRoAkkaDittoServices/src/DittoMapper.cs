@@ -36,7 +36,6 @@ using Ixdalin.Foundation;
 using System.Linq;
 using Ixdalin.BelraRo.Akka.Features.Hardware.DTO;
 using Ixdalin.BelraRo.Akka.Features.Hardware;
-using Ixdalin.BelraRo.Akka.Features.Software.ExtensionMethods;
 
 namespace Ixdalin.BelraRo.Akka.Ditto.Services
 {
@@ -632,7 +631,7 @@ namespace Ixdalin.BelraRo.Akka.Ditto.Services
 
                 // operationValue is a boxed OperationType, and Equals on boxed enums compares type
                 // and value. This is a value comparison, not a reference one.
-                if (!operationValue.Equals(OperationType.Install))
+                if (!operationValue.Equals(OperationType.install))
                 {
                     throw new Exception("Command is not Install Operation");
                 }
@@ -700,7 +699,7 @@ namespace Ixdalin.BelraRo.Akka.Ditto.Services
                     throw new InvalidCastException("Command Type not recognized");
                 }
 
-                if (!operationValue.Equals(OperationType.Reboot))
+                if (!operationValue.Equals(OperationType.reboot))
                 {
                     throw new Exception("Command is not Install Operation");
                 }

@@ -103,8 +103,6 @@ public sealed class ClusterMqttClientActorTests : Akka.TestKit.Xunit2.TestKit
     {
         string topic = $"tests/{Guid.NewGuid():N}/in";
         using var publisher = await BrokerClient("publisher-" + Guid.NewGuid().ToString("N"));
-        // Retained, so the broker hands it on when the subscription arrives, whenever that is.
-        await publisher.PublishStringAsync(topic, "hello", MQTTnet.Protocol.MqttQualityOfServiceLevel.AtLeastOnce, retain: true);
 
         var heartbeat = SubscribedProbe("MqttHeartbeat");
         var messages = SubscribedProbe("MQTTMessage");
@@ -112,11 +110,17 @@ public sealed class ClusterMqttClientActorTests : Akka.TestKit.Xunit2.TestKit
 
         _mediator.Tell(new Publish("MQTT", new MqttSelfSubscribe(new[] { topic }, new byte[] { 1 })));
 
-        var received = messages.ExpectMsg<MqttBodyMessage>(Wait);
+        // Nothing tells when the subscription is in place, so the cloud side publishes until it arrives.
+        MqttBodyMessage? received = null;
+        for (var attempt = 0; received is null && attempt < Wait.TotalSeconds; attempt++)
+        {
+            await publisher.PublishStringAsync(topic, "hello", MQTTnet.Protocol.MqttQualityOfServiceLevel.AtLeastOnce);
+            received = messages.ReceiveOne(TimeSpan.FromSeconds(1)) as MqttBodyMessage;
+        }
+
+        Assert.NotNull(received);
         Assert.Equal(topic, received.Topic);
         Assert.Equal("hello", Encoding.UTF8.GetString(received.Body));
-
-        await publisher.PublishStringAsync(topic, "", retain: true);
     }
 
     [Fact]

@@ -77,6 +77,7 @@ namespace Ixdalin.BelraRo.Akka.Actors
             _log = new Logging(Name, Context.GetLogger<SerilogLoggingAdapter>());
             _mediator = DistributedPubSub.Get(Context.System).Mediator;
             _requesterId = Guid.NewGuid();
+            _timeout = TimeSpan.FromSeconds(10);
             // Pushes the waiting behavior before any message can arrive, so the actor starts out
             // waiting for FinishProvision.
             ResetActorState();

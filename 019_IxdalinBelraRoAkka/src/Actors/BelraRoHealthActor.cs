@@ -2,7 +2,6 @@ using Akka.Actor;
 using Akka.Cluster.Tools.PublishSubscribe;
 using Akka.Logger.Serilog;
 using Ixdalin.BelraRo.Akka.DTO;
-using Ixdalin.BelraRo.Akka.DTO.Factories;
 using Ixdalin.BelraRo.Akka.DTO.Interface;
 using Ixdalin.BelraRo.Akka.Messages.Commands;
 using Ixdalin.BelraRo.Akka.Messages.Events;

@@ -64,6 +64,7 @@ namespace Ixdalin.BelraRo.Akka.Actors
         {
             _log = new Logging(Name, Context.GetLogger<SerilogLoggingAdapter>());
             _mediator = DistributedPubSub.Get(Context.System).Mediator;
+            _timeout = TimeSpan.FromSeconds(10);
 
             // Sets the first behaviour to Disconnected with empty identity fields.
             ResetActorState();

@@ -15,6 +15,7 @@ using Ixdalin.BelraRo.Akka.Messages.Events;
 using Ixdalin.Foundation;
 using ConnectionUpdated = Ixdalin.BelraRo.Akka.Messages.Events.ConnectionUpdated;
 using RequestIdentifier = Ixdalin.BelraRo.Akka.Messages.Commands.RequestIdentifier;
+using MqttBodyMessage = Ixdalin.M2Mqtt.Akka.Messages.MqttBodyMessage;
 
 namespace Ixdalin.BelraRo.Akka.MQTT.Actors
 {

@@ -14,6 +14,9 @@ using Ixdalin.M2Mqtt.Akka.Messages.Commands;
 using Ixdalin.M2Mqtt.Akka.Messages.Events;
 using Microsoft.Extensions.Options;
 using System.Text;
+using CancelProvision = Ixdalin.BelraRo.Akka.Features.Provisioning.Messages.Commands.CancelProvision;
+using RequestIdentifier = Ixdalin.BelraRo.Akka.Features.Provisioning.Messages.Commands.RequestIdentifier;
+using FinishProvision = Ixdalin.BelraRo.Akka.Features.Provisioning.Messages.Commands.FinishProvision;
 
 namespace Ixdalin.BelraRo.Akka.MQTT.Actors;
 

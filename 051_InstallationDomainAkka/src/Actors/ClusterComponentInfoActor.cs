@@ -4,6 +4,7 @@ using Akka.Event;
 using Akka.Logger.Serilog;
 using Ixdalin.Foundation;
 using Ixdalin.Foundation.Akka.LogHandler;
+using Logging = Ixdalin.Foundation.Akka.LogHandler.Logging;
 using Ixdalin.Foundation.Collections.Generic;
 using InstallationDomain.Akka.Messages.Queries;
 using InstallationDomain.Akka.Services.Contract;

@@ -4,6 +4,7 @@ using Akka.Event;
 using Akka.Logger.Serilog;
 using Ixdalin.Foundation;
 using Ixdalin.Foundation.Akka.LogHandler;
+using Logging = Ixdalin.Foundation.Akka.LogHandler.Logging;
 using Ixdalin.Foundation.Collections.Generic;
 using InstallationDomain.Akka.Messages.Commands;
 using InstallationDomain.Akka.Messages.Events;
@@ -132,19 +133,19 @@ namespace InstallationDomain.Akka.Actors
 
                 // An install of a component that already reports a non-blank version is turned
                 // into an update, so the version check below applies to it.
-                if (_sysCommand.Command.Equals(CommandType.Install))
+                if (_sysCommand.Command.Equals(CommandType.install))
                 {
                     if (!string.IsNullOrWhiteSpace(msg.Info.Ok.Version))
                     {
                         _log.Info($"Switch to Update command for component: {_sysCommand.ComponentName}");
                         _currentVersion = msg.Info.Ok.Version;
-                        _sysCommand = _sysCommand with { Command = CommandType.Update, CurrentVersion = _currentVersion};
+                        _sysCommand = _sysCommand with { Command = CommandType.update, CurrentVersion = _currentVersion};
                     }
                 }
 
                 // An update must be strictly newer. For example, manifest "1.2" against current
                 // "1.2.0" compares equal and is rejected as ALREADY_UPDATED.
-                if (_sysCommand.Command.Equals(CommandType.Update) && CompareVersions(version, _currentVersion) <= 0)
+                if (_sysCommand.Command.Equals(CommandType.update) && CompareVersions(version, _currentVersion) <= 0)
                 {
                     _log.Warning($"Component: - {_sysCommand.ComponentName}, Current Version: - {_currentVersion}, Manifest Version: - {version}.");
 

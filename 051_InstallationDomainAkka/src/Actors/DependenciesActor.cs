@@ -138,7 +138,7 @@ public sealed class DependenciesActor : ReceiveActor
     {
         _log.Info(nameof(ValidatedMetadata), "Files Valid");
 
-        var validateCommand = new ValidateCommand(new SelreDorCommand(Guid.NewGuid(), CommandType.Validate, msg.ComponentName, string.Empty, new SharedDomain.Timeout()));
+        var validateCommand = new ValidateCommand(new SelreDorCommand(Guid.NewGuid(), CommandType.install, msg.ComponentName, string.Empty, new SharedDomain.Timeout()));
         _actorFactory.CreateActor("CommandValidatorActor", Context).Tell(validateCommand);
     }
 

@@ -3,6 +3,7 @@ using Akka.Event;
 using Akka.Logger.Serilog;
 using Ixdalin.Foundation;
 using Ixdalin.Foundation.Akka.LogHandler;
+using Logging = Ixdalin.Foundation.Akka.LogHandler.Logging;
 using Ixdalin.Foundation.FileSystem;
 using InstallationDomain.Akka.File;
 using InstallationDomain.Akka.FileSystem.File;
@@ -248,7 +249,7 @@ public class FileDownloadActor : ReceiveActor
             case "Success":
             {
                 var downloadedFile = this._fileFactory.CreateFileFromPath(this._fullTargetFileName);
-                var fileReceivedEvent = new DownloadCompleted(_guid, Downloaded: downloadedFile);
+                var fileReceivedEvent = new DownloadCompleted(_guid, downloadedFile, null);
                 _self.Tell(fileReceivedEvent);
                 break;
             }

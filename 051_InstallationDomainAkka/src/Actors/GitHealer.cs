@@ -63,7 +63,7 @@ internal sealed class GitHealer : ReceiveActor
             {
                 _log.Info($"Starting healing Git Config");
                 _sender = this.Sender;
-                File.Delete($"{Resource.SCOOP_APPLICATION_PATH}\\.git\\config");
+                global::System.IO.File.Delete($"{Resource.SCOOP_APPLICATION_PATH}\\.git\\config");
                 Context.Parent.Tell(new GitHealed());
                 // Stops after reporting, so a later corrupt config needs a new GitHealer.
                 Self.Tell(PoisonPill.Instance);

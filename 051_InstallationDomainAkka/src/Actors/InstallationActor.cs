@@ -2,6 +2,7 @@ using Akka.Actor;
 using Akka.Cluster.Tools.PublishSubscribe;
 using Akka.Logger.Serilog;
 using Ixdalin.Foundation;
+using Ixdalin.Foundation.Akka.Actors;
 using Ixdalin.Foundation.Akka.Commands;
 using Ixdalin.Foundation.Akka.Events;
 using Ixdalin.Foundation.Akka.LogHandler;
@@ -194,7 +195,7 @@ namespace InstallationDomain.Akka.Actors
 
             var registerHistoryMessage = new RegisterOnGoingOperation(new OperationDetails(_selreDorCommand.RequesterId,
                                                                         _selreDorCommand.CorrelationId,
-                                                                        _selreDorCommand.Command,
+                                                                        (Features.Installation.SelreDorCommandType)_selreDorCommand.Command,
                                                                         componentElement));
 
             _mediator.Tell(new Publish(nameof(RegisterOnGoingOperation), registerHistoryMessage));
@@ -316,7 +317,7 @@ namespace InstallationDomain.Akka.Actors
 
         private bool IsInstallCommand(SelreDorCommand command)
         {
-            return command.Command.Equals(CommandType.Install);
+            return command.Command.Equals(CommandType.install);
         }
 
         private bool IsSelfComponent(string component)

@@ -15,6 +15,8 @@ using SharedDomain.Messages.Commands;
 using SharedDomain.Messages.Events;
 using Ixdalin.Foundation.Collections.Generic;
 using Ixdalin.Foundation.Akka.LogHandler;
+using Akka.Event;
+using Logging = Ixdalin.Foundation.Akka.LogHandler.Logging;
 using InstallationDomain.Akka.ValueObjects;
 
 namespace InstallationDomain.Akka.Actors;
@@ -483,7 +485,7 @@ public class InstallationCoordinatorActor : ReceiveActor
     /// timeout within the configured minimum and maximum.
     /// </summary>
     private bool IsValidCommand(SelreDorCommand msg)
-        => (msg.Command == CommandType.Install || msg.Command == CommandType.Update)
+        => (msg.Command == CommandType.install || msg.Command == CommandType.update)
            && !string.IsNullOrWhiteSpace(msg.MetadataRepository)
            && !msg.Timeout.IsInvalidForInstallation(_options.MinimumTimeout, _options.MaximumTimeout);
 

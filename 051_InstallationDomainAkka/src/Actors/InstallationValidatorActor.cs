@@ -164,18 +164,18 @@ namespace InstallationDomain.Akka.Actors
 
             IComponentElement element = msg.Info.Ok;
 
-            switch (operation.Command)
+            switch ((CommandType)operation.Command)
             {
                 // Install and update need a non-blank reported version that matches the target
                 // exactly. For example, "1.2" against "1.2.0" gives NOT_INSTALLED.
-                case CommandType.INSTALL:
+                case CommandType.install:
                     if (!string.IsNullOrWhiteSpace(element.Version) &&
                         element.Version.Equals(operation.Component.Version))
                     {
                         return ValidationStatus.INSTALLED;
                     }
                     return ValidationStatus.NOT_INSTALLED;
-                case CommandType.UPDATE:
+                case CommandType.update:
                     if (!string.IsNullOrWhiteSpace(element.Version) &&
                         element.Version.Equals(operation.Component.Version))
                     {
@@ -184,7 +184,7 @@ namespace InstallationDomain.Akka.Actors
 
                     return ValidationStatus.NOT_INSTALLED;
                 // A removal succeeds only when the reported version is null, empty or whitespace.
-                case CommandType.REMOVE:
+                case CommandType.uninstall:
                     if (string.IsNullOrWhiteSpace(element.Version))
                     {
                         return ValidationStatus.INSTALLED;

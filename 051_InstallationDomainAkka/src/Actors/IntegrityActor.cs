@@ -11,6 +11,7 @@ using Ixdalin.Foundation.Akka.LogHandler;
 using Ixdalin.Foundation.Collections.Generic;
 using Ixdalin.Security;
 using Ixdalin.Security.Akka;
+using Ixdalin.Security.Akka.Actors;
 using Ixdalin.Security.Akka.Messages.Commands;
 using Ixdalin.Security.Akka.Messages.Events;
 using Ixdalin.Security.Hash;

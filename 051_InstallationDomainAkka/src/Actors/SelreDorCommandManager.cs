@@ -29,7 +29,7 @@ public class SelreDorCommandManager : ReceiveActor
 
     private readonly ILoggingAdapter _log;
     private readonly IActorRef _mediator;
-    private readonly MetadataOptions _metadataOptions;
+    private readonly Features.Metadata.Configurations.MetadataOptions _metadataOptions;
     private readonly IInstallationActorFactory _actorFactory;
     private readonly IDataPersistance _dataPersistence;
     private readonly string[] _topicsSubscribe =
@@ -40,7 +40,7 @@ public class SelreDorCommandManager : ReceiveActor
     private SelreDorCommand _selreDorCommand;
     private bool retry;
 
-    public SelreDorCommandManager(IOptions<MetadataOptions> metadataOptions,
+    public SelreDorCommandManager(IOptions<Features.Metadata.Configurations.MetadataOptions> metadataOptions,
         IInstallationActorFactory actorFactory,
         IDataPersistance dataPersistence)
     {
@@ -77,10 +77,10 @@ public class SelreDorCommandManager : ReceiveActor
             _log.Warning("SelreDorCommand", $"RequesterId: {command.CorrelationId}");
             if (_selreDorCommand is null)
             {
-                PublishOperationStatus(InstallationStatus.BUSY, command, 100);
+                PublishOperationStatus(Features.Installation.InstallationStatus.BUSY, command, 100);
                 return;
             }
-            PublishOperationStatus(InstallationStatus.BUSY, command, 100);
+            PublishOperationStatus(Features.Installation.InstallationStatus.BUSY, command, 100);
         }
     }
 
@@ -122,7 +122,7 @@ public class SelreDorCommandManager : ReceiveActor
                     // check.
                     if (!msg.FromRegistry)
                     {
-                        PublishOperationStatus(InstallationStatus.FINISHED_SUCCESS, msg.Operation, 100);
+                        PublishOperationStatus(Features.Installation.InstallationStatus.FINISHED_SUCCESS, msg.Operation, 100);
                         PublishAllComponentsInstalled();
                         Clean();
                         Become(Ready);
@@ -134,7 +134,7 @@ public class SelreDorCommandManager : ReceiveActor
                     break;
                 // NOT_INSTALLED, or any other value, is reported as an installation error.
                 default:
-                    PublishOperationStatus(InstallationStatus.INSTALLATION_ERROR, msg.Operation, 100);
+                    PublishOperationStatus(Features.Installation.InstallationStatus.INSTALLATION_ERROR, msg.Operation, 100);
                     PublishAllComponentsInstalled();
                     Become(Ready);
                     break;
@@ -183,7 +183,7 @@ public class SelreDorCommandManager : ReceiveActor
                 {
                     _log.Info("Main Component Not null");
                     _selreDorCommand = mainComponent;
-                    PublishOperationStatus(InstallationStatus.FINISHED_SUCCESS, mainComponent, 100);
+                    PublishOperationStatus(Features.Installation.InstallationStatus.FINISHED_SUCCESS, mainComponent, 100);
                     PublishAllComponentsInstalled();
                 }
                 Clean();
@@ -215,7 +215,7 @@ public class SelreDorCommandManager : ReceiveActor
 
             if (!IsValidCommand(msg))
             {
-                PublishOperationStatus(InstallationStatus.COMMAND_ERROR, msg, 100);
+                PublishOperationStatus(Features.Installation.InstallationStatus.COMMAND_ERROR, msg, 100);
                 return;
             }
 
@@ -230,14 +230,14 @@ public class SelreDorCommandManager : ReceiveActor
                     startComponent.Tell(msg);
                     break;
                 default:
-                    PublishOperationStatus(InstallationStatus.COMMAND_NOT_SUPPORTED, msg, 100);
+                    PublishOperationStatus(Features.Installation.InstallationStatus.COMMAND_NOT_SUPPORTED, msg, 100);
                     return;
             }
 
             // From here until SelreDorCommandProcessed, new commands reach Unhandled and get BUSY.
             Become(Busy);
             // START is published at progress 0; the terminal statuses use 100.
-            PublishOperationStatus(InstallationStatus.START, msg, 0);
+            PublishOperationStatus(Features.Installation.InstallationStatus.START, msg, 0);
             _selreDorCommand = msg;
         });
     }
@@ -265,7 +265,7 @@ public class SelreDorCommandManager : ReceiveActor
     /// <summary>
     /// Published on a topic named after the event type, not a TOPIC constant.
     /// </summary>
-    private void PublishOperationStatus(InstallationStatus status, SelreDorCommand mainCommand, SelreDorCommand subCommand, int progress)
+    private void PublishOperationStatus(Features.Installation.InstallationStatus status, SelreDorCommand mainCommand, SelreDorCommand subCommand, int progress)
     {
         var mainComponent = new ComponentModule(mainCommand.ComponentName, mainCommand.ComponentVersion, mainCommand.ComponentDisplayName);
         var subComponent = new ComponentModule(subCommand.ComponentName, subCommand.ComponentVersion, subCommand.ComponentDisplayName);
@@ -276,7 +276,7 @@ public class SelreDorCommandManager : ReceiveActor
     /// <summary>
     /// For a single command, that command serves as both the main and the sub component.
     /// </summary>
-    private void PublishOperationStatus(InstallationStatus status, SelreDorCommand mainCommand, int progress)
+    private void PublishOperationStatus(Features.Installation.InstallationStatus status, SelreDorCommand mainCommand, int progress)
     {
         PublishOperationStatus(status, mainCommand, mainCommand, progress);
     }
@@ -285,7 +285,7 @@ public class SelreDorCommandManager : ReceiveActor
     /// OperationDetails has no display name or timeout, so the name is repeated and TimeSpan.Zero
     /// is sent.
     /// </summary>
-    private void PublishOperationStatus(InstallationStatus status, OperationDetails mainCommand, OperationDetails subCommand, int progress)
+    private void PublishOperationStatus(Features.Installation.InstallationStatus status, OperationDetails mainCommand, OperationDetails subCommand, int progress)
     {
         var mainComponent = new ComponentModule(mainCommand.Component.Name, mainCommand.Component.Version, mainCommand.Component.Name);
         var subComponent = new ComponentModule(subCommand.Component.Name, subCommand.Component.Version, subCommand.Component.Name);
@@ -293,7 +293,7 @@ public class SelreDorCommandManager : ReceiveActor
         _mediator.Tell(new Publish(nameof(InstallationStatusChanged), message));
     }
 
-    private void PublishOperationStatus(InstallationStatus status, OperationDetails mainCommand, int progress)
+    private void PublishOperationStatus(Features.Installation.InstallationStatus status, OperationDetails mainCommand, int progress)
     {
         PublishOperationStatus(status, mainCommand, mainCommand, progress);
     }

@@ -1,11 +1,8 @@
-using _Ixdalin.Vms.Backend.Akka.Proto.Executor;
-using _Ixdalin.Vms.Backend.Akka.Proto.Installation;
 using Akka.Actor;
 using Akka.Cluster.Tools.PublishSubscribe;
 using Akka.Logger.Serilog;
 using Ixdalin.Foundation.Akka.LogHandler;
 using Ixdalin.Foundation.Collections.Generic;
-using Ixdalin.Foundation.Extensions.Akka;
 using InstallationDomain.Akka.Messages.Commands;
 using InstallationDomain.Akka.Messages.Events;
 using InstallationDomain.Akka.Messages.Queries;
@@ -239,12 +236,12 @@ public class SelreDorCommandManagerActor : ReceiveActor
             {
                 switch (msg.Command)
                 {
-                    case CommandType.INSTALL:
+                    case CommandType.install:
                         // A new child actor is created for every accepted command. Busy stops it
                         // when SelreDorCommandProcessed arrives.
                         _actorFactory.CreateActor(nameof(InstallationCoordinatorActor), Context).Tell(msg);
                         break;
-                    case CommandType.RESTART:
+                    case CommandType.start:
                         _actorFactory.CreateActor(nameof(StartComponentActor), Context).Tell(msg);
                         break;
                     default:

@@ -144,7 +144,7 @@ namespace InstallationDomain.Akka.Actors
             });
         }
 
-        private bool IsValidCommand(SelreDorCommand msg) => msg.Command.Equals(CommandType.START);
+        private bool IsValidCommand(SelreDorCommand msg) => msg.Command.Equals(CommandType.start);
 
         private void PublishOperationStatus(InstallationStatus status, Guid requesterId, string correlationId,
             string componentName, string componentVersion)

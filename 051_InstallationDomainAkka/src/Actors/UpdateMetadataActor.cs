@@ -162,7 +162,7 @@ namespace InstallationDomain.Akka.Actors
         {
             Receive<MappedCommand<Sequence<ComponentCommand>>>(msg =>
             {
-                _log.Info(nameof(MappedCommand), $"{msg.ToString()}");
+                _log.Info(nameof(MappedCommand<Sequence<ComponentCommand>>), $"{msg.ToString()}");
                 RequestExecutionSequenceOfCommands(msg);
             });
         }
@@ -305,7 +305,7 @@ namespace InstallationDomain.Akka.Actors
 
         private void RequestSequenceCommandsForSyncMetadata()
         {
-            var command = new SelreDorCommand(_requestGuid, CommandType.SYNCHRONIZE_METADATA, _componentName, string.Empty, new SharedDomain.Timeout(_options.SyncTimeout), _options.DestinationFolder);
+            var command = new SelreDorCommand(_requestGuid, CommandType.syncMetadata, _componentName, string.Empty, new SharedDomain.Timeout(_options.SyncTimeout), _options.DestinationFolder);
             var sequence = new Sequence<SelreDorCommand>(new[] { command });
 
             _mediator.Tell(new Publish("MapCommand", new SharedDomain.Messages.Commands.MapCommand<Sequence<SelreDorCommand>>(sequence, command.Command)));

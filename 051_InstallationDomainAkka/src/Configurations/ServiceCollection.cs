@@ -2,7 +2,6 @@ using InstallationDomain.Akka.Features.Installation.Configurations;
 using InstallationDomain.Akka.Features.Installation.Services;
 using InstallationDomain.Akka.Features.Installation.Services.Contract;
 using SelreDor.Downloader.Configuration;
-using Ixdalin.Foundation.Akka.Configurations;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
@@ -46,8 +45,8 @@ public static class ServiceCollection
         services.AddSingleton<ICompressedFileFactory, CompressedFileFactory>();
         // Transient, so each resolution builds a new FileSystem and hands out its File wrapper
         // over System.IO. Consumers depend on IFile, which tests can substitute.
-        services.AddTransient<IFile>(_ => new FileSystem().File);
-        services.AddTransient<IDirectory>(_ => new FileSystem().Directory);
+        services.AddTransient<IFile>(_ => new global::System.IO.Abstractions.FileSystem().File);
+        services.AddTransient<IDirectory>(_ => new global::System.IO.Abstractions.FileSystem().Directory);
         services.Configure<InstallationOptions>(configuration.GetSection(InstallationOptions.Options));
         services.AddSingleton<IValidateOptions<InstallationOptions>, ValidateInstallationOptions>();
         // Scoped, so each DI scope gets its own factory and process service, unlike the singletons

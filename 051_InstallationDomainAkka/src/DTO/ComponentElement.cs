@@ -5,4 +5,4 @@ namespace InstallationDomain.Akka.DTO;
 /// </summary>
 public record ComponentElement(
     string Name,
-    string Version);
+    string Version) : Interface.IComponentElement;

@@ -9,4 +9,4 @@ public record OperationDetails(
     Guid RequestorId,
     string CorrelationId,
     SelreDorCommandType Command,
-    ComponentElement Component);
+    ComponentElement Component) : Interface.IOperationDetails;

@@ -1,6 +1,5 @@
 using Ixdalin.Foundation;
 using Ixdalin.Foundation.Collections.Generic;
-using Ixdalin.Foundation.Deciders;
 
 namespace InstallationDomain.Akka.Features;
 

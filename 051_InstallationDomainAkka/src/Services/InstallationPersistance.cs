@@ -165,7 +165,7 @@ public class InstallationPersistance : IInstallationPersistance
         CommandType type;
         if (null == json["commandType"])
         {
-            type = CommandType.FullInstallation;
+            type = CommandType.install;
         }
         else
         {
@@ -179,7 +179,7 @@ public class InstallationPersistance : IInstallationPersistance
 
         string componentVersion = (json["version"]).ToString();
 
-        return new OperationDetails(requestId, correlationId, type, new ComponentElement(componentName, componentVersion));
+        return new OperationDetails(requestId, correlationId, (Features.Installation.SelreDorCommandType)type, new ComponentElement(componentName, componentVersion));
     }
 
     /// <summary>

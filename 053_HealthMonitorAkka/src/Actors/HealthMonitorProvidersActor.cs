@@ -1,7 +1,6 @@
 using Akka.Actor;
 using Akka.Cluster.Tools.PublishSubscribe;
 using Akka.Logger.Serilog;
-using Ixdalin.Foundation.Akka.Extensions;
 using Ixdalin.Foundation.Akka.LogHandler;
 using Ixdalin.Foundation.Collections.Generic;
 using HealthMonitor.Akka.Configurations;

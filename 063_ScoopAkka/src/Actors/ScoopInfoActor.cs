@@ -136,7 +136,7 @@ namespace Scoop.Akka.Actors
 
         private void RequestScoopInfo(Guid requestorId, string componentName)
         {
-            var selreDorCommand = new SelreDorCommand(Guid.NewGuid(), CommandType.ManifestMap, componentName, string.Empty, new Timeout());
+            var selreDorCommand = new SelreDorCommand(Guid.NewGuid(), CommandType.info, componentName, string.Empty, new Timeout());
             var sequence = new Sequence<ComponentCommand>(_scoopMapService.MapFromCommandSequence(selreDorCommand));
             // The outcome arrives later as a ProcessSequenceExecuted message, matched to this
             // request by requestor id.

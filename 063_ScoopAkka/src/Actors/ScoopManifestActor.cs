@@ -87,7 +87,7 @@ namespace Scoop.Akka.Actors
         {
             // The component name is joined in unchanged and may hold separators or "..", so the
             // check below rejects any path that resolves outside the manifest folder.
-            var filePath = _localManifestPath + "\\" + msg.ComponentName + ".json";
+            var filePath = Path.Combine(_localManifestPath, msg.ComponentName + ".json");
             if (!IsWithinFolder(_localManifestPath, filePath))
             {
                 var pathError = $"Invalid component name: {msg.ComponentName}.";
@@ -126,7 +126,7 @@ namespace Scoop.Akka.Actors
             // folder.
             var localPath = message.ManifestsPath.IsNullOrEmpty() ? _localManifestPath : message.ManifestsPath;
             var componentManifest = message.ComponentName + ".json";
-            if (!IsWithinFolder(localPath, localPath + "\\" + componentManifest))
+            if (!IsWithinFolder(localPath, Path.Combine(localPath, componentManifest)))
             {
                 Sender.Tell(Result.Error<ValidateManifests, Exception>(
                     new Exception($"Invalid component name: {message.ComponentName}.")));
@@ -152,7 +152,7 @@ namespace Scoop.Akka.Actors
             {
                 // The trailing separator makes the base a directory, so the relative path is
                 // computed from inside it.
-                var basePath = Path.GetFullPath(folder + "\\");
+                var basePath = Path.GetFullPath(folder + Path.DirectorySeparatorChar);
                 var fullPath = Path.GetFullPath(filePath);
                 var relative = Path.GetRelativePath(basePath, fullPath);
                 // Example: folder C:\m and file C:\m\..\x.json give relative "..\x.json",

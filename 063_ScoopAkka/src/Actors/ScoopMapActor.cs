@@ -26,7 +26,7 @@ public class ScoopMapActor : ReceiveActor
     private readonly ICommandProviderService _scoopMapService;
     private readonly IEnumerable<string> topicsSubscribe = new List<string>
     {
-        nameof(MapCommand)
+        nameof(MapCommand<SelreDorCommand>)
     };
 
     public ScoopMapActor(ICommandProviderService scoopContextMap)
@@ -66,13 +66,13 @@ public class ScoopMapActor : ReceiveActor
     {
         Receive<MapCommand<SelreDorCommand>>(msg =>
         {
-            _log.Info(nameof(MapCommand), $"CommandType: {msg.CommandType}");
+            _log.Info(nameof(MapCommand<SelreDorCommand>), $"CommandType: {msg.CommandType}");
             HandleMapSysCommand(msg);
         });
         
         Receive<MapCommand<Sequence<SelreDorCommand>>>(msg =>
         {
-            _log.Info(nameof(MapCommand), $"CommandType: {msg.CommandType}");
+            _log.Info(nameof(MapCommand<SelreDorCommand>), $"CommandType: {msg.CommandType}");
             HandleMapSequenceCommand(msg);
         });
     }
@@ -85,7 +85,7 @@ public class ScoopMapActor : ReceiveActor
         // Id and CommandType are copied unchanged so subscribers can match the mapped result to
         // its request.
         _mediator.Tell(new Publish(
-            nameof(MappedCommand),
+            nameof(MappedCommand<SelreDorCommand>),
             new MappedCommand<Sequence<ComponentCommand>>(msg.Id, toExecute, msg.CommandType)));
     }
 
@@ -93,7 +93,7 @@ public class ScoopMapActor : ReceiveActor
     {
         var toExecute = new Sequence<ComponentCommand>(_scoopMapService.MapFromCommandSequence(msg.Command));
         _mediator.Tell(new Publish(
-            nameof(MappedCommand),
+            nameof(MappedCommand<SelreDorCommand>),
             new MappedCommand<Sequence<ComponentCommand>>(msg.Id, toExecute, msg.CommandType)));
     }
 }

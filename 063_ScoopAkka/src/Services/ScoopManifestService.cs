@@ -8,7 +8,6 @@ using Ixdalin.Foundation;
 using Ixdalin.Foundation.Collections.Generic;
 using Ixdalin.Foundation.Json;
 using Newtonsoft.Json.Linq;
-using Scoop.Akka.Services.Manifest;
 
 /// <summary>
 /// Locates, reads and checks component manifests under the Scoop root, and extracts selected keys
@@ -34,7 +33,7 @@ public class ScoopManifestService
             throw new ArgumentNullException("localManifestPath");
         }
 
-        return remoteManifestPath[0] != '\\' ? (scoopPath + "\\" + remoteManifestPath) : (scoopPath + @"\" + remoteManifestPath.Substring(1, remoteManifestPath.Length - 1));
+        return Path.Combine(scoopPath, remoteManifestPath[0] != '\\' ? remoteManifestPath : remoteManifestPath.Substring(1, remoteManifestPath.Length - 1));
     }
 
     /// <summary>
@@ -43,11 +42,11 @@ public class ScoopManifestService
     /// </summary>
     private string GetScoopPath()
     {
-        var path = Environment.GetEnvironmentVariable("SCOOP", EnvironmentVariableTarget.User);
+        var path = Environment.GetEnvironmentVariable("SCOOP", OperatingSystem.IsWindows() ? EnvironmentVariableTarget.User : EnvironmentVariableTarget.Process);
 
         if (string.IsNullOrEmpty(path))
         {
-            path = Environment.GetEnvironmentVariable("SCOOP_GLOBAL", EnvironmentVariableTarget.Machine);
+            path = Environment.GetEnvironmentVariable("SCOOP_GLOBAL", OperatingSystem.IsWindows() ? EnvironmentVariableTarget.Machine : EnvironmentVariableTarget.Process);
 
             if (string.IsNullOrEmpty(path))
             {

@@ -24,7 +24,7 @@ public class ScoopMapService : ICommandProviderService
 
         switch (commandRequest.Command)
         {
-            case CommandType.Get:
+            case CommandType.info:
                 {
                     var commandGetInstalledApps = this.GenerateComponentCommand(commandRequest, ScoopCommand.GetInstalledApps);
                     commands.Add(commandGetInstalledApps);
@@ -32,7 +32,7 @@ public class ScoopMapService : ICommandProviderService
                 }
 
             //SyncWithRepo
-            case CommandType.Sync:
+            case CommandType.syncMetadata:
                 {
                     var commandCacheRm = this.GenerateComponentCommand(commandRequest, ScoopCommand.CleanCache);
                     var commandScoopUpdate = this.GenerateComponentCommand(commandRequest, ScoopCommand.ScoopUpdate);
@@ -47,7 +47,7 @@ public class ScoopMapService : ICommandProviderService
                 }
 
             //Acquire 
-            case CommandType.Install:
+            case CommandType.install:
                 {
                     var commandCacheRm = this.GenerateComponentCommand(commandRequest, ScoopCommand.CleanCache);
                     var commandScoopUpdate = this.GenerateComponentCommand(commandRequest, ScoopCommand.ScoopUpdate);
@@ -62,7 +62,7 @@ public class ScoopMapService : ICommandProviderService
                 }
 
             //Update
-            case CommandType.Update:
+            case CommandType.update:
                 {
                     var commandCacheRm = this.GenerateComponentCommand(commandRequest, ScoopCommand.CleanCache);
                     var commandScoopUpdate = this.GenerateComponentCommand(commandRequest, ScoopCommand.ScoopUpdate);
@@ -75,7 +75,7 @@ public class ScoopMapService : ICommandProviderService
                 }
 
             //Release
-            case CommandType.Unistall:
+            case CommandType.uninstall:
                 {
                     // Unlike install and update, uninstall runs no scoop update first.
                     var commandCacheRm = this.GenerateComponentCommand(commandRequest, ScoopCommand.CleanCache);

@@ -34,7 +34,7 @@ public class ScoopInstallationDomainMapActor : ReceiveActor
 
     public ScoopInstallationDomainMapActor()
     {
-        _log = new Logging(Name, this.GetLogger());
+        _log = new Logging(Name, Context.GetLogger<SerilogLoggingAdapter>());
         _mediator = DistributedPubSub.Get(Context.System).Mediator;
 
         // Handlers are registered only through Ready, so none are active until this call runs.

@@ -3,7 +3,6 @@ using Akka.Cluster.Tools.PublishSubscribe;
 using Akka.Logger.Serilog;
 using Akka;
 using Ixdalin.Foundation.Akka.LogHandler;
-using Ixdalin.Foundation.Extensions;
 using Ixdalin.Foundation;
 using Ixdalin.Foundation.Collections.Generic;
 using DomainValidateMetadata = InstallationDomain.Akka.Messages.Commands.ValidateMetadata;
@@ -28,7 +27,7 @@ public class ValidateMetadataHandlerActor : ReceiveActor
 
     public ValidateMetadataHandlerActor()
     {
-        _log = new Logging(Name, this.GetLogger());
+        _log = new Logging(Name, Context.GetLogger<SerilogLoggingAdapter>());
         _mediator = DistributedPubSub.Get(Context.System).Mediator;
         // By default the info actor is looked up by path under /user in the local system; the
         // second constructor replaces it.

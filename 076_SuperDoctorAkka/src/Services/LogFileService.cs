@@ -1,5 +1,4 @@
 using Ixdalin.Foundation.Collections.Generic;
-using Ixdalin.Foundation.Extensions.System;
 using CsvHelper;
 using SuperDoctor.Akka.DTO;
 using SuperDoctor.Akka.DTO.Interface;

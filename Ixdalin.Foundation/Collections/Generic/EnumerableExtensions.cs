@@ -27,6 +27,11 @@ public static class EnumerableExtensions
     public static IEnumerable<T> InsertHead<T>(this IEnumerable<T> source, T item) => source.Prepend(item);
 
     /// <summary>
+    /// The sequence with the item appended; the source is not changed.
+    /// </summary>
+    public static IEnumerable<T> Concat<T>(this IEnumerable<T> source, T item) => source.Append(item);
+
+    /// <summary>
     /// The zero-based position of the item, or -1 when it is absent.
     /// </summary>
     public static int GetIndexOf<T>(this IEnumerable<T> source, T item)

@@ -5,6 +5,8 @@ namespace InstallationDomain.Akka.Messages.Commands
     [Serializable]
     public class ValidateMetadata
     {
+        public static readonly string Topic = nameof(ValidateMetadata);
+
         public string ExtractPath { get; }
 
         public string ComponentName { get; }

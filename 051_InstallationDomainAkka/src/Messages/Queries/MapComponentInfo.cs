@@ -8,6 +8,8 @@ namespace InstallationDomain.Akka.Messages.Queries;
 /// <seealso cref="System.IEquatable&lt;InstallationDomain.Akka.Messages.Queries.MapComponentInfo&gt;"/>
 public record MapComponentInfo
 {
+    public static readonly string Topic = nameof(MapComponentInfo);
+
     /// <summary>
     /// ComponentName is stored as given, and null is not rejected here.
     /// </summary>

@@ -8,6 +8,8 @@ namespace InstallationDomain.Akka.Messages.Queries;
 /// <seealso cref="System.IEquatable&lt;InstallationDomain.Akka.Messages.Queries.MapComponentsInstalled&gt;" />
 public record MapComponentsInstalled
 {
+    public static readonly string Topic = nameof(MapComponentsInstalled);
+
 	
 
 	public MapComponentsInstalled

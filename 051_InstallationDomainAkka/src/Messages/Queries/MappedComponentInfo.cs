@@ -10,6 +10,8 @@ namespace InstallationDomain.Akka.Messages.Queries;
 /// <seealso cref="System.IEquatable&lt;InstallationDomain.Akka.Messages.Queries.MappedComponentInfo&gt;" />
 public record MappedComponentInfo
 {
+    public static readonly string Topic = nameof(MappedComponentInfo);
+
 	
 
 	/// <summary>

@@ -13,6 +13,8 @@ namespace InstallationDomain.Akka.Messages.Queries;
 /// <seealso cref="System.IEquatable&lt;InstallationDomain.Akka.Messages.Queries.MappedComponentsInstalled&gt;" />
 public record MappedComponentsInstalled
 {
+    public static readonly string Topic = nameof(MappedComponentsInstalled);
+
 	
 
 	/// <summary>

@@ -9,7 +9,7 @@ namespace Ixdalin.Scoop.Akka.Messages.Contract;
 /// providing a common contract with a <see cref="CorrelationId"/> for correlation purposes.
 /// </summary>
 /// <typeparam name="T">The type of the correlation identifier.</typeparam>
-public abstract class MessageIdentifiable<T> : IEquatable<MessageIdentifiable<T>>
+public abstract record MessageIdentifiable<T> : IEquatable<MessageIdentifiable<T>>
 {
     /// <summary>
     /// Initializes a new instance of the <see cref="MessageIdentifiable{T}"/> class.
@@ -64,35 +64,11 @@ public abstract class MessageIdentifiable<T> : IEquatable<MessageIdentifiable<T>
         return true;
     }
 
-    /// <summary>
-    /// Represents the inequality operator between two instances of the <see cref="MessageIdentifiable{T}"/> type.
-    /// </summary>
-    /// <param name="left">The left instance.</param>
-    /// <param name="right">The right instance.</param>
-    /// <returns><b>true</b> if the instances are not equal, otherwise <b>false</b>.</returns>
-    public static bool operator !=(MessageIdentifiable<T>? left, MessageIdentifiable<T>? right)
-    {
-        return !(left == right);
-    }
 
-    /// <summary>
-    /// Represents the equality operator between two instances of the <see cref="MessageIdentifiable{T}"/> type.
-    /// </summary>
-    /// <param name="left">The left instance.</param>
-    /// <param name="right">The right instance.</param>
-    /// <returns><b>True</b> if the instances are equal, otherwise <b>false</b>.</returns>
-    public static bool operator ==(MessageIdentifiable<T>? left, MessageIdentifiable<T>? right)
-    {
-        // ReferenceEquals makes two nulls equal. A null left and a non-null right is unequal,
-        // without a null dereference.
-        return ReferenceEquals(left, right) || left is not null && left.Equals(right);
-    }
 
     /// <inheritdoc />
     public override int GetHashCode() => (EqualityComparer<Type>.Default.GetHashCode(EqualityContract) * -1521134295) + EqualityComparer<T>.Default.GetHashCode(CorrelationId!);
 
-    /// <inheritdoc />
-    public override bool Equals(object? obj) => this.Equals(obj as MessageIdentifiable<T>);
 
     /// <inheritdoc />
     public virtual bool Equals(MessageIdentifiable<T>? other) => ReferenceEquals(this, other) || (other is not null && EqualityContract == other.EqualityContract && EqualityComparer<T>.Default.Equals(CorrelationId, other.CorrelationId));

@@ -8,6 +8,8 @@ namespace Scoop.Akka.Messages.Commands
     [Serializable]
     public record MapAppInfo
     {
+        public static readonly string Topic = nameof(MapAppInfo);
+
         /// <summary>
         /// Http request id.
         /// </summary>

@@ -9,6 +9,8 @@ namespace Scoop.Akka.Messages.Commands
     [Serializable]
     public record MapAppsInstalled
     {
+        public static readonly string Topic = nameof(MapAppsInstalled);
+
         /// <summary>
         /// Http request id.
         /// </summary>

@@ -10,6 +10,8 @@ using Scoop.Akka.DTO.Interface;
 /// </summary>
 public record MappedAppInfo
 {
+    public static readonly string Topic = nameof(MappedAppInfo);
+
     public MappedAppInfo(Guid requestorId, Result<IAppDetails, Exception> info)
     {
         RequestorId = requestorId;

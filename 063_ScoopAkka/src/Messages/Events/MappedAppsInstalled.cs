@@ -9,6 +9,8 @@ using Scoop.Akka.DTO.Interface;
 
 public record MappedAppsInstalled
 {
+    public static readonly string Topic = nameof(MappedAppsInstalled);
+
     public MappedAppsInstalled(Guid requestorId, IEnumerable<KeyValuePair<string, IAppDetails>> apps)
     {
         RequestorId = requestorId;

@@ -12,6 +12,9 @@ using Ixdalin.BelraRo.Akka.Features.Provisioning.Messages.Events;
 using Ixdalin.BelraRo.Akka.Messages.Commands;
 using Ixdalin.BelraRo.Akka.Messages.Events.Contract;
 using Ixdalin.BelraRo.Akka.Services.Contracts;
+using FinishProvision = Ixdalin.BelraRo.Akka.Features.Provisioning.Messages.Commands.FinishProvision;
+using CancelProvision = Ixdalin.BelraRo.Akka.Features.Provisioning.Messages.Commands.CancelProvision;
+using Ixdalin.Foundation.Collections.Generic;
 
 namespace Ixdalin.BelraRo.Akka.Features.Hardware.Actors
 {

@@ -17,6 +17,9 @@ using Ixdalin.BelraRo.Akka.Messages.Commands;
 using Ixdalin.BelraRo.Akka.Services.Contracts;
 using Microsoft.Extensions.Options;
 using Ixdalin.Foundation.Collections.Generic;
+using FinishProvision = Ixdalin.BelraRo.Akka.Features.Provisioning.Messages.Commands.FinishProvision;
+using CancelProvision = Ixdalin.BelraRo.Akka.Features.Provisioning.Messages.Commands.CancelProvision;
+using MapHealthProvidersAvailable = Ixdalin.BelraRo.Akka.Features.Health.Messages.Commands.MapHealthProvidersAvailable;
 
 namespace Ixdalin.BelraRo.Akka.Features.Health.Actors;
 

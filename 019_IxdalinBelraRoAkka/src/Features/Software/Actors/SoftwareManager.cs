@@ -16,6 +16,9 @@ using Ixdalin.BelraRo.Akka.Messages.Commands;
 using Ixdalin.BelraRo.Akka.Services.Contracts;
 
 using Ixdalin.Foundation.Collections.Generic;
+using FinishProvision = Ixdalin.BelraRo.Akka.Features.Provisioning.Messages.Commands.FinishProvision;
+using CancelProvision = Ixdalin.BelraRo.Akka.Features.Provisioning.Messages.Commands.CancelProvision;
+using MapPackagesInstalled = Ixdalin.BelraRo.Akka.Features.Software.Messages.Commands.MapPackagesInstalled;
 
 /// <summary>
 /// Per-device state machine. It waits for FinishProvision and a random delay, then collects the

@@ -5,7 +5,7 @@ using InstallationDomain.Akka.Extensions;
 using InstallationDomain.Akka.Features.Hashing.Messages.Commands;
 using SelreDor.Security.Akka.Actors;
 using SelreDor.Security.Akka.Actors.Contracts;
-using SelreDor.Security.Akka.Features.Hash.Enums;
+using static SelreDor.Security.Akka.Features.Hash.Enums;
 
 namespace InstallationDomain.Akka.Features.Hashing.Actors;
 
@@ -38,7 +38,7 @@ public sealed class FileHashValidator : ReceiveActor
             using var stream = new FileStream(msg.FullFilePath, FileMode.Open, FileAccess.Read);
 
             //create command
-            var validationRequest = ValidateHashCommandStream.Create(msg.CorrelationId, stream, msg.SHA256, System.Security.Cryptography.HashAlgorithmName.SHA256, HashEncode.Hex);
+            var validationRequest = ValidateHashCommandStream.Create(msg.CorrelationId, stream, msg.SHA256, System.Security.Cryptography.HashAlgorithmName.SHA256, HashEncode.HEX);
 
             //send this stuff off
             var result = await _sercurityManager.Ask<HashValidatedEvent>(validationRequest, TimeSpan.FromSeconds(300));

@@ -3,8 +3,6 @@ using Akka.Cluster.Tools.PublishSubscribe;
 using Akka.Event;
 using Akka.Hosting;
 using Ixdalin.Foundation.Collections.Generic;
-using Ixdalin.Foundation.Exceptions;
-using Ixdalin.Foundation.Extensions;
 using InstallationDomain.Akka.Features.Binaries.Messages.Commands;
 using InstallationDomain.Akka.Features.Binaries.Messages.Events;
 using InstallationDomain.Akka.Features.Hashing.Actors;
@@ -37,7 +35,7 @@ internal sealed class InstallationCoordinator : ReceiveActor
     readonly IActorRef _mediator;
 
     readonly InstallationOptions _installationOptions;
-    readonly MetadataOptions _metadataOptions;
+    readonly global::InstallationDomain.Akka.Features.Metadata.Configurations.MetadataOptions _metadataOptions;
     readonly IInstallationActorFactory _actorFactory;
     readonly IDataPersistance _dataPersistence;
     readonly IActorRef _hashValidator;
@@ -53,7 +51,7 @@ internal sealed class InstallationCoordinator : ReceiveActor
     IEnumerable<SelreDorCommand> _skipHashValidations = Array.Empty<SelreDorCommand>();
     Dictionary<string, bool>? _hashValidations;
 
-    public InstallationCoordinator(InstallationOptions installationOptions, MetadataOptions metadataOptions, IInstallationActorFactory actorFactory, IDataPersistance dataPersistence, IRequiredActor<FileHashValidator> hashValidator)
+    public InstallationCoordinator(InstallationOptions installationOptions, global::InstallationDomain.Akka.Features.Metadata.Configurations.MetadataOptions metadataOptions, IInstallationActorFactory actorFactory, IDataPersistance dataPersistence, IRequiredActor<FileHashValidator> hashValidator)
     {
         ArgumentNullException.ThrowIfNull(installationOptions, nameof(installationOptions));
         ArgumentNullException.ThrowIfNull(metadataOptions, nameof(metadataOptions));
@@ -74,7 +72,7 @@ internal sealed class InstallationCoordinator : ReceiveActor
         Become(Ready);
     }
 
-    public static Props CreateProps(InstallationOptions installationOptions, MetadataOptions metadataOptions, IInstallationActorFactory actorFactory, IDataPersistance dataPersistence, IRequiredActor<FileHashValidator> hashValidator)
+    public static Props CreateProps(InstallationOptions installationOptions, global::InstallationDomain.Akka.Features.Metadata.Configurations.MetadataOptions metadataOptions, IInstallationActorFactory actorFactory, IDataPersistance dataPersistence, IRequiredActor<FileHashValidator> hashValidator)
     {
         return Props.Create<InstallationCoordinator>(installationOptions, metadataOptions, actorFactory, dataPersistence, hashValidator);
     }

@@ -15,7 +15,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using SelreDor.Security.Akka.Actors;
-using SelreDor.Security.Akka.Features.Hash.Enums;
+using static SelreDor.Security.Akka.Features.Hash.Enums;
 
 namespace InstallationDomain.Akka.Features.Metadata.Actors;
 
@@ -27,7 +27,7 @@ public class MetadataIntegrityValidator : ReceiveActor
     public const string Name = nameof(MetadataIntegrityValidator);
 
     private readonly ILoggingAdapter _log;
-    private readonly MetadataOptions _options;
+    private readonly Features.Metadata.Configurations.MetadataOptions _options;
     private readonly IActorRef _securityManager;
     private readonly IDirectory _directoryAccess;
 
@@ -42,7 +42,7 @@ public class MetadataIntegrityValidator : ReceiveActor
     private Dictionary<string,bool> _results;
     
     public MetadataIntegrityValidator(
-        MetadataOptions options, 
+        Features.Metadata.Configurations.MetadataOptions options, 
         IRequiredActor<ISecurityManager> securityManager, 
         IDirectory directoryAccess)
     {
@@ -60,7 +60,7 @@ public class MetadataIntegrityValidator : ReceiveActor
         Become(Ready);
     }
 
-    public static Props CreateProps(MetadataOptions options, IDirectory directoryAccess) =>
+    public static Props CreateProps(Features.Metadata.Configurations.MetadataOptions options, IDirectory directoryAccess) =>
         DependencyResolver
             .For(Context.System)
             .Props<MetadataIntegrityValidator>(options, directoryAccess);
@@ -119,7 +119,7 @@ public class MetadataIntegrityValidator : ReceiveActor
             {
                 // Each file is checked with SHA256 and a Base64-encoded hash against the root
                 // certificate.
-                var message = new ValidateSignatureCommand(msg.CorrelationId, _certificate, HashEncode.Base64, file, HashAlgorithmName.SHA256);
+                var message = new ValidateSignatureCommand(msg.CorrelationId, _certificate, HashEncode.BASE64, file, HashAlgorithmName.SHA256);
 
                 _files.Add(file);
             

@@ -2,7 +2,6 @@ using Akka.Actor;
 using Akka.Event;
 using Akka.Hosting;
 using Ixdalin.Foundation.Collections.Generic;
-using Ixdalin.Foundation.Extensions;
 using InstallationDomain.Akka.Extensions;
 using InstallationDomain.Akka.Features.Hashing.Actors;
 using InstallationDomain.Akka.Features.Hashing.Messages.Commands;

@@ -1,4 +1,5 @@
 using System;
+using Security = InstallationDomain.Akka.SecurityOptions;
 
 namespace InstallationDomain.Akka.Features.Metadata.Configurations;
 

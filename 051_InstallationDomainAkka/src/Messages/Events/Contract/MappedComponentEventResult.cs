@@ -1,7 +1,6 @@
 using System;
 using Ixdalin.Foundation;
 using Ixdalin.Foundation.Collections.Generic;
-using Ixdalin.Foundation.Deciders;
 using InstallationDomain.Akka.Messages.Contract;
 
 namespace InstallationDomain.Akka.Messages.Events.Contract;

@@ -1,5 +1,6 @@
 using Akka.Actor;
 using Akka.Event;
+using Ixdalin.Foundation;
 using Ixdalin.Foundation.Collections.Generic;
 using Ixdalin.Scoop.Akka.Extensions;
 using Ixdalin.Scoop.Akka.Features.Manifest.Configurations;

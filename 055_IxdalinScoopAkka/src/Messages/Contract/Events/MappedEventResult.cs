@@ -11,7 +11,7 @@ namespace Ixdalin.Scoop.Akka.Messages.Contract.Events;
 /// <typeparam name="T">The type of the correlation identifier.</typeparam>
 /// <typeparam name="TOk">The type of the success result.</typeparam>
 /// <typeparam name="TError">The type of the error result.</typeparam>
-public abstract class MappedEventResult<T, TOk, TError> : MessageIdentifiable<T>, IEquatable<MappedEventResult<T, TOk, TError>?>
+public abstract record MappedEventResult<T, TOk, TError> : MessageIdentifiable<T>, IEquatable<MappedEventResult<T, TOk, TError>?>
 {
     /// <summary>
     /// Never null after construction. Equality and hashing compare it through the default comparer
@@ -84,30 +84,12 @@ public abstract class MappedEventResult<T, TOk, TError> : MessageIdentifiable<T>
         return true;
     }
 
-    /// <summary>
-    /// Represents the inequality operator between two instances of the <see cref="MappedEventResult{T, TOk, TError}"/> type.
-    /// </summary>
-    /// <param name="left">The left instance.</param>
-    /// <param name="right">The right instance.</param>
-    /// <returns>True if the instances are not equal, otherwise false.</returns>
-    public static bool operator !=(MappedEventResult<T, TOk, TError>? left, MappedEventResult<T, TOk, TError>? right) => !(left == right);
 
-    /// <summary>
-    /// Represents the equality operator between two instances of the <see cref="MappedEventResult{T, TOk, TError}"/> type.
-    /// </summary>
-    /// <param name="left">The left instance.</param>
-    /// <param name="right">The right instance.</param>
-    /// <returns>True if the instances are equal, otherwise false.</returns>
-    public static bool operator ==(MappedEventResult<T, TOk, TError>? left, MappedEventResult<T, TOk, TError>? right) => ReferenceEquals(left, right) || (left is not null && left.Equals(right));
 
     /// <inheritdoc />
     public override int GetHashCode() => (base.GetHashCode() * -1521134295) + EqualityComparer<Result<TOk, TError>>.Default.GetHashCode(this.m_outcome);
 
-    /// <inheritdoc />
-    public override bool Equals(object? obj) => this.Equals(obj as MappedEventResult<T, TOk, TError>);
 
-    /// <inheritdoc />
-    public sealed override bool Equals(MessageIdentifiable<T>? other) => this.Equals((object?)other);
 
     /// <inheritdoc />
     public virtual bool Equals(MappedEventResult<T, TOk, TError>? other) => ReferenceEquals(this, other) || (base.Equals(other) && EqualityComparer<Result<TOk, TError>>.Default.Equals(this.m_outcome, other!.m_outcome));

@@ -1,6 +1,5 @@
 namespace InstallationDomain.Akka.Features.Installation.Messages.Events;
 
-using InstallationDomain.Akka.SelreDor;
 
 /// <summary>
 /// Names the processed command's component and kind. ComponentName is not checked for null.

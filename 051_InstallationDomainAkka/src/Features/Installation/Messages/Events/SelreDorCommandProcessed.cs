@@ -5,7 +5,6 @@ namespace InstallationDomain.Akka.Features.Installation.Messages.Events;
 
 using InstallationDomain.Akka.Messages.Contract;
 using InstallationDomain.Akka.Messages.Events.Contract;
-using InstallationDomain.Akka.SelreDor;
 
 /// <summary>
 /// Represents the processing result for an <see cref="SelreDorCommand"/>.

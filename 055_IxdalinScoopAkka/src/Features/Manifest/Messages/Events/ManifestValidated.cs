@@ -12,7 +12,7 @@ namespace Ixdalin.Scoop.Akka.Features.Manifest.Messages.Events;
 /// <summary>
 ///    Reports the validation status of an application manifest.
 /// </summary>
-public class ManifestValidated : MessageIdentifiable<Guid>, IEquatable<ManifestValidated?>
+public record ManifestValidated : MessageIdentifiable<Guid>, IEquatable<ManifestValidated?>
 {
     /// <summary>
     /// Guaranteed non-blank by the constructor. Equality compares it ordinally and
@@ -79,27 +79,10 @@ public class ManifestValidated : MessageIdentifiable<Guid>, IEquatable<ManifestV
     }
 
     /// <summary>
-    /// Represents the inequality operator between two instances of the <see cref="ManifestValidated"/> type.
-    /// </summary>
-    /// <param name="left">The left instance.</param>
-    /// <param name="right">The right instance.</param>
-    /// <returns>True if the instances are not equal, otherwise false.</returns>
-    public static bool operator !=(ManifestValidated? left, ManifestValidated? right) => !(left == right);
-    /// <summary>
-    /// Represents the equality operator between two instances of the <see cref="ManifestValidated"/> type.
-    /// </summary>
-    /// <param name="left">The left instance.</param>
-    /// <param name="right">The right instance.</param>
-    /// <returns>True if the instances are equal, otherwise false.</returns>
-    public static bool operator ==(ManifestValidated? left, ManifestValidated? right) => ReferenceEquals(left, right) || (left is not null && left.Equals(right));
 
     /// <inheritdoc />
     public override int GetHashCode() => (((base.GetHashCode() * -1521134295) + EqualityComparer<string>.Default.GetHashCode(this.m_AppName)) * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.m_RepositoryPath)) * -1521134295 + EqualityComparer<ScoopManifestStatus>.Default.GetHashCode(this.Status);
 
-    /// <inheritdoc />
-    public override bool Equals(object? obj) => this.Equals(obj as ManifestValidated);
-    /// <inheritdoc />
-    public sealed override bool Equals(MessageIdentifiable<Guid>? other) => this.Equals((object?)other);
 
     /// <inheritdoc />
     public virtual bool Equals(ManifestValidated? other) => ReferenceEquals(this, other) || (base.Equals(other) && EqualityComparer<string>.Default.Equals(this.m_AppName, other!.m_AppName) && EqualityComparer<string>.Default.Equals(this.m_RepositoryPath, other.m_RepositoryPath) && EqualityComparer<ScoopManifestStatus>.Default.Equals(this.Status, other.Status));

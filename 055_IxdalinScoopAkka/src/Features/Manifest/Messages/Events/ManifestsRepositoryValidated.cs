@@ -11,7 +11,7 @@ namespace Ixdalin.Scoop.Akka.Features.Manifest.Messages.Events;
 /// <summary>
 ///     Reports the validation status of a manifests repository.
 /// </summary>
-public class ManifestsRepositoryValidated : MessageIdentifiable<Guid>, IEquatable<ManifestsRepositoryValidated?>
+public record ManifestsRepositoryValidated : MessageIdentifiable<Guid>, IEquatable<ManifestsRepositoryValidated?>
 {
     /// <summary>
     /// May be null because only status is checked. Equality compares it with the ordinal,
@@ -62,27 +62,10 @@ public class ManifestsRepositoryValidated : MessageIdentifiable<Guid>, IEquatabl
     }
 
     /// <summary>
-    /// Represents the inequality operator between two instances of the <see cref="ManifestsRepositoryValidated"/> type.
-    /// </summary>
-    /// <param name="left">The left instance.</param>
-    /// <param name="right">The right instance.</param>
-    /// <returns>True if the instances are not equal, otherwise false.</returns>
-    public static bool operator !=(ManifestsRepositoryValidated? left, ManifestsRepositoryValidated? right) => !(left == right);
-    /// <summary>
-    /// Represents the equality operator between two instances of the <see cref="ManifestsRepositoryValidated"/> type.
-    /// </summary>
-    /// <param name="left">The left instance.</param>
-    /// <param name="right">The right instance.</param>
-    /// <returns>True if the instances are equal, otherwise false.</returns>
-    public static bool operator ==(ManifestsRepositoryValidated? left, ManifestsRepositoryValidated? right) => ReferenceEquals(left, right) || (left is not null && left.Equals(right));
 
     /// <inheritdoc />
     public override int GetHashCode() => ((base.GetHashCode() * -1521134295) + EqualityComparer<string>.Default.GetHashCode(this.m_RepositoryPath)) * -1521134295 + EqualityComparer<ScoopBucketStatus>.Default.GetHashCode(this.Status);
 
-    /// <inheritdoc />
-    public override bool Equals(object? obj) => this.Equals(obj as ManifestsRepositoryValidated);
-    /// <inheritdoc />
-    public sealed override bool Equals(MessageIdentifiable<Guid>? other) => this.Equals((object?)other);
 
     /// <inheritdoc />
     public virtual bool Equals(ManifestsRepositoryValidated? other) => ReferenceEquals(this, other) || (base.Equals(other) && EqualityComparer<string>.Default.Equals(this.m_RepositoryPath, other!.m_RepositoryPath) && EqualityComparer<ScoopBucketStatus>.Default.Equals(this.Status, other.Status));
