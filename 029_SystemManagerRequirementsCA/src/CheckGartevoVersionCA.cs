@@ -1,5 +1,5 @@
 using Microsoft.Deployment.WindowsInstaller;
-using static Constants.System.Keys;
+using static SystemManager.Requirements.CA.Constants.System.Keys;
 using SystemManager.Utils;
 using System.Linq;
 using System;

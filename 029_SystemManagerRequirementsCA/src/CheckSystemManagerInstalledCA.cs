@@ -1,6 +1,6 @@
 using Microsoft.Deployment.WindowsInstaller;
 using Microsoft.Win32;
-using static Constants.System.Keys;
+using static SystemManager.Requirements.CA.Constants.System.Keys;
 using System;
 using System.Linq;
 using System.Windows.Forms;

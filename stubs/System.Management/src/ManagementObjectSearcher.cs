@@ -52,7 +52,7 @@ public class ManagementObjectSearcher : IDisposable
         var selected = match.Groups["properties"].Value.Trim();
         if (selected != "*")
         {
-            var names = selected.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries);
+            var names = selected.Split(',').Select(x => x.Trim()).Where(x => x.Length > 0).ToArray();
             instances = instances.Select(x => (IReadOnlyDictionary<string, object?>)x
                 .Where(p => names.Contains(p.Key, StringComparer.OrdinalIgnoreCase))
                 .ToDictionary(p => p.Key, p => p.Value, StringComparer.OrdinalIgnoreCase)).ToList();

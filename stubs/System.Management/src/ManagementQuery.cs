@@ -51,11 +51,11 @@ public class ManagementScope
             if (path.StartsWith(@"\\", StringComparison.Ordinal))
             {
                 var end = path.IndexOf('\\', 2);
-                var server = end < 0 ? path[2..] : path[2..end];
+                var server = end < 0 ? path.Substring(2) : path.Substring(2, end - 2);
                 if (server != "." && !server.Equals("localhost", StringComparison.OrdinalIgnoreCase)
                     && !server.Equals(Environment.MachineName, StringComparison.OrdinalIgnoreCase))
                     throw new ManagementException(ManagementStatus.NotSupported, $"The stand-in serves only this machine, not {server}.");
-                path = end < 0 ? string.Empty : path[(end + 1)..];
+                path = end < 0 ? string.Empty : path.Substring(end + 1);
             }
             return path.Trim('\\').ToUpperInvariant();
         }

@@ -127,17 +127,17 @@ internal static class WmiProvider
     private static IEnumerable<Dictionary<string, object?>> OperatingSystem()
     {
         var release = ReadLines("/etc/os-release")
-            .Select(x => x.Split('=', 2)).Where(x => x.Length == 2)
-            .GroupBy(x => x[0]).ToDictionary(x => x.Key, x => x.First()[1].Trim('"'));
+            .Select(x => x.Split(new[] { '=' }, 2)).Where(x => x.Length == 2)
+            .ToLookup(x => x[0], x => x[1].Trim('"'));
         var uptime = Read("/proc/uptime")?.Split(' ')[0];
         DateTime? boot = double.TryParse(uptime, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)
             ? DateTime.Now.AddSeconds(-seconds) : null;
         DateTime? installed = File.Exists("/etc/machine-id") ? File.GetLastWriteTime("/etc/machine-id") : null;
         yield return new()
         {
-            ["Name"] = release.GetValueOrDefault("PRETTY_NAME"),
+            ["Name"] = release["PRETTY_NAME"].FirstOrDefault(),
             ["Version"] = Read("/proc/sys/kernel/osrelease"),
-            ["BuildNumber"] = release.GetValueOrDefault("BUILD_ID") ?? release.GetValueOrDefault("VERSION_ID"),
+            ["BuildNumber"] = release["BUILD_ID"].FirstOrDefault() ?? release["VERSION_ID"].FirstOrDefault(),
             ["InstallDate"] = CimDateTime(installed),
             ["LastBootUpTime"] = CimDateTime(boot),
         };
@@ -191,7 +191,7 @@ internal static class WmiProvider
     private static string[] ReadLines(string path) => Read(path)?.Split('\n') ?? [];
 
     private static string? Field(IEnumerable<string> lines, string name) => lines
-        .Select(x => x.Split(':', 2)).Where(x => x.Length == 2 && x[0].Trim().Equals(name, StringComparison.OrdinalIgnoreCase))
+        .Select(x => x.Split(new[] { ':' }, 2)).Where(x => x.Length == 2 && x[0].Trim().Equals(name, StringComparison.OrdinalIgnoreCase))
         .Select(x => x[1].Trim()).FirstOrDefault(x => x.Length > 0);
 
     private static string[] Run(string program)

@@ -51,7 +51,7 @@ public class ServiceController : Component
         get
         {
             using var key = OpenKey();
-            return key.Name[(key.Name.LastIndexOf('\\') + 1)..];
+            return key.Name.Substring(key.Name.LastIndexOf('\\') + 1);
         }
     }
 
@@ -84,10 +84,14 @@ public class ServiceController : Component
                 new Win32Exception(command.Length == 0 ? "The service has no ImagePath to run." : "An instance of the service is already running."));
 
         var start = new System.Diagnostics.ProcessStartInfo("/bin/sh") { UseShellExecute = false };
-        start.ArgumentList.Add("-c");
-        start.ArgumentList.Add("exec \"$0\" \"$@\" </dev/null >/dev/null 2>&1 &");
-        foreach (var argument in command.Concat(args))
+        var arguments = new[] { "-c", "exec \"$0\" \"$@\" </dev/null >/dev/null 2>&1 &" }.Concat(command).Concat(args);
+#if NETFRAMEWORK
+        // Mono splits Arguments as a POSIX shell does.
+        start.Arguments = string.Join(" ", arguments.Select(x => "'" + x.Replace("'", "'\\''") + "'"));
+#else
+        foreach (var argument in arguments)
             start.ArgumentList.Add(argument);
+#endif
         using var shell = System.Diagnostics.Process.Start(start)!;
         shell.WaitForExit();
     }
@@ -154,12 +158,12 @@ public class ServiceController : Component
         var program = command.Length == 0 ? _name : ProgramName(command);
         foreach (var folder in Directory.EnumerateDirectories("/proc"))
         {
-            if (!int.TryParse(Path.GetFileName(folder), out var id) || id == Environment.ProcessId)
+            if (!int.TryParse(Path.GetFileName(folder), out var id) || id == System.Diagnostics.Process.GetCurrentProcess().Id)
                 continue;
             string[] argv;
             try
             {
-                argv = File.ReadAllText(Path.Combine(folder, "cmdline")).Split('\0', StringSplitOptions.RemoveEmptyEntries);
+                argv = File.ReadAllText(Path.Combine(folder, "cmdline")).Split(new[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);
             }
             catch (Exception e) when (e is IOException or UnauthorizedAccessException)
             {
