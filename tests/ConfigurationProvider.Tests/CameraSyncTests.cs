@@ -91,9 +91,16 @@ public sealed class CameraSyncTests : TestKit, IAsyncLifetime
             Sys.EventStream.Subscribe(TestActor, typeof(DecryptedFile));
             await StartService(exportPath, true, $$"""{ "StoreName": "My", "StoreLocation": "CurrentUser", "SubjectName": "{{subject}}" }""");
 
-            await File.WriteAllBytesAsync(exportPath, rsa.Encrypt(key, RSAEncryptionPadding.OaepSHA1));
+            // The watcher starts with the service's actors; the export is written again until it is seen.
+            var encryptedKey = rsa.Encrypt(key, RSAEncryptionPadding.OaepSHA1);
+            DecryptedFile? decrypted = null;
+            for (var attempt = 0; decrypted is null && attempt < 15; attempt++)
+            {
+                await File.WriteAllBytesAsync(exportPath, encryptedKey);
+                decrypted = ReceiveOne(TimeSpan.FromSeconds(2)) as DecryptedFile;
+            }
 
-            var decrypted = await ExpectMsgAsync<DecryptedFile>(TimeSpan.FromSeconds(30));
+            Assert.NotNull(decrypted);
             Assert.True(decrypted.Info.IsOk, decrypted.Info.IsError ? decrypted.Info.Error.ToString() : null);
             Assert.Equal(2, decrypted.Info.Ok.Cameras.Length);
         }
