@@ -22,8 +22,8 @@ public partial class TimeSettings : IDisposable
     /// An H in the short pattern means 24 hours, e.g. "HH:mm"; "h:mm tt" gives 12.
     /// </summary>
     private TimeFormat _timeFormat => CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.Contains('H')
-        ? TimeFormat.TwentyFourHours
-        : TimeFormat.TwelveHours;
+        ? TimeFormat.TwentyFour
+        : TimeFormat.Twelve;
 
     protected override void OnInitialized()
     {

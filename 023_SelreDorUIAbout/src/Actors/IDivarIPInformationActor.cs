@@ -1,0 +1,6 @@
+namespace SelreDor.UI.About.Actors;
+
+/// <summary>
+/// The actor registry's key for the DivarIPInformationActor.
+/// </summary>
+public interface IDivarIPInformationActor;
