@@ -18,6 +18,7 @@ namespace InstallationDomain.Tests;
 /// The Scoop leg of the install job: the commands that ScoopMapService makes for an install, run by the ProcessActor
 /// through powershell.exe (stubs/bin) against a bucket whose package is served on 127.0.0.1.
 /// </summary>
+[Collection("SCOOP environment")]
 public sealed class ScoopTests : TestKit, IDisposable
 {
     private static readonly Config NodeConfig = ConfigurationFactory.ParseString(@"

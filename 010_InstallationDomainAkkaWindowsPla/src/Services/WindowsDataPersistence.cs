@@ -115,9 +115,9 @@ namespace InstallationDomain.Akka.WindowsPlatform.Services
             var correlationId = json[Installation.Key.CorrelationId].ToString();
             var component = json[Installation.Key.Component].ToString();
             var version = json[Installation.Key.Version].ToString();
-            // A missing command key falls back to Get. A present but unparseable name leaves the
+            // A missing command key falls back to info. A present but unparseable name leaves the
             // parsed object null, and the unboxing cast then throws.
-            var commandType = SelreDorCommandType.Get;
+            var commandType = SelreDorCommandType.info;
             if (json[Installation.Key.Command] is not null)
             {
                 var commandTypeAsString = json[Installation.Key.Command].ToString();

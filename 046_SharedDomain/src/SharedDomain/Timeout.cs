@@ -4,7 +4,7 @@ namespace SharedDomain
 {
     public record Timeout(TimeSpan Duration)
     {
-        public Timeout() : this(default)
+        public Timeout() : this(default(TimeSpan))
         { }
 
         public bool IsZero => Duration.Equals(TimeSpan.Zero);
