@@ -162,6 +162,8 @@ public class InitializationService : BackgroundService
         _actorSystem
             .ActorOf(diResolver.Props<DittoMapActor>(), "DigitalTwinInfo");
 
+        _actorSystem.ActorOf(diResolver.Props<BelraRoHealthActor>(), BelraRoHealthActor.Name);
+
         _actorSystem
             .ActorOf(diResolver.Props<WindowsPlatformActor>(), "PlatformInfo");
 
@@ -205,6 +207,7 @@ public class InitializationService : BackgroundService
 
         _actorSystem
             .ActorOf(diResolver.Props<ServiceBusActor>(), nameof(ServiceBusActor));
+        ServiceBus.Akka.Configuration.ActorRegistry.ConfigureActorRegistryServiceBus(Akka.Hosting.ActorRegistry.For(_actorSystem), _actorSystem, diResolver.Resolver);
 
         WriteOnLog(LogLevel.Information, "Actors Created");
 
@@ -243,7 +246,7 @@ public class InitializationService : BackgroundService
     /// <summary>
     /// Returns the full path, or an empty string when the file is absent. Example: assembly
     /// directory D:\svc plus setting "akka.hocon" gives D:\svc\akka.hocon. A missing setting yields
-    /// a path ending in a backslash, which fails File.Exists.
+    /// the folder's own path, which fails File.Exists.
     /// </summary>
     private string GetConfigFile()
     {
@@ -251,7 +254,7 @@ public class InitializationService : BackgroundService
 
         Assembly assembly = Assembly.GetExecutingAssembly();
         string path = Path.GetDirectoryName(assembly.Location);
-        path = path + "\\" + akkaConfigFile;
+        path = Path.Combine(path, akkaConfigFile ?? string.Empty);
         
         if (File.Exists(path))
         {

@@ -47,6 +47,7 @@ public class Program
                 services.AddBelraRoServices(ConfigForMain);
                 services.AddDIPServices(ConfigForMain);
                 services.AddWindowsPlatformServices();
+                ServiceBus.Akka.WindowsPlatform.Configuration.ServiceCollection.ConfigureServiceCollectionServiceBusWindowsPlatform(services, ConfigForMain);
             })
             .UseWindowsService()
             .UseSerilog();
@@ -62,12 +63,12 @@ public class Program
         // files are optional, so a missing file leaves those settings empty.
         if (string.IsNullOrEmpty(irunningLevel) || !irunningLevel.Equals("Development"))
         {
-            config.AddJsonFile(AppDomain.CurrentDomain.BaseDirectory + @"\appsettings.json", 
+            config.AddJsonFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "appsettings.json"), 
                 true, reloadOnChange: true);
         }
         else
         {
-            config.AddJsonFile(AppDomain.CurrentDomain.BaseDirectory + $@"\appsettings.{irunningLevel}.json",
+            config.AddJsonFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, $"appsettings.{irunningLevel}.json"),
                 optional: true, reloadOnChange: true);
         }
 

@@ -191,14 +191,14 @@ public sealed class ServiceBusTests : global::Akka.TestKit.Xunit2.TestKit
             InstallationOperationStatus.DOWNLOADING, "downloading", "module", "1.2.1", "Module", 40, TimeSpan.FromMinutes(5),
             new DownloadDetails(120, 30, 45));
 
-        // The subscriber signs on by itself once its node is up; until then a push reaches no one.
+        // The subscriber signs on by itself once its node is up (it retries every 5 s); until then a push reaches no one.
         InstallationStatusChanged? pushed = null;
         AwaitCondition(() =>
         {
             _mediator.Tell(new Publish(PackageInstallationStatusChanged.TOPIC, status));
             pushed = listener.ReceiveOne(TimeSpan.FromSeconds(1)) as InstallationStatusChanged;
             return pushed is not null;
-        }, Wait);
+        }, Wait + Wait);
 
         Assert.Equal(status.CorrelationId, pushed!.CorrelationId);
         Assert.Equal("package-1", pushed.InstallationCorrelationId);

@@ -7,6 +7,7 @@ using Ixdalin.BelraRo.Akka.DTO;
 using Ixdalin.BelraRo.Akka.Messages.Commands;
 using Ixdalin.BelraRo.Akka.Messages.Events;
 using Ixdalin.Foundation.Akka.LogHandler;
+using Logging = Ixdalin.Foundation.Akka.LogHandler.Logging;
 using Ixdalin.Foundation.Collections.Generic;
 using DIP.Akka.Messages.Commands;
 using DIP.Akka.Messages.Events;

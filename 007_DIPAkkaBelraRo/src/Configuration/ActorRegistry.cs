@@ -29,7 +29,7 @@ namespace DIP.Akka.BelraRo.Configuration
             // kept.
             registry.TryRegister<BelraRoDIPMapper>(
                 system.ActorOf(resolver.Props<BelraRoDIPMapper>(), nameof(BelraRoDIPMapper)),
-                replaceExisting: false);
+                overwrite: false);
 
             // Returns the same registry so registrations can be chained.
             return registry;

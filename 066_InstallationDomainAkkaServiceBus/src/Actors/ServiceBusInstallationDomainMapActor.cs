@@ -12,7 +12,6 @@ using ServiceBus.Akka.DTO.Interface;
 using ServiceBus.Akka.Messages.Commands;
 using ServiceBus.Akka.Messages.Events;
 using SharedDomain.Messages.Commands;
-using UpdateManagement.Domain.Nodes.Package.Operation;
 using Akka.Logger.Serilog;
 using static ServiceBus.Akka.ClientOperationStatus;
 
@@ -109,7 +108,7 @@ public class ServiceBusInstallationDomainMapActor : ReceiveActor
             // events can be tied back to this request.
             var request = new SelreDorCommand(
                 msg.RequesterId,
-                CommandType.INSTALL,
+                CommandType.install,
                 msg.Package.Name,
                 msg.Package.Version,
                 new SharedDomain.Timeout(msg.Timeout),

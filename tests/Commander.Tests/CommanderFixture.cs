@@ -1,0 +1,99 @@
+using System.Diagnostics;
+using System.Text;
+
+namespace Commander.Tests;
+
+/// <summary>
+/// Starts the built Installation Commander (025) as the README does, with the stand-ins on PATH, a Windows host and
+/// Scoop folder of its own, a client id and BelraRo topics of its own on the broker (tests/Mqtt.Tests/mosquitto.sh),
+/// then, once its node is Up, the Executor (048). Both run from their own output folders on their fixed ports
+/// (5373, 5374).
+/// </summary>
+public sealed class CommanderFixture : IDisposable
+{
+    public static readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
+
+    public readonly string TopicPrefix = $"commander-tests/{Guid.NewGuid():N}/";
+    private readonly StringBuilder _commanderOutput = new();
+    private readonly Process _commander;
+    private readonly Process? _executor;
+
+    public CommanderFixture()
+    {
+        var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+        string framework = output.Name, configuration = output.Parent!.Name;
+        string repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
+        string host = Directory.CreateTempSubdirectory("commander-tests-").FullName;
+        string scoop = Path.Combine(host, "scoop");
+        string path = $"{Path.Combine(repo, "stubs", "bin")}:{Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".dotnet", "tools")}:{Environment.GetEnvironmentVariable("PATH")}";
+
+        _commander = Start(Path.Combine(repo, "025_InstallationCommander", "bin", configuration, framework), "Installation.Commander.dll",
+            new[]
+            {
+                $"--MQTT:ClientID=commander-tests-{Guid.NewGuid():N}",
+                $"--BelraRoMqtt:ConnectionTopic={TopicPrefix}edge/connection",
+                $"--BelraRoMqtt:RequestTopic={TopicPrefix}edge/provisioning/request",
+                $"--BelraRoMqtt:ResponseTopic={TopicPrefix}edge/provisioning/response",
+                $"--BelraRoMqtt:CommandTopic={TopicPrefix}command/{{deviceId}}/req/#",
+                $"--BelraRoMqtt:EventTopic={TopicPrefix}event/{{tenantId}}/{{deviceId}}",
+                $"--Metadata:DestinationFolder={Path.Combine(scoop, "buckets", "ixdalin")}",
+            },
+            host, scoop, path, _commanderOutput);
+        try
+        {
+            WaitFor("Leader is moving node [akka.tcp://SystemManagement@localhost:5373] to [Up]");
+        }
+        catch
+        {
+            Dispose();
+            throw;
+        }
+
+        _executor = Start(Path.Combine(repo, "048_part", "bin", configuration, framework), "SelreDor.Executor.dll",
+            Array.Empty<string>(), host, scoop, path, new StringBuilder());
+    }
+
+    public string CommanderOutput
+    {
+        get { lock (_commanderOutput) return _commanderOutput.ToString(); }
+    }
+
+    public void WaitFor(string text)
+    {
+        var deadline = DateTime.UtcNow + Wait;
+        while (!CommanderOutput.Contains(text))
+        {
+            if (DateTime.UtcNow > deadline || _commander.HasExited)
+                throw new TimeoutException($"The Commander did not log \"{text}\":\n{CommanderOutput}");
+            Thread.Sleep(200);
+        }
+    }
+
+    private static Process Start(string folder, string program, string[] args, string host, string scoop, string path, StringBuilder output)
+    {
+        var start = new ProcessStartInfo("dotnet") { WorkingDirectory = folder, RedirectStandardOutput = true, RedirectStandardError = true };
+        start.ArgumentList.Add(Path.Combine(folder, program));
+        foreach (var arg in args) start.ArgumentList.Add(arg);
+        start.Environment["WINDOWS_HOST"] = host;
+        start.Environment["SCOOP"] = scoop;
+        start.Environment["PATH"] = path;
+        var process = Process.Start(start)!;
+        DataReceivedEventHandler append = (_, e) => { lock (output) output.AppendLine(e.Data); };
+        process.OutputDataReceived += append;
+        process.ErrorDataReceived += append;
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
+        return process;
+    }
+
+    public void Dispose()
+    {
+        foreach (var process in new[] { _executor, _commander })
+        {
+            if (process is null) continue;
+            process.Kill(true);
+            process.WaitForExit();
+            process.Dispose();
+        }
+    }
+}
