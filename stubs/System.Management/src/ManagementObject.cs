@@ -1,6 +1,7 @@
 // Stand-in for the WMI object types of System.Management (ManagementBaseObject, ManagementObject,
 // ManagementObjectCollection, PropertyDataCollection, PropertyData), with the members the product calls. An object
-// holds the properties the stand-in read for its class; WMI methods are not carried out here.
+// holds the properties the stand-in read for its class; of the WMI methods only the network configuration ones answer
+// (see InvokeMethod), by recording the request.
 using System.Collections;
 using System.Text.RegularExpressions;
 
@@ -62,10 +63,53 @@ public class ManagementObject : ManagementBaseObject
     /// The instance is bound first, so a path that names none throws "Not found". The stand-in carries out no WMI
     /// method (renaming the machine, changing its network settings): each throws "Not supported".
     /// </summary>
+    /// <summary>
+    /// The network configuration methods answer as WMI does for an address that does not parse (70: IP address,
+    /// 66: subnet mask, 71: gateway); a request with good addresses is recorded in $WINDOWS_HOST/requests.log, as
+    /// the program stand-ins record what would change this machine, and answers 0. Other methods are not carried out.
+    /// </summary>
     public object InvokeMethod(string methodName, object[]? args)
     {
         _ = Bind();
+        if (string.Equals(ClassName, "Win32_NetworkAdapterConfiguration", StringComparison.OrdinalIgnoreCase))
+        {
+            int? code = methodName switch
+            {
+                "EnableStatic" => !AreAddresses(args, 0) ? 70 : !AreAddresses(args, 1) ? 66 : 0,
+                "SetGateways" => !AreAddresses(args, 0) ? 71 : 0,
+                "SetDNSServerSearchOrder" => !AreAddresses(args, 0) ? 70 : 0,
+                "EnableDHCP" => 0,
+                _ => null
+            };
+            if (code == 0)
+                Record($"WMI {ClassName}.{methodName} {string.Join(" ", (args ?? new object[0]).Select(Text))}");
+            if (code != null)
+                return (uint)code.Value;
+        }
+
         throw new ManagementException(ManagementStatus.NotSupported, $"Not supported: {ClassName}.{methodName} is not carried out on this host.");
+    }
+
+    private static bool AreAddresses(object[]? args, int index)
+        => args == null || args.Length <= index || args[index] is not IEnumerable values || values is string
+           || values.Cast<object?>().All(value => IsAddress(value?.ToString()));
+
+    private static bool IsAddress(string? text)
+    {
+        var parts = (text ?? string.Empty).Split('.');
+        return parts.Length == 4 && parts.All(part => byte.TryParse(part, out _));
+    }
+
+    private static string Text(object? value)
+        => value is IEnumerable values and not string ? string.Join(",", values.Cast<object?>()) : value?.ToString() ?? string.Empty;
+
+    private static void Record(string request)
+    {
+        var host = Environment.GetEnvironmentVariable("WINDOWS_HOST");
+        if (string.IsNullOrEmpty(host))
+            host = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".windows-host");
+        Directory.CreateDirectory(host);
+        File.AppendAllText(Path.Combine(host, "requests.log"), $"{DateTime.UtcNow:yyyy-MM-ddTHH:mm:ssZ} {request}\n");
     }
 
     private protected override IReadOnlyDictionary<string, object?> Bind()
