@@ -3,7 +3,7 @@ namespace SelreDor.UI.Akka;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValueObjects;
+using static ValueObjects;
 using static Features.Installation.Actors.InstallerActor;
 using static Features.Notification.Actors.NotifyActor;
 

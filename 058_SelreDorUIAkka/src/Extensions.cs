@@ -12,16 +12,16 @@ public static class Extensions
     {
         return status switch
         {
-            InstallationStatus.AlreadyInstalled => Operation.STARTED,
-            InstallationStatus.AlreadyStarted => Operation.STARTED,
-            InstallationStatus.Downloading => Operation.DOWNLOADING,
-            InstallationStatus.Installing => Operation.INSTALLING,
-            InstallationStatus.Finished => Operation.FINISH_SUCCESS,
-            InstallationStatus.Error => Operation.FINISH_ERROR,
-            InstallationStatus.Canceled => Operation.FINISH_ERROR,
-            InstallationStatus.MetaInfoError => Operation.FINISH_ERROR_METADATA,
-            InstallationStatus.MetaInfoTimeout => Operation.FINISH_ERROR_TIMEOUT_METADATA,
-            InstallationStatus.DownloadFailed => Operation.FINISH_DOWNLOAD_FAILED,
+            InstallationStatus.START => Operation.STARTED,
+            InstallationStatus.PREPARING => Operation.STARTED,
+            InstallationStatus.DOWNLOADING => Operation.DOWNLOADING,
+            InstallationStatus.INSTALLING => Operation.INSTALLING,
+            InstallationStatus.FINISH_SUCCESS => Operation.FINISH_SUCCESS,
+            InstallationStatus.FINISH_ERROR => Operation.FINISH_ERROR,
+            InstallationStatus.FINISH_ERROR_ALREADYUPDATED => Operation.FINISH_ERROR,
+            InstallationStatus.FINISH_ERROR_METADATA => Operation.FINISH_ERROR_METADATA,
+            InstallationStatus.FINISH_ERROR_TIMEOUT_METADATA => Operation.FINISH_ERROR_TIMEOUT_METADATA,
+            InstallationStatus.FINISH_ERROR_DOWNLOAD_BINARIES => Operation.FINISH_DOWNLOAD_FAILED,
             _ => Operation.UNKNOWN,
         };
     }
@@ -34,14 +34,14 @@ public static class Extensions
     {
         return operation switch
         {
-            Operation.STARTED => InstallationStatus.AlreadyInstalled,
-            Operation.DOWNLOADING => InstallationStatus.Downloading,
-            Operation.INSTALLING => InstallationStatus.Installing,
-            Operation.FINISH_SUCCESS => InstallationStatus.Finished,
-            Operation.FINISH_ERROR => InstallationStatus.Error,
-            Operation.FINISH_ERROR_METADATA => InstallationStatus.MetaInfoError,
-            Operation.FINISH_ERROR_TIMEOUT_METADATA => InstallationStatus.MetaInfoTimeout,
-            Operation.FINISH_DOWNLOAD_FAILED => InstallationStatus.DownloadFailed,
+            Operation.STARTED => InstallationStatus.START,
+            Operation.DOWNLOADING => InstallationStatus.DOWNLOADING,
+            Operation.INSTALLING => InstallationStatus.INSTALLING,
+            Operation.FINISH_SUCCESS => InstallationStatus.FINISH_SUCCESS,
+            Operation.FINISH_ERROR => InstallationStatus.FINISH_ERROR,
+            Operation.FINISH_ERROR_METADATA => InstallationStatus.FINISH_ERROR_METADATA,
+            Operation.FINISH_ERROR_TIMEOUT_METADATA => InstallationStatus.FINISH_ERROR_TIMEOUT_METADATA,
+            Operation.FINISH_DOWNLOAD_FAILED => InstallationStatus.FINISH_ERROR_DOWNLOAD_BINARIES,
             Operation.UNKNOWN => throw new NotImplementedException(),
             _ => throw new NotImplementedException()
         };

@@ -100,7 +100,7 @@ public sealed class ValueObjects
             string packageName,
             string packageVersion,
             string[] softwareModuleTypes)
-            : this(new(packageName, packageVersion), new(), softwareModuleTypes, [])
+            : this(new PackageItem(packageName, packageVersion), new(), softwareModuleTypes, [])
         {
         }
 
@@ -109,7 +109,7 @@ public sealed class ValueObjects
             string packageVersion,
             string[] softwareModuleTypes,
             Dictionary<string, Dependency> dependencies)
-            : this(new(packageName, packageVersion), new(), softwareModuleTypes, dependencies)
+            : this(new PackageItem(packageName, packageVersion), new(), softwareModuleTypes, dependencies)
         {
         }
 
@@ -123,7 +123,7 @@ public sealed class ValueObjects
             string eulaFile,
             string eulaFileHash,
             string hash)
-            : this(new(packageName, packageVersion), new(componentName, metadataFilename, timeout, eulaFile, eulaFileHash, hash), softwareModuleTypes, [])
+            : this(new PackageItem(packageName, packageVersion), new(componentName, metadataFilename, timeout, eulaFile, eulaFileHash, hash), softwareModuleTypes, [])
         {
         }
 
@@ -138,7 +138,7 @@ public sealed class ValueObjects
             string eulaFileHash,
             string hash,
             Dictionary<string, Dependency> dependencies)
-            : this(new(packageName, packageVersion), new(componentName, metadataFilename, timeout, eulaFile, eulaFileHash, hash), softwareModuleTypes, dependencies)
+            : this(new PackageItem(packageName, packageVersion), new(componentName, metadataFilename, timeout, eulaFile, eulaFileHash, hash), softwareModuleTypes, dependencies)
         {
         }
     }

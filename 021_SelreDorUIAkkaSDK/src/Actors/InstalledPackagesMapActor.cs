@@ -9,12 +9,10 @@ using Ixdalin.Foundation.Collections.Generic;
 using Ixdalin.SelreDor.SDK.Extensions;
 using Ixdalin.SelreDor.SDK.Features.Software.Actors;
 using Ixdalin.SelreDor.SDK.Features.Software.Messages.Events;
-using Ixdalin.SelreDor.SDK.Features.Software.Services.Contracts;
 
 using SelreDor.UI.Akka.Features.Notification.Services.Contract;
 using SelreDor.UI.Akka.Features.SoftwarePackages.DTOs;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Messages.Events;
-using SelreDor.UI.Akka.Messages.Event;
 using SelreDor.UI.Akka.Services.Contract;
 
 namespace SelreDor.UI.Akka.SDK.Actors;

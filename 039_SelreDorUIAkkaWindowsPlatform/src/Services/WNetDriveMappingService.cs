@@ -25,7 +25,7 @@ internal sealed class WNetDriveMappingService : INetworkDriveService
     }
 
     /// <summary>
-    /// NOT_MAPPED_ERROR_CODE gives NotMapped, and any other non-zero code gives Unknown. Connected
+    /// NOT_MAPPED_ERROR_CODE gives NOT_MAPPED, and any other non-zero code gives UNKNOWN. OK
     /// needs both an existing mapping and a reachable root directory.
     /// </summary>
     public async Task<NetworkDriveStatus> GetStatusAsync(DriveLetter driveLetter, CancellationToken cancellationToken)
@@ -35,7 +35,7 @@ internal sealed class WNetDriveMappingService : INetworkDriveService
             cancellationToken.ThrowIfCancellationRequested();
 
             // The buffer holds 512 characters and length is passed in and out. A longer remote
-            // name returns non-zero and ends as Unknown.
+            // name returns non-zero and ends as UNKNOWN.
             var remoteNameBuilder = new StringBuilder(512);
             var length = remoteNameBuilder.Capacity;
 
@@ -44,34 +44,34 @@ internal sealed class WNetDriveMappingService : INetworkDriveService
 
             if (NOT_MAPPED_ERROR_CODE.Equals(retrieveResult))
             {
-                return Task.FromResult(NetworkDriveStatus.NotMapped);
+                return Task.FromResult(NetworkDriveStatus.NOT_MAPPED);
             }
 
             if (0.Equals(retrieveResult))
             {
                 // Matches a drive root such as "Z:\" by its leading letter. A mapping not listed
-                // among the drives counts as Disconnected.
+                // among the drives counts as DOWN.
                 var drive = DriveInfo.GetDrives().SingleOrDefault(x => x.Name.StartsWith(driveLetter.Value));
                 if (drive is null)
                 {
-                    return Task.FromResult(NetworkDriveStatus.Disconnected);
+                    return Task.FromResult(NetworkDriveStatus.DOWN);
                 }
                 else
                 {
                     try
                     {
                         // Directory.Exists reaches the share, so a stale mapping reports
-                        // Disconnected.
-                        return Directory.Exists(drive.Name) ? Task.FromResult(NetworkDriveStatus.Connected) : Task.FromResult(NetworkDriveStatus.Disconnected);
+                        // DOWN.
+                        return Directory.Exists(drive.Name) ? Task.FromResult(NetworkDriveStatus.OK) : Task.FromResult(NetworkDriveStatus.DOWN);
                     }
                     catch
                     {
-                        _ = Task.FromResult(NetworkDriveStatus.Disconnected);
+                        _ = Task.FromResult(NetworkDriveStatus.DOWN);
                     }
                 }
             }
 
-            return Task.FromResult(NetworkDriveStatus.Unknown);
+            return Task.FromResult(NetworkDriveStatus.UNKNOWN);
         }).WaitAsync(cancellationToken);
     }
 
@@ -103,9 +103,9 @@ internal sealed class WNetDriveMappingService : INetworkDriveService
 
     /// <summary>
     /// With no local name this only connects to the share to check credentials. The caller removes
-    /// it with RemoveAsync(NetworkPath). errorCode is null on success.
+    /// it with RemoveAsync(NetworkPath). ErrorCode is null on success.
     /// </summary>
-    public async Task<(bool connected, int? errorCode)> TryConnectAsync(NetworkPath path, NetworkCredentials credentials, CancellationToken cancellationToken)
+    public async Task<(bool Result, int? ErrorCode)> TryConnectAsync(NetworkPath path, NetworkCredentials credentials, CancellationToken cancellationToken)
     {
         return await Task.Run(() =>
         {
@@ -132,7 +132,7 @@ internal sealed class WNetDriveMappingService : INetworkDriveService
         }).WaitAsync(cancellationToken);
     }
 
-    public async Task<(bool connected, int? errorCode)> TryConnectAsync(DriveLetter driveLetter, NetworkPath path, NetworkCredentials credentials, CancellationToken cancellationToken)
+    public async Task<(bool Result, int? ErrorCode)> TryConnectAsync(DriveLetter driveLetter, NetworkPath path, NetworkCredentials credentials, CancellationToken cancellationToken)
     {
         return await Task.Run(() =>
         {

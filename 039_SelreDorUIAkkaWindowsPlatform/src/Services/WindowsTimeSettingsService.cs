@@ -42,10 +42,14 @@ internal sealed class WindowsTimeSettingsService : ITimeSettingsService, IDispos
         _logger = logger;
 
         // The newest event is read first, then new ones are watched. No handlers are attached yet,
-        // so the event raised here reaches nobody.
-        GetLastSync();
+        // so the event raised here reaches nobody. .NET serves the event log only on Windows: elsewhere
+        // LastSync stays unknown.
+        if (OperatingSystem.IsWindows())
+        {
+            GetLastSync();
 
-        SetupSyncWatcher();
+            SetupSyncWatcher();
+        }
     }
 
     private void GetLastSync()

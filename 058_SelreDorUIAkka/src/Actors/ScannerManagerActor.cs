@@ -8,7 +8,7 @@ using SelreDor.UI.Akka.Features.Notification.Services.Contract;
 using SelreDor.UI.Akka.Features.OperationMode.Actors;
 using SelreDor.UI.Akka.Features.OperationMode.Services;
 using SelreDor.UI.Akka.Services.Contract;
-using SelreDor.UI.Domain.Enums;
+using static SelreDor.UI.Domain.Enums;
 
 namespace SelreDor.UI.Akka.Actors
 {

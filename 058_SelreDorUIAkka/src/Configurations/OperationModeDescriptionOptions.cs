@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using SelreDor.UI.Akka.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Configurations
 {

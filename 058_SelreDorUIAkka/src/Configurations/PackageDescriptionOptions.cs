@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 using Newtonsoft.Json;
-using SelreDor.UI.Akka.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Configurations
 {

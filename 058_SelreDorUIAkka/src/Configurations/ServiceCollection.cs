@@ -25,7 +25,6 @@ namespace SelreDor.UI.Akka.Configurations
     using Features.Notification.Services;
     using Features.Notification.Services.Contract;
     using Features.OperationMode.Services;
-    using Features.SoftwarePackages.Actors.Installation;
     using Features.SoftwarePackages.Actors.PackageDisplayInfo;
     using Features.SoftwarePackages.Services;
     using Features.SoftwarePackages.Services.Contract;
@@ -35,6 +34,7 @@ namespace SelreDor.UI.Akka.Configurations
     using Microsoft.Extensions.Options;
     using Services;
     using Services.Contract;
+    using IPackageDescriptionService = SelreDor.UI.Akka.Features.SoftwarePackages.Services.IPackageDescriptionService;
 
     [ExcludeFromCodeCoverage]
     public static class ServiceCollection

@@ -16,6 +16,7 @@ using SelreDor.UI.Akka.Features.DrivesScanning.Actors;
 using SelreDor.UI.Akka.Features.DrivesScanning.Services.Contract;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Actors;
 using SelreDor.UI.Akka.Services.Contract;
+using IPackageDescriptionService = SelreDor.UI.Akka.Features.SoftwarePackages.Services.IPackageDescriptionService;
 
 namespace SelreDor.UI.Akka.Services
 {

@@ -9,7 +9,7 @@ using Ixdalin.SelreDor.SDK.Features.Software.Messages.Commands;
 using Ixdalin.SelreDor.SDK.Features.Software.Messages.Events;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using SelreDor.UI.Akka.Extensions;
+using static SelreDor.UI.Akka.Extensions;
 using SelreDor.UI.Akka.Features.Installation.Actors;
 using SelreDor.UI.Akka.Features.Notification.Services.Contract;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Actors.PackageDescription;

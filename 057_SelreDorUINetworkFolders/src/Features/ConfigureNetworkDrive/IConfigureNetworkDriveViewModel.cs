@@ -1,5 +1,3 @@
-using SelreDor.UI.Resources.Translations;
-
 namespace SelreDor.UI.NetworkFolders.Features.ConfigureNetworkDrive;
 
 /// <summary>

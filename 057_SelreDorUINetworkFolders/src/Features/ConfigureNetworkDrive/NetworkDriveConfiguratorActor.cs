@@ -198,7 +198,7 @@ internal sealed class NetworkDriveConfiguratorActor : ReceiveActor, IWithUnrestr
         {
             if (!string.IsNullOrWhiteSpace(networkDrive.DriveLetter))
             {
-                await _networkDriveService.RemoveAsync(new(networkDrive.DriveLetter), msg.CancellationToken);
+                await _networkDriveService.RemoveAsync(new DriveLetter(networkDrive.DriveLetter), msg.CancellationToken);
             }
 
             networkDrives.Remove(networkDrive);

@@ -81,7 +81,7 @@ internal sealed class DeleteNetworkDriveActor : ReceiveActor
                 // Tells the drive scanner that this letter is gone.
                 _eventStream.Publish(
                     DriveScannerActor.DrivesLostEvent.Create([
-                        DriveScannerActor.DriveInfoPriority.Create(new DriveInfo(networkDrive.DriveLetter))
+                        DriveScannerActor.DriveInfoPriority.Create((DriveInfoBase) new DriveInfo(networkDrive.DriveLetter), 0)
                     ])
                 );
             }

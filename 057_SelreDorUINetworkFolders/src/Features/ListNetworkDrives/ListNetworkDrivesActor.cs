@@ -169,7 +169,7 @@ internal sealed class ListNetworkDrivesActor : ReceiveActor, IWithTimers
                 }
             }
 
-            if (NetworkDriveStatus.Disconnected.Equals(msg.Status))
+            if (NetworkDriveStatus.DOWN.Equals(msg.Status))
             {
                 var secret = await _securityManager.ActorRef.Ask<SecretRetrievedEvent>(new RetreiveSecretCommand(persistedNetworkDrive.Id.ToString()));
                 if (secret.Success)

@@ -27,7 +27,7 @@ internal sealed class NetworkDriveStatusCheckerActor : ReceiveActor
     }
 
     /// <summary>
-    /// If a query fails, Unknown is still published for its id, so the row in the list gets a
+    /// If a query fails, UNKNOWN is still published for its id, so the row in the list gets a
     /// status.
     /// </summary>
     public override void AroundPreRestart(Exception? cause, object? message)
@@ -36,7 +36,7 @@ internal sealed class NetworkDriveStatusCheckerActor : ReceiveActor
         {
             _bus.Publish(new NetworkDriveStatusObtained(
                     query.Id,
-                    NetworkDriveStatus.Unknown
+                    NetworkDriveStatus.UNKNOWN
                 ));
         }
     }
@@ -50,11 +50,12 @@ internal sealed class NetworkDriveStatusCheckerActor : ReceiveActor
             return;
         }
         
-        // A drive without a letter is reported as NotDefined, and the service is not asked.
+        // A drive without a letter (cleared by the unmap at start) is reported as DOWN, which the list remaps,
+        // and the service is not asked.
         var networkDriveStatus = new NetworkDriveStatusObtained(
             msg.Id,
             string.IsNullOrWhiteSpace(networkDrive.DriveLetter)
-                ? NetworkDriveStatus.NotDefined
+                ? NetworkDriveStatus.DOWN
                 : await _service.GetStatusAsync(new(networkDrive.DriveLetter), msg.CancellationToken)
         );
         

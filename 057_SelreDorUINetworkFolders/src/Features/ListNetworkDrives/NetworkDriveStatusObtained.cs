@@ -8,7 +8,7 @@ internal sealed record NetworkDriveStatusObtained(
     NetworkDriveStatus Status) : IMessage
 {
     /// <summary>
-    /// Only Success counts as connected; Unknown and NotDefined both read as false.
+    /// Only OK counts as connected; the other statuses read as false.
     /// </summary>
-    public bool Connected => Status == NetworkDriveStatus.Success;
+    public bool Connected => Status == NetworkDriveStatus.OK;
 }

@@ -1,4 +1,4 @@
-using SelreDor.UI.Akka.Contracts.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 using System.Collections.Generic;
 
 namespace SelreDor.UI.Akka.Contracts.Interfaces

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 
 using SelreDor.UI.Akka.Contracts.Interfaces;
-using SelreDor.UI.Akka.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Contracts.V1;
 

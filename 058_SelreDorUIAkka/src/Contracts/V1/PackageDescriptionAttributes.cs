@@ -3,7 +3,7 @@ using Ixdalin.Foundation.Collections.Generic;
 using Newtonsoft.Json;
 
 using SelreDor.UI.Akka.Contracts.Interfaces;
-using SelreDor.UI.Akka.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Contracts.V1;
 
@@ -57,7 +57,7 @@ internal record PackageDescriptionAttributes
 
             if (tokens.Length > 2)
             {
-                yield return string.Join(":", tokens.Except(tokens.FirstOrDefault()));
+                yield return string.Join(":", tokens.Except(new[] { tokens.FirstOrDefault() }));
             }
             else
             {

@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 namespace SelreDor.UI.Akka.Contracts.V1;
 
 [PublicAPI]
-internal record PackageDisplayInfoAttributes
+internal partial record PackageDisplayInfoAttributes
 {
     [JsonProperty("PackageName")]
     public string? Name { get; set; }

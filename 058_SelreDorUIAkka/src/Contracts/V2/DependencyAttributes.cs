@@ -2,7 +2,7 @@ using System.Text.Json.Serialization;
 
 using Newtonsoft.Json;
 
-using SelreDor.UI.Akka.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Contracts.V2;
 

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-using SelreDor.UI.Akka.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Contracts.V2;
 

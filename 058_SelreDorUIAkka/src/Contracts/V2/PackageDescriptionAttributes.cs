@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
+using SelreDor.UI.Akka.Contracts.V1;
 
-using SelreDor.UI.Akka.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Contracts.V2;
 

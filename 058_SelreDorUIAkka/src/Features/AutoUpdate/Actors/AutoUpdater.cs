@@ -3,6 +3,7 @@ namespace SelreDor.UI.Akka.Features.AutoUpdate.Actors;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 
+using global::Akka;
 using global::Akka.Actor;
 using global::Akka.Dispatch;
 using global::Akka.Event;
@@ -13,14 +14,13 @@ using global::Akka.Util.Internal;
 using Microsoft.Extensions.Options;
 
 using SelreDor.Downloader.Client.Contract;
-using SelreDor.UI.About.Extensions;
 using SelreDor.UI.Akka.Configurations;
 using SelreDor.UI.Akka.Features.AutoUpdate.Entities.Interfaces;
 using SelreDor.UI.Akka.Features.AutoUpdate.Services.Interfaces;
 using SelreDor.UI.Akka.Features.AutoUpdate.ValueObjects;
 using SelreDor.UI.Akka.Features.OperationMode.Actors;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Actors.PackageDescription;
-using SelreDor.UI.Domain.Enums;
+using static SelreDor.UI.Domain.Enums;
 
 [ExcludeFromCodeCoverage]
 public class AutoUpdater : ReceiveActor, IWithStash, IWithTimers
@@ -48,6 +48,7 @@ public class AutoUpdater : ReceiveActor, IWithStash, IWithTimers
     {
         public bool Success { get; private set; }
         public Exception Exception { get; private set; }
+        public bool InternetConnectionRequired { get; private set; }
 
         private FinishEvent(bool success)
         {
@@ -60,7 +61,7 @@ public class AutoUpdater : ReceiveActor, IWithStash, IWithTimers
             Exception = exception;
         }
 
-        public static FinishEvent Create(bool success) => new FinishEvent(success);
+        public static FinishEvent Create(bool success = false, bool internetConnectionRequired = false) => new FinishEvent(success) { InternetConnectionRequired = internetConnectionRequired };
         public static FinishEvent Create(Exception exception) => new FinishEvent(exception);
     }
 

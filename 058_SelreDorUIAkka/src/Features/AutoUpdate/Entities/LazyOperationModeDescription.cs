@@ -164,23 +164,23 @@ public record LazyOperationModeDescription : IArtifact
     /// <param name="dictionaryArtifact"></param>
     /// <param name="artifactStructure"></param>
     /// <returns></returns>
-    public Dictionary<ArtifactCategorization, IArtifact> AddArtifactsGroup(Dictionary<ArtifactCategorization, IArtifact> dictionaryArtifact, (string artifactGroup, IArtifact artifact) artifactStructure)
+    public Dictionary<ArtifactCategorization, IArtifact> AddArtifactsGroup(Dictionary<ArtifactCategorization, IArtifact> dictionaryArtifact, (string Key, IArtifact Value) artifactStructure)
     {
         // Checks whether the artifact group is present
-        var artifactSubcategory = ArtifactSource.Value.ArtifactFilters[artifactStructure.artifactGroup].SubCategoryFilters[Name];
+        var artifactSubcategory = ArtifactSource.Value.ArtifactFilters[artifactStructure.Key].SubCategoryFilters[Name];
         // Both the group and Name must be configured, or the indexers throw KeyNotFoundException.
         // A subcategory of None leaves the mode untracked. For each (type, subcategory, group) the
         // highest Version is kept, and on a tie the later one wins; 1.10.0 replaces 1.2.0.
         if (artifactSubcategory is not AutoUpdateOptions.ArtifactTypeSubCategory.None)
         {
             // Checks whether the artifact has been added
-            if (!dictionaryArtifact.TryAdd((ArtifactSource.Value.ArtifactType, artifactSubcategory, artifactStructure.artifactGroup), artifactStructure.artifact))
+            if (!dictionaryArtifact.TryAdd((ArtifactSource.Value.ArtifactType, artifactSubcategory, artifactStructure.Key), artifactStructure.Value))
             {
                 // Checks whether the new artifact substitutes the original
-                if (artifactStructure.artifact.ArtifactVersion >= dictionaryArtifact[(ArtifactSource.Value.ArtifactType, artifactSubcategory, artifactStructure.artifactGroup)].ArtifactVersion)
+                if (artifactStructure.Value.ArtifactVersion >= dictionaryArtifact[(ArtifactSource.Value.ArtifactType, artifactSubcategory, artifactStructure.Key)].ArtifactVersion)
                 {
                     // Replaces the artifact
-                    dictionaryArtifact[(ArtifactSource.Value.ArtifactType, artifactSubcategory, artifactStructure.artifactGroup)] = artifactStructure.artifact;
+                    dictionaryArtifact[(ArtifactSource.Value.ArtifactType, artifactSubcategory, artifactStructure.Key)] = artifactStructure.Value;
                 }
             }
         }
@@ -194,7 +194,7 @@ public record LazyOperationModeDescription : IArtifact
     /// path that escapes the folder throws only when its item is reached. Url needs a trailing
     /// slash, or its last segment is replaced.
     /// </summary>
-    public IEnumerable<(Uri downloadURL, string localPath)> GetNestedArtifacts(string rootPath)
+    public IEnumerable<(Uri uri, string filePath)> GetNestedArtifacts(string rootPath)
     {
         var baseDirectory = Path.Combine(rootPath, ArtifactSource.Key);
 

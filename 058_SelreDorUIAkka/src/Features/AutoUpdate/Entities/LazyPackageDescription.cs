@@ -1,7 +1,7 @@
 #pragma warning disable CS1591
 
 using Newtonsoft.Json;
-using SelreDor.UI.Akka.Configurations.AutoUpdateOptions;
+using static SelreDor.UI.Akka.Configurations.AutoUpdateOptions;
 using SelreDor.UI.Akka.Features.AutoUpdate.Entities.Interfaces;
 using SelreDor.UI.Akka.Features.AutoUpdate.ValueObjects;
 

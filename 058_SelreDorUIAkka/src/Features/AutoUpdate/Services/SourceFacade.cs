@@ -1,5 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
-using SelreDor.UI.Akka.Configurations.AutoUpdateOptions;
+using static SelreDor.UI.Akka.Configurations.AutoUpdateOptions;
 using SelreDor.UI.Akka.Features.AutoUpdate.Entities.Interfaces;
 using SelreDor.UI.Akka.Features.AutoUpdate.Repositories.Interfaces;
 using SelreDor.UI.Akka.Features.AutoUpdate.Services.Interfaces;

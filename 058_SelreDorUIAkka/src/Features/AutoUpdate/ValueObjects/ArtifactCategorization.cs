@@ -1,4 +1,4 @@
-using SelreDor.UI.Akka.Configurations.AutoUpdateOptions;
+using static SelreDor.UI.Akka.Configurations.AutoUpdateOptions;
 
 namespace SelreDor.UI.Akka.Features.AutoUpdate.ValueObjects;
 

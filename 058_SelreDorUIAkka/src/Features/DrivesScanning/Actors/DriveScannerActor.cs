@@ -95,7 +95,7 @@ public sealed class DriveScannerActor : ReceiveActor, IWithTimers
                                                _drivesIdentified.Clear();
                                                Become(Ready);
                                                Timers.StartPeriodicTimer(key: "start", 
-                                                                         message: ScanDrivesCommand.Create(), 
+                                                                         msg: ScanDrivesCommand.Create(), 
                                                                          interval: TimeSpan.FromSeconds(5));
                                            });
     }

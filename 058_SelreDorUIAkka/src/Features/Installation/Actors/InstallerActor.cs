@@ -10,18 +10,19 @@ using Ixdalin.SelreDor.SDK.Features.Software.DTOs;
 using Ixdalin.SelreDor.SDK.Features.Software.Messages.Commands;
 using Ixdalin.SelreDor.SDK.Features.Software.Messages.Events;
 using Microsoft.Extensions.Options;
-using SelreDor.Security.Akka.Features.Hash.Enums;
+using static SelreDor.Security.Akka.Features.Hash.Enums;
 using SelreDor.Security.Akka.Features.Hash.Services.Contracts;
 using SelreDor.UI.Akka.Configurations;
 using SelreDor.UI.Akka.Contracts;
-using SelreDor.UI.Akka.Features.Installation.Extensions;
 using SelreDor.UI.Akka.Features.Installation.Messages.Events;
 using SelreDor.UI.Akka.Features.Installation.Services;
 using SelreDor.UI.Akka.Features.Installation.ValueObjects;
 using SelreDor.UI.Akka.Features.Notification.Services.Contract;
 using SelreDor.UI.Akka.Features.OperationMode.Services;
 using SelreDor.UI.Akka.Services;
-using SelreDor.UI.Domain.Enums;
+using static SelreDor.UI.Domain.Enums;
+using PackageElement = Ixdalin.SelreDor.SDK.Features.Software.DTOs.PackageElement;
+using OperationModeStatus = SelreDor.UI.Domain.Enums.OperationModeStatus;
 
 namespace SelreDor.UI.Akka.Features.Installation.Actors
 {
@@ -165,7 +166,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
                     try
                     {
                         using var stream = new StreamReader(metadataFilePath);
-                        sha256 = _hashService.ComputeHash(stream.BaseStream, HashEncode.Base64);
+                        sha256 = _hashService.ComputeHash(stream.BaseStream, HashEncode.BASE64);
                     }
                     catch (Exception ex)
                     {
@@ -217,7 +218,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
                         // matched to the command.
                         using (var stream = File.OpenRead(Path.Combine(installSoftwarePackage.PackageInstaller.Directory, installSoftwarePackage.PackageInstaller.MetadataFilePath)))
                         {
-                            sha256 = _hashService.ComputeHash(stream, HashEncode.Base64);
+                            sha256 = _hashService.ComputeHash(stream, HashEncode.BASE64);
                         }
                     }
                     catch (Exception ex)
@@ -266,7 +267,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
                     try
                     {
                         using var stream = File.OpenRead(metadataFilePath);
-                        sha256 = _hashService.ComputeHash(stream, HashEncode.Base64);
+                        sha256 = _hashService.ComputeHash(stream, HashEncode.BASE64);
                     }
                     catch (Exception ex)
                     {
@@ -317,7 +318,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
                     {
                         using (var stream = File.OpenRead(Path.Combine(installOperationMode.OperationModeItem.Directory, installOperationMode.OperationModeItem.MetadataFileName)))
                         {
-                            sha256 = _hashService.ComputeHash(stream, HashEncode.Base64);
+                            sha256 = _hashService.ComputeHash(stream, HashEncode.BASE64);
                         }
                     }
                     catch (Exception ex)
@@ -433,7 +434,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
             try
             {
                 using var stream = new StreamReader(metadataFilePath);
-                sha256 = _hashService.ComputeHash(stream.BaseStream, HashEncode.Base64);
+                sha256 = _hashService.ComputeHash(stream.BaseStream, HashEncode.BASE64);
             }
             catch (Exception ex)
             {
@@ -476,7 +477,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
             {
                 using (var stream = File.OpenRead(Path.Combine(installSoftwarePackage.PackageInstaller.Directory, installSoftwarePackage.PackageInstaller.MetadataFilePath)))
                 {
-                    sha256 = _hashService.ComputeHash(stream, HashEncode.Base64);
+                    sha256 = _hashService.ComputeHash(stream, HashEncode.BASE64);
                 }
             }
             catch (Exception ex)
@@ -521,7 +522,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
             try
             {
                 using var stream = File.OpenRead(metadataFilePath);
-                sha256 = _hashService.ComputeHash(stream, HashEncode.Base64);
+                sha256 = _hashService.ComputeHash(stream, HashEncode.BASE64);
             }
             catch (Exception ex)
             {
@@ -568,7 +569,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
             {
                 using (var stream = File.OpenRead(Path.Combine(installOperationMode.OperationModeItem.Directory, installOperationMode.OperationModeItem.MetadataFileName)))
                 {
-                    sha256 = _hashService.ComputeHash(stream, HashEncode.Base64);
+                    sha256 = _hashService.ComputeHash(stream, HashEncode.BASE64);
                 }
             }
             catch (Exception ex)
@@ -659,17 +660,17 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
             /// FinishedWithError.
             /// </summary>
             public bool Finished => FinishedWithError || FinishedWithSuccess;
-            public bool FinishedWithError => InstallationStatusChanged.Status is InstallationStatus.Error or InstallationStatus.ErrorTimeoutDownload or InstallationStatus.MetadataReceivedTimeout or InstallationStatus.ErrorTimeoutInstall;
-            public bool FinishedWithSuccess=> InstallationStatusChanged.Status is InstallationStatus.Finished;
-            public bool Started => InstallationStatusChanged.Status is InstallationStatus.Started;
-            public bool Downloading => InstallationStatusChanged.Status is InstallationStatus.Downloading;
-            public bool Installing => InstallationStatusChanged.Status is InstallationStatus.Installing;
-            public bool FinishedErrorTimeoutMetadata => InstallationStatusChanged.Status is InstallationStatus.MetadataReceivedTimeout;
+            public bool FinishedWithError => InstallationStatusChanged.Status is InstallationStatus.FINISH_ERROR or InstallationStatus.FINISH_ERROR_DOWNLOAD_BINARIES or InstallationStatus.FINISH_ERROR_TIMEOUT_METADATA or InstallationStatus.FINISH_ERROR_METADATA or InstallationStatus.FINISH_ERROR_ALREADYUPDATED;
+            public bool FinishedWithSuccess=> InstallationStatusChanged.Status is InstallationStatus.FINISH_SUCCESS;
+            public bool Started => InstallationStatusChanged.Status is InstallationStatus.START;
+            public bool Downloading => InstallationStatusChanged.Status is InstallationStatus.DOWNLOADING;
+            public bool Installing => InstallationStatusChanged.Status is InstallationStatus.INSTALLING;
+            public bool FinishedErrorTimeoutMetadata => InstallationStatusChanged.Status is InstallationStatus.FINISH_ERROR_TIMEOUT_METADATA;
             /// <summary>
             /// Math.Round uses its default midpoint rule, rounding halves to even: 2.5 gives 2 and
             /// 3.5 gives 4.
             /// </summary>
-            public int Progress => (int)Math.Round(InstallationStatusChanged.Progress);
+            public int Progress => (int)Math.Round((double)InstallationStatusChanged.Progress);
             /// <summary>
             /// Null when there is no status change or no sub-package.
             /// </summary>

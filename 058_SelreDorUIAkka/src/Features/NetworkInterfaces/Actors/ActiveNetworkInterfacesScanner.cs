@@ -35,7 +35,7 @@ internal sealed class ActiveNetworkInterfacesScanner : UntypedActor, IWithTimers
 	{
 		// Fires at once and then every second. The message is built once, so every tick carries
 		// the same correlation id.
-		Timers!.StartPeriodicTimer(key: "ScanInterfaces", message: new ScanNetworkInterfaces(Guid.NewGuid()), initialDelay: TimeSpan.FromMilliseconds(0), interval: TimeSpan.FromSeconds(1));
+		Timers!.StartPeriodicTimer(key: "ScanInterfaces", msg: new ScanNetworkInterfaces(Guid.NewGuid()), initialDelay: TimeSpan.FromMilliseconds(0), interval: TimeSpan.FromSeconds(1));
 		base.PreStart();
 	}
 

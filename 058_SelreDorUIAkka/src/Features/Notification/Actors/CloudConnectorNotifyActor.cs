@@ -170,8 +170,8 @@ namespace SelreDor.UI.Akka.Features.Notification.Actors
         {
             return status.Name switch
             {
-                nameof(Features.Register.CertificateStatus.DUPLICATE_SERIAL_NUMBER) => RegisterStatus.DUPLICATE_SERIAL_NUMBER_ERROR,
-                _ => RegisterStatus.UNKNOWN_ERROR
+                nameof(Features.Register.CertificateStatus.DUPLICATE_SERIAL_NUMBER) => RegisterStatus.DUPLICATE_SERIAL_NUMBER,
+                _ => RegisterStatus.UNKNOWN
             };
         }
 
@@ -184,14 +184,14 @@ namespace SelreDor.UI.Akka.Features.Notification.Actors
             return status.Name switch
             {
                 nameof(Features.Register.ProvisionStatus.SUCCESS) => RegisterStatus.SUCCESS,
-                nameof(Features.Register.ProvisionStatus.CLOUD_CONNECTOR_DOWN) => RegisterStatus.CLOUD_CONNECTOR_DOWN_ERROR,
-                _ => RegisterStatus.UNKNOWN_ERROR
+                nameof(Features.Register.ProvisionStatus.CLOUD_CONNECTOR_DOWN) => RegisterStatus.CLOUD_CONNECTOR_DOWN,
+                _ => RegisterStatus.UNKNOWN
             };
         }
 
         /// <summary>
-        /// ERROR_DELETING_PROVISIONING_CONFIGURATION maps to the differently named
-        /// ERROR_DELETING_PROVISIONING, so renaming either side breaks this arm.
+        /// ERROR_DELETING_PROVISIONING_CONFIGURATION maps to the UI value of the same name,
+        /// ERROR_DELETING_PROVISIONING_CONFIGURATION.
         /// </summary>
         public static UnregisterStatus ConvertStatus(Features.Register.UnregisterStatus status)
         {
@@ -200,7 +200,7 @@ namespace SelreDor.UI.Akka.Features.Notification.Actors
                 nameof(Features.Register.UnregisterStatus.CLOUD_CONNECTOR_DOWN) => UnregisterStatus.CLOUD_CONNECTOR_DOWN,
                 nameof(Features.Register.UnregisterStatus.SUCCESS) => UnregisterStatus.SUCCESS,
                 nameof(Features.Register.UnregisterStatus.ERROR_DELETING_DEVICE_CERTIFICATE) => UnregisterStatus.ERROR_DELETING_DEVICE_CERTIFICATE,
-                nameof(Features.Register.UnregisterStatus.ERROR_DELETING_PROVISIONING_CONFIGURATION) => UnregisterStatus.ERROR_DELETING_PROVISIONING,
+                nameof(Features.Register.UnregisterStatus.ERROR_DELETING_PROVISIONING_CONFIGURATION) => UnregisterStatus.ERROR_DELETING_PROVISIONING_CONFIGURATION,
                 _ => UnregisterStatus.UNKNOWN
             };
         }
@@ -213,7 +213,7 @@ namespace SelreDor.UI.Akka.Features.Notification.Actors
             {
                 nameof(RemoteInfoErrorCode.CLOUD_CONNECTOR_DOWN) => RegistrationInfoErrorCode.CLOUD_CONNECTOR_DOWN,
                 nameof(RemoteInfoErrorCode.DATA_UNAVAILABLE) => RegistrationInfoErrorCode.DATA_UNAVAILABLE,
-                _ => RegistrationInfoErrorCode.NONE
+                _ => RegistrationInfoErrorCode.UNKNOWN
             };
     }
 }

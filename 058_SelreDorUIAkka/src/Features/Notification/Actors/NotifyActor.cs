@@ -163,7 +163,7 @@ public sealed class NotifyActor : ReceiveActor
         ReceiveAsync<PackagesInstalledMapped>(async msg =>
         {
             // Packages is a success-or-error result. On error the specific cause is not forwarded,
-            // and clients always receive CommunicationError.Others.
+            // and clients always receive CommunicationError.TIMEOUT, the one error 016 defines.
             if (msg.Packages.IsOk)
             {
                 _log.Info($"Packages: {msg.Packages.Ok.Count()}");
@@ -172,7 +172,7 @@ public sealed class NotifyActor : ReceiveActor
             else
             {
                 _log.Info("Error - SoftwarePackageInstalled");
-                await _hubHelper.NotifySoftwarePackagesErrorAsync(CommunicationError.Others);
+                await _hubHelper.NotifySoftwarePackagesErrorAsync(CommunicationError.TIMEOUT);
             }
         });
 

@@ -27,7 +27,7 @@ internal sealed class RemotePortalNotifyActor : ReceiveActor
 
 		// Exactly one of the two handlers matches a message. A message that is neither error nor
 		// ok goes unhandled.
-		Receive<MappedUserCompanies>(msg => msg.Outcome.IsError, async msg =>
+		ReceiveAsync<MappedUserCompanies>(msg => msg.Outcome.IsError, async msg =>
 		{
 			// Logs an empty name rather than null when the status has none.
 			_log.Info(NAME, nameof(GetCompaniesStatus), msg.Outcome.Error.Name ?? "");
@@ -38,7 +38,7 @@ internal sealed class RemotePortalNotifyActor : ReceiveActor
 			Self.Tell(PoisonPill.Instance);
 		});
 
-		Receive<MappedUserCompanies>(msg => msg.Outcome.IsOk, async msg =>
+		ReceiveAsync<MappedUserCompanies>(msg => msg.Outcome.IsOk, async msg =>
 		{
 			await _cloudConnectorHubHelper.UserCompaniesObtainedAsync(msg.Outcome.Ok);
 			Self.Tell(PoisonPill.Instance);
@@ -51,18 +51,18 @@ internal sealed class RemotePortalNotifyActor : ReceiveActor
 	}
 
 	/// <summary>
-	/// Matches on the status name. Any name not listed falls back to Unknown.
+	/// Matches on the status name. Any name not listed falls back to UNKNOWN.
 	/// </summary>
 	public static RegisterStatus ConvertStatus(GetCompaniesStatus status)
 	{
 		return status.Name switch
 		{
-			nameof(GetCompaniesStatus.SUCCESS) => RegisterStatus.Aborted,
-			nameof(GetCompaniesStatus.UNKNOWN) => RegisterStatus.Unknown,
-			nameof(GetCompaniesStatus.WRONG_CREDENTIALS) => RegisterStatus.AuthenticationError,
-			nameof(GetCompaniesStatus.SERVICE_UNAVAILABLE) => RegisterStatus.Error,
-			nameof(GetCompaniesStatus.INVALID_URL) => RegisterStatus.InvalidCloudEndpoint,
-			_ => RegisterStatus.Unknown,
+			nameof(GetCompaniesStatus.SUCCESS) => RegisterStatus.UNKNOWN,
+			nameof(GetCompaniesStatus.UNKNOWN) => RegisterStatus.UNKNOWN,
+			nameof(GetCompaniesStatus.WRONG_CREDENTIALS) => RegisterStatus.WRONG_CREDENTIALS,
+			nameof(GetCompaniesStatus.SERVICE_UNAVAILABLE) => RegisterStatus.SERVICE_UNAVAILABLE,
+			nameof(GetCompaniesStatus.INVALID_URL) => RegisterStatus.INVALID_REMOTE_PORTAL_URL,
+			_ => RegisterStatus.UNKNOWN,
 		};
 	}
 }

@@ -2,7 +2,7 @@ using Akka.Actor;
 using Akka.Event;
 using Akka.Util.Internal;
 using Ixdalin.SelreDor.SDK;
-using DTOs;
+using static SelreDor.UI.Akka.DTOs;
 using Microsoft.Extensions.Options;
 using SelreDor.UI.Akka.Configurations;
 using SelreDor.UI.Akka.Features.AutoUpdate.Actors;
@@ -19,7 +19,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 using static Akka.DependencyInjection.DependencyResolver;
 
 namespace SelreDor.UI.Akka.Features.OperationMode.Actors;
@@ -719,7 +719,7 @@ public sealed class OperationModeScannerActor : ReceiveActor
                                 fileList = [args.FullPath];
                             }
 
-                            await foreach (string file in fileList.ToAsyncEnumerable())
+                            await foreach (string file in SelreDor.UI.CrossCutting.Extensions.EnumerableExtensions.ToAsyncEnumerable(fileList))
                             {
                                 if (_scannerOptions.IsInvalidPath(file))
                                 {
@@ -787,7 +787,7 @@ public sealed class OperationModeScannerActor : ReceiveActor
 
                 // The initial scan runs after the watcher is set up. A file reported by both ends
                 // up as one entity, because entities compare by path.
-                _fileScanningService.ScanFiles(_operationModeDescriptionOptions.Filename, new DirectoryInfo(driveInfoPriority.DriveInfo.Name))
+                _fileScanningService.ScanFiles(_operationModeDescriptionOptions.Filename, _fileSystem.DirectoryInfo.New(driveInfoPriority.DriveInfo.Name))
                 .ForEach(fileInfo =>
                     Self.Tell(
                         OperationModeEntity
@@ -870,7 +870,7 @@ public sealed class OperationModeScannerActor : ReceiveActor
                 {
                     _operationModesRepository.TryAdd(operationModesRepository.Directory, operationModesRepository);
 
-                    _fileScanningService.ScanFiles(_operationModeDescriptionOptions.Filename, new DirectoryInfo(lazyRepositoryAvailable.Path))
+                    _fileScanningService.ScanFiles(_operationModeDescriptionOptions.Filename, _fileSystem.DirectoryInfo.New(lazyRepositoryAvailable.Path))
                         .ForEach(fileInfo =>
                             Self.Tell(
                                 lazyRepositoryAvailable

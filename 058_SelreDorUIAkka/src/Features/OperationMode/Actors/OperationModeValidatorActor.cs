@@ -131,13 +131,13 @@ namespace SelreDor.UI.Akka.Features.OperationMode.Actors
         {
             // The signature is expected Base64-encoded, while the hashes below are Hex-encoded.
             // Both use SHA-256.
-            var validateSignatureCommand = new ValidateSignatureCommand(GetCertificate(), Security.Akka.Features.Hash.Enums.HashEncode.Base64, filePath, HashAlgorithmName.SHA256);
+            var validateSignatureCommand = new ValidateSignatureCommand(GetCertificate(), Security.Akka.Features.Hash.Enums.HashEncode.BASE64, filePath, HashAlgorithmName.SHA256);
             return _securityManager.Ask<Security.Akka.Actors.SignatureValidatedEvent>(validateSignatureCommand, _timeout);
         }
 
         private Task<Security.Akka.Actors.HashValidatedEvent> ValidateOperationModeHash(byte[] fileContent, String hash)
         {
-            var validateHashCommandByte = Security.Akka.Actors.ValidateHashCommandByte.Create(fileContent, hash, HashAlgorithmName.SHA256, Security.Akka.Features.Hash.Enums.HashEncode.Hex);
+            var validateHashCommandByte = Security.Akka.Actors.ValidateHashCommandByte.Create(fileContent, hash, HashAlgorithmName.SHA256, Security.Akka.Features.Hash.Enums.HashEncode.HEX);
             return _securityManager.Ask<Security.Akka.Actors.HashValidatedEvent>(validateHashCommandByte, _timeout);
         }
 

@@ -60,7 +60,7 @@ namespace SelreDor.UI.Akka.Features.OperationMode.DTOs
     public bool ValidateOperativeSystem(IEnumerable<string> operativeSystem, string operativeSystemVersion)
     {
       // Returns false when no named dependency exists or the version string does not parse.
-      return this.GetDependency(operativeSystem, out Dependency? dependency) && Version.TryParse(operativeSystemVersion, out var currentOperationSystemVersion) ? !dependency!.Validate(currentOperationSystemVersion) : false;
+      return this.GetDependency(operativeSystem, out Dependency? dependency) && System.Version.TryParse(operativeSystemVersion, out var currentOperationSystemVersion) ? !dependency!.Validate(currentOperationSystemVersion) : false;
     }
   }
 }

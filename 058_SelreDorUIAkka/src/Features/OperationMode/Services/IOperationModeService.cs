@@ -1,5 +1,5 @@
 using SelreDor.UI.Akka.Features.Installation.Actors;
-using SelreDor.UI.Domain.Enums;
+using static SelreDor.UI.Domain.Enums;
 
 namespace SelreDor.UI.Akka.Features.OperationMode.Services;
 

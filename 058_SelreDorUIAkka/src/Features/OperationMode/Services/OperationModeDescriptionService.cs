@@ -2,14 +2,13 @@ using SelreDor.UI.Akka.Contracts;
 using SelreDor.UI.Akka.Contracts.Interfaces;
 using SelreDor.UI.Akka.Contracts.V1;
 using SelreDor.UI.Akka.Contracts.V2;
-using SelreDor.UI.Akka.Features.OperationMode.Interfaces;
 using SelreDor.UI.Akka.Features.OperationMode.ValueObjects;
 
 namespace SelreDor.UI.Akka.Features.OperationMode.Services;
 
 internal sealed class OperationModeDescriptionService : IOperationModeDescriptionService
 {
-    public ValueObjects.OperationModeDescription? ParseOperationModeDescription(string content)
+    public SelreDor.UI.Akka.ValueObjects.OperationModeDescription? ParseOperationModeDescription(string content)
     {
         try
         {

@@ -13,8 +13,7 @@ using Microsoft.Win32;
 using SelreDor.UI.Akka.Configurations;
 using SelreDor.UI.Akka.Features.Installation.Actors;
 using SelreDor.UI.Akka.Features.OperationMode.Actors;
-using SelreDor.UI.Akka.Features.OperationMode.Interfaces;
-using SelreDor.UI.Domain.Enums;
+using static SelreDor.UI.Domain.Enums;
 
 namespace SelreDor.UI.Akka.Features.OperationMode.Services;
 

@@ -8,16 +8,14 @@ using Akka.Actor;
 using Akka.Event;
 using Ixdalin.Foundation;
 using SelreDor.UI.Akka.Configurations;
-using SelreDor.UI.Akka.Features.Notification.Messages;
 using SelreDor.UI.Akka.Features.Notification.Services.Contract;
 using SelreDor.UI.Akka.Features.SoftwarePackages;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Actors.PackageDisplayInfo;
 using SelreDor.UI.Akka.Features.SoftwarePackages.DTOs;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Messages.Events;
-using SelreDor.UI.Domain.Installation;
 using Ixdalin.Foundation.Collections.Generic;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Messages.Commands;
-using ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Features.SoftwarePackages.Actors;
 

@@ -5,7 +5,7 @@ using SelreDor.UI.Akka.Contracts.Interfaces;
 using SelreDor.UI.Akka.Contracts.V1;
 using SelreDor.UI.Akka.Contracts.V2;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Services.Contract;
-using SelreDor.UI.Akka.Features.SoftwarePackages.Services.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Features.SoftwarePackages.Services
 {

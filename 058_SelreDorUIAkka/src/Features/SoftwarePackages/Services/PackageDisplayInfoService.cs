@@ -4,7 +4,7 @@ using System.Linq;
 using Newtonsoft.Json;
 using SelreDor.UI.Akka.Contracts.V1;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Services.Contract;
-using SelreDor.UI.Akka.Features.SoftwarePackages.Services.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Features.SoftwarePackages.Services
 {

@@ -1,6 +1,6 @@
 #pragma warning disable CS1591
 
-using SelreDor.UI.Akka.Configurations.AutoUpdateOptions;
+using static SelreDor.UI.Akka.Configurations.AutoUpdateOptions;
 using SelreDor.UI.Akka.Features.AutoUpdate.ValueObjects;
 
 namespace SelreDor.UI.Akka.Features.AutoUpdate.Entities.Interfaces;

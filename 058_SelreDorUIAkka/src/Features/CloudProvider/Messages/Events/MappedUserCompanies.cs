@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Ixdalin.Foundation;
 using Ixdalin.RemotePortal.Akka;
 using SelreDor.UI.Akka.Features.CloudProvider.DTOs;
-using SelreDor.UI.Akka.Messages.Events.Contracts;
+using static SelreDor.UI.Akka.Messages.Events.Contracts;
 
 namespace SelreDor.UI.Akka.Features.CloudProvider.Messages.Events;
 

@@ -1,7 +1,4 @@
-using SelreDor.Core;
 
-using SelreDor.Data.Commands;
-using SelreDor.Data.Enumerations.Update.Installation;
 
 namespace SelreDor.UI.Akka.Features.Installation.Messages.Events;
 

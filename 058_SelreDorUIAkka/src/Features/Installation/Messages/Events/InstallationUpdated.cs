@@ -143,7 +143,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Messages.Events
         /// Returns if the installation is finished with error.
         /// </summary>
         public bool FinishedWithError => Status is Operation.FINISH_DOWNLOAD_FAILED
-            or Operation.FINISH_INSTALL_FAILED or Operation.FINISH_PRECONDITION_ERROR or Operation.FINISH_TIMEOUT;
+            or Operation.FINISH_ERROR or Operation.FINISH_ERROR_METADATA or Operation.FINISH_ERROR_TIMEOUT_METADATA;
 
         /// <summary>
         /// Returns if the installation is finished with success.

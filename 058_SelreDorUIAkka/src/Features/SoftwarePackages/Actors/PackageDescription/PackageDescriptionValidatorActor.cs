@@ -8,7 +8,6 @@ using Akka.Event;
 using Microsoft.Extensions.Options;
 
 using SelreDor.UI.Akka.Configurations;
-using SelreDor.UI.Akka.Features.SoftwarePackages.Actors.PackageScanner;
 using SelreDor.Security.Akka.Actors;
 
 namespace SelreDor.UI.Akka.Features.SoftwarePackages.Actors.PackageDescription;
@@ -187,9 +186,8 @@ public sealed class PackageDescriptionValidatorActor : ReceiveActor
 
     private Task<SignatureValidatedEvent> ValidatePackageSignature(string filePath)
     {
-        // The signature is checked as SHA-256 over the description file at this path, using UTF-8
-        // encoding.
-        ValidateSignatureCommand validateMessage = new ValidateSignatureCommand(certificate: GetCertificate(), hashEncode: SelreDor.Security.Akka.Features.Hash.Enums.HashEncode.UTF8, filePath: filePath, hashAlgorithmName: HashAlgorithmName.SHA256);
+        // The signature (Base64) is checked as SHA-256 over the description file at this path.
+        ValidateSignatureCommand validateMessage = new ValidateSignatureCommand(Certificate: GetCertificate(), SignatureEncode: SelreDor.Security.Akka.Features.Hash.Enums.HashEncode.BASE64, FilePath: filePath, AlgorithmName: HashAlgorithmName.SHA256);
         return _securityManager.Ask<SignatureValidatedEvent>(validateMessage, _timeout);
     }
 
@@ -210,9 +208,8 @@ public sealed class PackageDescriptionValidatorActor : ReceiveActor
 
     private Task<HashValidatedEvent> ValidatePackageHash(byte[] fileContent, string hash)
     {
-        // Content is hashed with SHA-256 and compared against the expected hash using byte
-        // encoding.
-        ValidateHashCommandByte validateMessage = ValidateHashCommandByte.Create(fileContent, hash, HashAlgorithmName.SHA256, SelreDor.Security.Akka.Features.Hash.Enums.HashEncode.Byte);
+        // Content is hashed with SHA-256 and compared against the expected hash in hexadecimal.
+        ValidateHashCommandByte validateMessage = ValidateHashCommandByte.Create(fileContent, hash, HashAlgorithmName.SHA256, SelreDor.Security.Akka.Features.Hash.Enums.HashEncode.HEX);
         return _securityManager.Ask<HashValidatedEvent>(validateMessage, _timeout);
     }
 }

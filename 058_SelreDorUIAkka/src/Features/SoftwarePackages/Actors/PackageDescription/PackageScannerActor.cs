@@ -7,19 +7,19 @@ using Microsoft.Extensions.Options;
 
 using SelreDor.UI.About.Actors;
 using SelreDor.UI.Akka.Configurations;
-using SelreDor.UI.Akka.DTOs;
-using SelreDor.UI.Akka.Features.AutoUpdate.Actors.AutoUpdater;
-using SelreDor.UI.Akka.Features.DrivesScanning.Actors.DriveScannerActor;
+using static SelreDor.UI.Akka.DTOs;
+using static SelreDor.UI.Akka.Features.AutoUpdate.Actors.AutoUpdater;
+using SelreDor.UI.Akka.Features.DrivesScanning.Actors;
+using static SelreDor.UI.Akka.Features.DrivesScanning.Actors.DriveScannerActor;
 using SelreDor.UI.Akka.Features.Notification.Services.Contract;
 using SelreDor.UI.Akka.Features.OperationMode.Services;
-using SelreDor.UI.Akka.Features.SoftwarePackages.Actors.Commands;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Services;
 using SelreDor.UI.Akka.Services.Contract;
 using SelreDor.UI.CrossCutting.Extensions;
 using System.Diagnostics.CodeAnalysis;
 using System.IO.Abstractions;
 using System.Text;
-using ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Features.SoftwarePackages.Actors.PackageDescription;
 
@@ -245,7 +245,7 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnrestrictedStash
                                 packagesDirectories = [args.FullPath];
                             }
 
-                            await foreach (var packagesFile in packagesDirectories.ToAsyncEnumerable())
+                            await foreach (var packagesFile in SelreDor.UI.CrossCutting.Extensions.EnumerableExtensions.ToAsyncEnumerable(packagesDirectories))
                             {
                                 if (_scannerOptions.IsInvalidPath(packagesFile))
                                 {
@@ -311,7 +311,7 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnrestrictedStash
                 // The initial scan sends each file to Self, so the files are parsed one at a time
                 // as ordinary messages.
                 _fileScanningService
-                    .ScanFiles(_packageDescriptionOptions.Filename, new DirectoryInfo(driveInfoPriority.DriveInfo.Name))
+                    .ScanFiles(_packageDescriptionOptions.Filename, _fileSystem.DirectoryInfo.New(driveInfoPriority.DriveInfo.Name))
                     .ForEach(fileInfo =>
                     {
                         Self.Tell(PackageEntity.Create(_fileSystem, fileInfo, packagesRepository).ToArtifactFoundEvent());
@@ -402,7 +402,7 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnrestrictedStash
                     _ = _packagesRepository.TryAdd(packagesRepository.Directory, packagesRepository);
 
                     _fileScanningService
-                        .ScanFiles(_packageDescriptionOptions.Filename, new DirectoryInfo(lazyRepositoryAvailable.Path))
+                        .ScanFiles(_packageDescriptionOptions.Filename, _fileSystem.DirectoryInfo.New(lazyRepositoryAvailable.Path))
                         .ForEach(fileInfo =>
                         {
                             Self.Tell(lazyRepositoryAvailable

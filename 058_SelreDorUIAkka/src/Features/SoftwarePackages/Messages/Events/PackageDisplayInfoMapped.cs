@@ -1,7 +1,7 @@
 using System;
 using Ixdalin.Foundation;
 using SelreDor.UI.CrossCutting.Messages.Contract;
-using SelreDor.UI.Akka.Features.SoftwarePackages.Services.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Features.SoftwarePackages.Messages.Events
 {

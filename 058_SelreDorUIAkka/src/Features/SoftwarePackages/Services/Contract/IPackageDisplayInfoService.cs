@@ -1,4 +1,4 @@
-using SelreDor.UI.Akka.Features.SoftwarePackages.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 
 namespace SelreDor.UI.Akka.Features.SoftwarePackages.Services.Contract;
 
