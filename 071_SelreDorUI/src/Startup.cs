@@ -24,6 +24,7 @@ using System.Runtime.InteropServices;
 using global::Akka.Logger.Serilog;
 using SelreDor.UI.Akka.WindowsPlatform.Configurations;
 using Ixdalin.SelreDor.SDK.Configurations;
+using SelreDor.UI.Akka.SDK.Configurations;
 using Ixdalin.Http.Akka.Configurations;
 using SelreDor.UI.Akka.CloudConnector.Configurations;
 using SelreDor.UI.Akka.RemotePortal.Configurations;
@@ -92,8 +93,7 @@ public class Startup
                         SelreDor.UI.Akka.Configurations.ServiceCollection.RegisterUiAkkaActors(registry, system, resolver);
                         Ixdalin.Http.Akka.Configurations.ActorRegistry.ConfigureActorRegistryHttpAkka(registry, system, resolver, true);
                         SelreDor.UI.Akka.WindowsPlatform.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorUIAkkaWindowsPlatform(registry, system, resolver);
-                        Ixdalin.SelreDor.SDK.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorSDKSubscription(registry, system, resolver);
-                        Ixdalin.SelreDor.SDK.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorSDKPeerToPeer(registry, system, resolver);
+                        SelreDor.UI.Akka.SDK.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorUIAkkaSDK(registry, system, resolver);
                         SelreDor.UI.Akka.CloudConnector.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorUIAkkaCloudConnector(registry, system, resolver);
                         SelreDor.UI.Akka.RemotePortal.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorUIAkkaRemotePortal(registry, system, resolver);
                         SelreDor.UI.NetworkFolders.DependencyInjection.AkkaRegistry.ConfigureNetworkDrivesAkkaRegistry(registry, system, resolver);
@@ -106,7 +106,8 @@ public class Startup
                     .WithRemoting(hostname: "localhost", port: 5377);
         });
 
-        if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+        // Elsewhere the Windows host's stand-ins (stubs/: registry, WMI, Windows programs) answer these services.
+        if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows) || RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
         {
             services.AddSingleton<SelreDor.UI.Pages.Index.Services.IEulaAcceptanceService, RegistryEulaAcceptanceService>();
             services.AddTransient<Pages.Index.Services.ICloseAppService, Pages.Index.Services.Platforms.Windows.CloseEdgeService>();
@@ -114,7 +115,7 @@ public class Startup
             services.ConfigureServiceCollectionSelreDorUIAkkaWindowsPlatform();
         }
         
-        services.ConfigureServiceCollectionSelreDorSDK(ConfigForMain);
+        services.ConfigureServiceCollectionSelreDorUIAkkaSDK(ConfigForMain);
         services.ConfigureServiceCollectionHttpAkka();
         services.ConfigureServiceCollectionSelreDorUIAkkaCloudConnectorAkka(ConfigForMain);
         services.ConfigureServiceCollectionSelreDorUIAkkaRemotePortal(ConfigForMain);

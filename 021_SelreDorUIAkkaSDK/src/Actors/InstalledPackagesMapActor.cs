@@ -108,7 +108,7 @@ internal sealed partial class InstalledPackagesMapActor
         {
             _log.Warning("Installed packages empty");
 
-            var notify = new PackagesInstalledMapped(ImmutableList<SoftwarePackageInstalled>.Empty);
+            var notify = new PackagesInstalledMapped(new List<SelreDor.UI.Akka.Features.SoftwarePackages.Actors.FilterPackageActor.SoftwarePackageInstalled>());
             _notifyActor.Tell(notify);
 
             return;
@@ -123,6 +123,11 @@ internal sealed partial class InstalledPackagesMapActor
         });
 
         _filterActor.Tell(packagesInstalled);
+    }
+
+    private void Ready()
+    {
+        Receive<MappedPackagesInstalled>(OnMappedPackagesInstalled);
     }
 
     private void OnMappedPackagesInstalled(MappedPackagesInstalled msg)

@@ -18,6 +18,7 @@ using SelreDor.UI.Akka.Features.OperationMode.Services.Contract;
 using SelreDor.UI.Akka.Services.Contract;
 using InstallPackageElement = SelreDor.UI.Akka.Features.Installation.Messages.Commands.InstallPackageElement;
 using InstallPackageManager = Ixdalin.SelreDor.SDK.Features.Software.Actors.InstallPackageManager;
+using DownloadDetails = SelreDor.UI.Akka.Features.Installation.Messages.Events.DownloadDetails;
 using InstallationStatusChanged = Ixdalin.SelreDor.SDK.Features.Software.Messages.Events.InstallationStatusChanged;
 
 #endregion
@@ -122,9 +123,9 @@ internal sealed class PackageInstallationMapActor : ReceiveActor
         Receive<InstallationStatusChanged>(msg =>
         {
             _log.ReceiveMessageInfo(NAME, msg, Sender);
-            // Completed updates carry no status or download details. Pending updates add the
-            // download details. Any other status is converted with ConvertToOperationStatus.
-            if (InstallationStatus.InstallationCompleted.Equals(msg.Status))
+            // Installing updates carry no status or download details. Downloading updates add the
+            // download details. Any other status is converted with ConvertToOperation.
+            if (InstallationStatus.INSTALLING.Equals(msg.Status))
             {
                 _installationUpdate = new InstallationUpdated(
                     msg.Package.Name,
@@ -136,7 +137,7 @@ internal sealed class PackageInstallationMapActor : ReceiveActor
                     msg.CorrelationId
                 );
             }
-            else if (InstallationStatus.Pending.Equals(msg.Status))
+            else if (InstallationStatus.DOWNLOADING.Equals(msg.Status))
             {
                 _installationUpdate = new InstallationUpdated(
                     msg.Package.Name,
@@ -159,7 +160,7 @@ internal sealed class PackageInstallationMapActor : ReceiveActor
                     msg.Package.Name,
                     msg.Package.Version,
                     msg.Package.DisplayName,
-                    msg.Status.ConvertToOperationStatus(),
+                    msg.Status.ConvertToOperation(),
                     msg.Progress,
                     msg.SubPackage.DisplayName,
                     msg.Timeout,

@@ -37,8 +37,7 @@ public static class ActorRegistry
         registry.Register<OperationModeManagerMapActor>(
                                                         system.ActorOf(
                                                                        resolver.Props<OperationModeManagerMapActor>(),
-                                                                       OPERATION_MODE_MANAGER_MAP_ACTOR),
-                                                        durable: false);
+                                                                       OPERATION_MODE_MANAGER_MAP_ACTOR));
 
         // This is the same text as InstalledPackagesMapActor.NAME, which the actor uses in its log
         // lines. The two are not linked, so change them together.
@@ -46,15 +45,13 @@ public static class ActorRegistry
         registry.Register<InstalledPackagesMapActor>(
                                                      system.ActorOf(
                                                                     resolver.Props<InstalledPackagesMapActor>(),
-                                                                    INSTALLED_PACKAGES_MAP_ACTOR),
-                                                     durable: false);
+                                                                    INSTALLED_PACKAGES_MAP_ACTOR));
 
         // The actor path uses "PackageInstallationMapActor", not the constant's longer identifier.
         const string PACKAGE_INSTALLATION_MAP_PACKAGES_INSTALLED_ACTOR = "PackageInstallationMapActor";
         registry.Register<PackageInstallationMapActor>(
                                                        system.ActorOf(
                                                                       resolver.Props<PackageInstallationMapActor>(),
-                                                                      PACKAGE_INSTALLATION_MAP_PACKAGES_INSTALLED_ACTOR),
-                                                       durable: false);
+                                                                      PACKAGE_INSTALLATION_MAP_PACKAGES_INSTALLED_ACTOR));
     }
 }

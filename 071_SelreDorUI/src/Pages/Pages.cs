@@ -9,7 +9,7 @@ namespace SelreDor.UI.Pages
 		/// </summary>
 		public const string SYSTEM_SETUP = nameof(SystemSetup);
 		public const string CloudConnector = nameof(CloudConnector);
-		public const string NETWORK_DRIVES = nameof(NetworkDrives);
+		public const string NETWORK_DRIVES = "NetworkDrives";
 		public const string About = nameof(About);
 	}
 }

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using SelreDor.UI.Akka.Features.OperationMode.Services;
-using SelreDor.UI.Domain.Enums;
+using static SelreDor.UI.Domain.Enums;
 using SelreDor.UI.Pages.Index.Services;
 
 namespace SelreDor.UI.Shared

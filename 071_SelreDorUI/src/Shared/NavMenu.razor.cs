@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;
 using Serilog;
 using SelreDor.UI.Akka.Features.OperationMode.Services;
-using SelreDor.UI.Domain.Enums;
+using static SelreDor.UI.Domain.Enums;
 using SelreDor.UI.Pages.Index.Services;
 using SelreDor.UI.Pages.SystemSetup.Services;
 using SelreDor.UI.Resources;

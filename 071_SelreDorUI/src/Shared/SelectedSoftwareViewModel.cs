@@ -1,4 +1,4 @@
-using SelreDor.UI.Akka.DTOs;
+using static SelreDor.UI.Akka.DTOs;
 using SelreDor.UI.Akka.Features.Installation.Actors;
 using SelreDor.UI.ViewModels.Package;
 

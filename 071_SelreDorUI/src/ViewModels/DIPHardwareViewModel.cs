@@ -1,4 +1,5 @@
 using SelreDor.UI.Domain.DTOs;
+using HardwareDetails = SelreDor.UI.Akka.ValueObject.DipHardwareDetails;
 
 namespace SelreDor.UI.ViewModels
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using SelreDor.UI.Akka.DTOs;
+using static SelreDor.UI.Akka.DTOs;
 using SelreDor.UI.Shared;
 using Version = System.Version;
 

@@ -1,4 +1,4 @@
-using SelreDor.UI.Akka.DTOs;
+using static SelreDor.UI.Akka.DTOs;
 
 namespace SelreDor.UI.ViewModels.Package;
 /// <summary>
@@ -104,6 +104,11 @@ public sealed record PackageInstallerViewModel : IComparable<PackageInstallerVie
         // comparison is case-sensitive, unlike the lookup above.
         return softwarePackageViewModel.SetInstalling(installationRunning && installationProgressViewModel.PackageName.Equals(this.PackageName));
     }
+
+    /// <summary>
+    /// Orders by Priority, so a placeholder from Create(name) comes last.
+    /// </summary>
+    public int CompareTo(PackageInstallerViewModel? other) => other is null ? 1 : Priority.CompareTo(other.Priority);
 
     /// <summary>
     /// Builds a predicate for list searches: an entry matches only when name, version and full path

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelreDor.UI.Components;
-using SelreDor.UI.ViewModels.Shared;
 using SelreDor.UI.Resources;
 
 namespace SelreDor.UI.ViewModels.Package

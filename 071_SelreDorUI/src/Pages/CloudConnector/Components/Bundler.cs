@@ -11,8 +11,6 @@ using SelreDor.UI.Domain;
 using SelreDor.UI.Domain.Contract;
 using SelreDor.UI.Domain.DTOs;
 using SelreDor.UI.Domain.Enumerations;
-using SelreDor.UI.Helper;
-using SelreDor.UI.Pages.CloudConnector.Components.Partner;
 using SelreDor.UI.Resources;
 using SelreDor.UI.SignalR;
 

@@ -4,7 +4,6 @@ using SelreDor.UI.Akka;
 using SelreDor.UI.Akka.Contracts;
 using SelreDor.UI.Akka.Features.Installation.Actors;
 using SelreDor.UI.Resources;
-using SelreDor.UI.Services;
 using SelreDor.UI.Shared;
 using SelreDor.UI.ViewModels.EventNotifier;
 

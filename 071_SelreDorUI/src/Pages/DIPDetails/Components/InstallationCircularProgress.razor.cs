@@ -5,6 +5,7 @@ using Radzen;
 using Radzen.Blazor;
 using SelreDor.UI.Components.Tooltips;
 using SelreDor.UI.Resources;
+using Tooltip = SelreDor.UI.Components.Tooltips.Tooltip;
 
 namespace SelreDor.UI.Pages.DIPDetails.Components
 {

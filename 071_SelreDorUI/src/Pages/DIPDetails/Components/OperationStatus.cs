@@ -1,7 +1,6 @@
 using Ixdalin.Foundation;
 using SelreDor.UI.Akka.Contracts;
 using SelreDor.UI.Resources;
-using SelreDor.UI.Services;
 using SelreDor.UI.ViewModels.EventNotifier;
 
 namespace SelreDor.UI.Pages.DIPDetails.Components;

@@ -18,7 +18,7 @@ using SelreDor.UI.Akka.Features.Installation.Actors;
 using SelreDor.UI.Akka.Features.SoftwarePackages.Actors;
 using SelreDor.UI.Akka.Services;
 using SelreDor.UI.Akka.Services.Contract;
-using SelreDor.UI.Akka.ValueObjects;
+using static SelreDor.UI.Akka.ValueObjects;
 using SelreDor.UI.Components;
 using SelreDor.UI.Components.Alerts;
 using SelreDor.UI.Resources;

@@ -1,0 +1,2 @@
+// Called by the version picker when it is shown.
+window.InitVersionPicker = function () { };
