@@ -207,7 +207,12 @@ public class InitializationService : BackgroundService
 
         _actorSystem
             .ActorOf(diResolver.Props<ServiceBusActor>(), nameof(ServiceBusActor));
-        ServiceBus.Akka.Configuration.ActorRegistry.ConfigureActorRegistryServiceBus(Akka.Hosting.ActorRegistry.For(_actorSystem), _actorSystem, diResolver.Resolver);
+        var registry = _scope.ServiceProvider.GetRequiredService<Akka.Hosting.ActorRegistry>();
+        ServiceBus.Akka.Configuration.ActorRegistry.ConfigureActorRegistryServiceBus(registry, _actorSystem, diResolver.Resolver);
+        // 002's Platform under its class name: its registration would take "PlatformInfo", WindowsPlatformActor's path.
+        registry.TryRegister<Platform>(_actorSystem.ActorOf(diResolver.Props<Platform>(), nameof(Platform)));
+        DIP.Akka.Configurations.ActorRegistry.ConfigureActorRegistryDIP(registry, _actorSystem, diResolver.Resolver);
+        DIP.Akka.ServiceBus.Configuration.ActorRegistry.ConfigureActorRegistryDIPServiceBus(registry, _actorSystem, diResolver.Resolver);
 
         WriteOnLog(LogLevel.Information, "Actors Created");
 

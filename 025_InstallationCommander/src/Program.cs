@@ -48,6 +48,11 @@ public class Program
                 services.AddDIPServices(ConfigForMain);
                 services.AddWindowsPlatformServices();
                 ServiceBus.Akka.WindowsPlatform.Configuration.ServiceCollection.ConfigureServiceCollectionServiceBusWindowsPlatform(services, ConfigForMain);
+                DIP.Akka.Configurations.ServiceCollection.ConfigureServiceCollectionDIP(services, ConfigForMain);
+                DIP.Akka.WindowsPlatform.Configuration.ServiceCollection.ConfigureServiceCollectionDIPWindowsPlatform(services, ConfigForMain);
+                // What Akka.Hosting's AddAkka registers for the newer parts: the registry and IRequiredActor<>.
+                services.AddSingleton<Akka.Hosting.ActorRegistry>().AddSingleton<Akka.Hosting.IReadOnlyActorRegistry>(sp => sp.GetRequiredService<Akka.Hosting.ActorRegistry>());
+                services.AddSingleton(typeof(Akka.Hosting.IRequiredActor<>), typeof(Akka.Hosting.RequiredActor<>));
             })
             .UseWindowsService()
             .UseSerilog();

@@ -1,4 +1,6 @@
 using System.Diagnostics;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 
 namespace Commander.Tests;
@@ -13,8 +15,20 @@ public sealed class CommanderFixture : IDisposable
 {
     public static readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
 
+    public const string Serial = "ABC123400000000001";
+
+    /// <summary>
+    /// Signs the component manifests; the Commander finds it as a root of this machine (SSL_CERT_FILE) by its subject.
+    /// </summary>
+    public readonly X509Certificate2 SigningCertificate;
+
+    /// <summary>
+    /// The SCOOP folder of both programs.
+    /// </summary>
+    public readonly string Scoop;
+
     public readonly string TopicPrefix = $"commander-tests/{Guid.NewGuid():N}/";
-    private readonly StringBuilder _commanderOutput = new();
+    private readonly StringBuilder _commanderOutput = new(), _executorOutput = new();
     private readonly Process _commander;
     private readonly Process? _executor;
 
@@ -24,7 +38,19 @@ public sealed class CommanderFixture : IDisposable
         string framework = output.Name, configuration = output.Parent!.Name;
         string repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
         string host = Directory.CreateTempSubdirectory("commander-tests-").FullName;
-        string scoop = Path.Combine(host, "scoop");
+        string scoop = Scoop = Path.Combine(host, "scoop");
+        // The device's SMBIOS facts as the WMI stand-in reads them (a machine without SMBIOS gives none); the serial
+        // carries type code 1234 (characters 3-6), the example row of 054's mapping table.
+        string dmi = Directory.CreateDirectory(Path.Combine(host, "dmi")).FullName;
+        foreach (var (name, value) in new[] { ("sys_vendor", "Ixdalin"), ("product_name", "DIVAR IP all-in-one 7000"), ("product_sku", "DIP-7000-8HD"), ("product_serial", Serial) })
+            File.WriteAllText(Path.Combine(dmi, name), value + "\n");
+        // The Scoop bucket that the install job writes manifests into is a git repository, as Scoop makes it.
+        string bucket = Directory.CreateDirectory(Path.Combine(scoop, "buckets", "ixdalin")).FullName;
+        Process.Start(new ProcessStartInfo("git", "init -q") { WorkingDirectory = bucket })!.WaitForExit();
+        using (var rsa = RSA.Create(2048))
+            SigningCertificate = new CertificateRequest("CN=Commander.Tests", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+                .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+        File.WriteAllText(Path.Combine(host, "roots.pem"), SigningCertificate.ExportCertificatePem());
         string path = $"{Path.Combine(repo, "stubs", "bin")}:{Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".dotnet", "tools")}:{Environment.GetEnvironmentVariable("PATH")}";
 
         _commander = Start(Path.Combine(repo, "025_InstallationCommander", "bin", configuration, framework), "Installation.Commander.dll",
@@ -36,7 +62,8 @@ public sealed class CommanderFixture : IDisposable
                 $"--BelraRoMqtt:ResponseTopic={TopicPrefix}edge/provisioning/response",
                 $"--BelraRoMqtt:CommandTopic={TopicPrefix}command/{{deviceId}}/req/#",
                 $"--BelraRoMqtt:EventTopic={TopicPrefix}event/{{tenantId}}/{{deviceId}}",
-                $"--Metadata:DestinationFolder={Path.Combine(scoop, "buckets", "ixdalin")}",
+                $"--Metadata:DestinationFolder={bucket}",
+                "--Security:Certificate:SubjectName=Commander.Tests",
             },
             host, scoop, path, _commanderOutput);
         try
@@ -50,12 +77,17 @@ public sealed class CommanderFixture : IDisposable
         }
 
         _executor = Start(Path.Combine(repo, "048_part", "bin", configuration, framework), "SelreDor.Executor.dll",
-            Array.Empty<string>(), host, scoop, path, new StringBuilder());
+            Array.Empty<string>(), host, scoop, path, _executorOutput);
     }
 
     public string CommanderOutput
     {
         get { lock (_commanderOutput) return _commanderOutput.ToString(); }
+    }
+
+    public string ExecutorOutput
+    {
+        get { lock (_executorOutput) return _executorOutput.ToString(); }
     }
 
     public void WaitFor(string text)
@@ -76,6 +108,10 @@ public sealed class CommanderFixture : IDisposable
         foreach (var arg in args) start.ArgumentList.Add(arg);
         start.Environment["WINDOWS_HOST"] = host;
         start.Environment["SCOOP"] = scoop;
+        start.Environment["WINDOWS_HOST_DMI"] = Path.Combine(host, "dmi");
+        start.Environment["SSL_CERT_FILE"] = Path.Combine(host, "roots.pem");
+        foreach (var name in new[] { "GIT_AUTHOR_NAME", "GIT_COMMITTER_NAME" }) start.Environment[name] = "Commander Tests";
+        foreach (var name in new[] { "GIT_AUTHOR_EMAIL", "GIT_COMMITTER_EMAIL" }) start.Environment[name] = "tests@127.0.0.1";
         start.Environment["PATH"] = path;
         var process = Process.Start(start)!;
         DataReceivedEventHandler append = (_, e) => { lock (output) output.AppendLine(e.Data); };

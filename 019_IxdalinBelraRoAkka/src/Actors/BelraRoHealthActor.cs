@@ -71,6 +71,7 @@ namespace Ixdalin.BelraRo.Akka.Actors
             _log = new Logging(Name, Context.GetLogger<SerilogLoggingAdapter>());
             _mediator = DistributedPubSub.Get(Context.System).Mediator;
             _requesterId = Guid.NewGuid();
+            _timeout = TimeSpan.FromSeconds(10);
             ResetSelfState();
         }
 
