@@ -205,10 +205,16 @@ public sealed class CloudProvisioningTests : Akka.TestKit.Xunit2.TestKit
         var finished = SubscribedProbe(nameof(FinishProvision));
 
         StartCommander();
-        // Retained, so it reaches the device whenever its subscription to the connection topic arrives.
-        await cloud.PublishStringAsync(Topics.ConnectionTopic, "{\"connected\":true}", MqttQualityOfServiceLevel.AtLeastOnce, retain: true);
+        // Nothing tells when the device has subscribed the connection topic (a retained message delivered at the
+        // subscription itself can be missed), so the cloud announces the connection until the request comes.
+        MqttApplicationMessage? request = null;
+        for (var attempt = 0; request is null && attempt < Wait.TotalSeconds / 2; attempt++)
+        {
+            await cloud.PublishStringAsync(Topics.ConnectionTopic, "{\"connected\":true}", MqttQualityOfServiceLevel.AtLeastOnce, retain: true);
+            request = requests.TryTake(out var item, TimeSpan.FromSeconds(2)) ? item : null;
+        }
 
-        var request = await Take(requests);
+        Assert.NotNull(request);
         Assert.Equal("{}", request.ConvertPayloadToString());
 
         await cloud.PublishStringAsync(Topics.ResponseTopic, $"{{\"deviceId\":\"{deviceId}\",\"tenantId\":\"{tenantId}\"}}", MqttQualityOfServiceLevel.AtLeastOnce);

@@ -223,7 +223,8 @@ public sealed class ServiceBusTests : global::Akka.TestKit.Xunit2.TestKit
         Watch(serviceBus);
         Sys.Stop(serviceBus);
         ExpectTerminated(serviceBus, Wait);
-        Sys.ActorOf(_resolver.Props<ServiceBusActor>(), nameof(ServiceBusActor));
+        // The guardian frees the name a moment after the watcher hears of the stop.
+        AwaitAssert(() => Sys.ActorOf(_resolver.Props<ServiceBusActor>(), nameof(ServiceBusActor)), Wait);
 
         // The new actor subscribes as it starts; the answer is published until it is there to relay it.
         OperationModeCollected? answer = null;

@@ -88,36 +88,36 @@ public class ModalInstallationProgress : ComponentBase
     {
         switch (Status)
         {
-            case Operation.Downloading:
+            case Operation.DOWNLOADING:
                 _statusMessage = $"{ModalInstallationProgressResource.DOWNLOADING} {InstallingComponentName}";
                 _downloadingMessage = string.Format(ModalInstallationProgressResource.DOWNLOAD_SIZE_TEMPLATE, DownloadSize);
                 _errorBannerMessage = string.Empty;
                 break;
-            case Operation.DownloadError:
+            case Operation.FINISH_DOWNLOAD_FAILED:
                 _statusMessage = string.Format(ModalInstallationProgressResource.ERROR_DOWNLOADING_TEMPLATE, _installingComponentName);
                 _errorBannerMessage = Type == SoftwareSelectionType.OperationMode ? ModalInstallationProgressResource.OP_MODE_DOWNLOAD_ERROR : ModalInstallationProgressResource.SOFTWARE_PACKAGE_DOWNLOAD_ERROR;
                 break;
-            case Operation.Starting:
+            case Operation.STARTED:
                 _statusMessage = ModalInstallationProgressResource.STARTING;
                 _errorBannerMessage = string.Empty;
                 break;
-            case Operation.InstallingError:
+            case Operation.FINISH_ERROR:
                 _statusMessage = string.Format(ModalInstallationProgressResource.ERROR_INSTALLING_TEMPLATE, InstallingComponentName);
                 _errorBannerMessage = Type == SoftwareSelectionType.OperationMode ? ModalInstallationProgressResource.OP_MODE_INSTALLATION_ERROR : ModalInstallationProgressResource.SOFTWARE_PACKAGE_INSTALLATION_ERROR;
                 break;
-            case Operation.MetadataError:
+            case Operation.FINISH_ERROR_METADATA:
                 _statusMessage = ModalInstallationProgressResource.ERROR_STARTING_INSTALLING;
                 _errorBannerMessage = Type == SoftwareSelectionType.OperationMode ? ModalInstallationProgressResource.OP_MODE_INSTALLATION_METADATA_ERROR : ModalInstallationProgressResource.SOFTWARE_PACKAGE_INSTALLATION_METADATA_ERROR;
                 break;
-            case Operation.InactivityTimeoutError:
+            case Operation.FINISH_ERROR_TIMEOUT_METADATA:
                 _statusMessage = string.Format(ModalInstallationProgressResource.ERROR_INSTALLING_TEMPLATE, InstallingComponentName);
                 _errorBannerMessage = Type == SoftwareSelectionType.OperationMode ? ModalInstallationProgressResource.METADATA_TIMEOUT_OPERATION_MODE : ModalInstallationProgressResource.METADATA_TIMEOUT_SOFTWARE_PACKAGE;
                 break;
-            case Operation.Success:
+            case Operation.FINISH_SUCCESS:
                 _statusMessage = ModalInstallationProgressResource.INSTALLATION_FINISHED_SUCCESS;
                 _errorBannerMessage = string.Empty;
                 break;
-            case Operation.Installing:
+            case Operation.INSTALLING:
                 _statusMessage = string.Format(ModalInstallationProgressResource.INSTALLING_TEMPLATE, InstallingComponentName);
                 _errorBannerMessage = string.Empty;
                 break;
@@ -127,10 +127,10 @@ public class ModalInstallationProgress : ComponentBase
     }
 
 
-    private bool _finishWithSuccess => Status == Operation.Success;
-    private bool _finishedWithError => (Status is Operation.DownloadError or Operation.MetadataError or Operation.InactivityTimeoutError or Operation.InstallingError);
+    private bool _finishWithSuccess => Status == Operation.FINISH_SUCCESS;
+    private bool _finishedWithError => (Status is Operation.FINISH_DOWNLOAD_FAILED or Operation.FINISH_ERROR_METADATA or Operation.FINISH_ERROR_TIMEOUT_METADATA or Operation.FINISH_ERROR);
 
-    private string _installButtonText => Type is SoftwareSelectionType.SoftwarePackages or SoftwareSelectionType.SelreDor ? ModalInstallationProgressResource.OK_BUTTON : string.Empty;
+    private string _installButtonText => Type is SoftwareSelectionType.SoftwarePackages or SoftwareSelectionType.SystemManagerUpdate ? ModalInstallationProgressResource.OK_BUTTON : string.Empty;
     private string _title => Type == SoftwareSelectionType.OperationMode ? ModalInstallationProgressResource.TITLE_OPERATION_MODE : ModalInstallationProgressResource.TITLE_SOFTWARE_PACKAGE;
     private string _subtitle => Type == SoftwareSelectionType.OperationMode ? ModalInstallationProgressResource.SUBTITLE_OPERATION_MODE : ModalInstallationProgressResource.SUBTITLE_SOFTWARE_PACKAGE;
 
@@ -245,7 +245,7 @@ public class ModalInstallationProgress : ComponentBase
                 body.AddContent(66, _statusMessage);
                 body.CloseElement();
 
-                if (Status == Operation.Downloading)
+                if (Status == Operation.DOWNLOADING)
                 {
                     body.OpenComponent<ProgressBarLoading>(67);
                     body.AddComponentParameter(68, "Id", "download-progress-bar");

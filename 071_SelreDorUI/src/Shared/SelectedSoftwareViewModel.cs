@@ -18,6 +18,7 @@ public sealed record SelectedSoftwareViewModel(
     public string RootDirectory { get; private set; }
     public string Directory { get; private set; }
     public string RemoteUrl { get; private set; }
+    public int Priority { get; private set; }
 
     /// <summary>
     /// A null package converts to null. RootDirectory is not set here; callers add it with
@@ -40,7 +41,8 @@ public sealed record SelectedSoftwareViewModel(
                 new()
             )
             .SetDirectory(package.GetVersionSelectedToInstall()?.Directory)
-            .SetRemoteUrl(package.GetVersionSelectedToInstall().RemoteUrl);
+            .SetRemoteUrl(package.GetVersionSelectedToInstall().RemoteUrl)
+            .SetPriority(package.GetVersionSelectedToInstall().Priority);
     }
 
     /// <summary>
@@ -65,16 +67,22 @@ public sealed record SelectedSoftwareViewModel(
 
         return this;
     }
+    public SelectedSoftwareViewModel SetPriority(int priority)
+    {
+        Priority = priority;
+
+        return this;
+    }
 
     public OperationModeItem ToOperationModeItem() =>
-        OperationModeItem.Create(Name, DisplayName, Version, Timeout, DisplayTimeout, MetadataFileName, FullPath, RootDirectory, Directory, License, Packages, [], RemoteUrl);
+        OperationModeItem.Create(Name, DisplayName, Version, Timeout, DisplayTimeout, MetadataFileName, FullPath, RootDirectory, Directory, License, Packages, [], RemoteUrl, Priority);
 
     /// <summary>
     /// Unlike ToOperationModeItem, this command carries no RootDirectory.
     /// </summary>
     public InstallerActor.InstallSoftwarePackageCommand ToInstallSoftwarePackage()
     {
-        var package = PackageInstaller.Create(DisplayName, Name, Version, MetadataFileName, Timeout, FullPath, Directory, License, [], RemoteUrl);
+        var package = PackageInstaller.Create(DisplayName, Name, Version, MetadataFileName, Timeout, FullPath, Directory, License, [], RemoteUrl, Priority);
 
         return InstallerActor.InstallSoftwarePackageCommand.Create(package);
     }

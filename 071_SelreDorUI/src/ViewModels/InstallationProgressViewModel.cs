@@ -19,7 +19,7 @@ public sealed record InstallationProgressViewModel
 
     public Guid CorrelationId { get; set; }
 
-    public Operation Status { get; set; } = Operation.Waiting;
+    public Operation Status { get; set; } = Operation.UNKNOWN;
 
     public int GlobalProgress { get; set; } = 0;
 
@@ -30,25 +30,25 @@ public sealed record InstallationProgressViewModel
     public int? SubComponentSize { get; set; } = null;
 
     /// <summary>
-    /// Every terminal status counts, success included; Waiting and any other Operation value mean
+    /// Every terminal status counts, success included; UNKNOWN (the start value) and any other Operation value mean
     /// the installation is still running.
     /// </summary>
     public bool Finished =>
         this.Status is
-            Operation.FinishedSuccessfully or
-            Operation.FinishedWithError or
-            Operation.FinishedWithDownloadError or
-            Operation.FinishedWithTimeout or
-            Operation.FinishedWithPreinstallError;
+            Operation.FINISH_SUCCESS or
+            Operation.FINISH_ERROR or
+            Operation.FINISH_DOWNLOAD_FAILED or
+            Operation.FINISH_ERROR_TIMEOUT_METADATA or
+            Operation.FINISH_ERROR_METADATA;
 
     /// <summary>
-    /// Same set as Finished minus FinishedSuccessfully, so FinishedWithError being true always
+    /// Same set as Finished minus FINISH_SUCCESS, so FinishedWithError being true always
     /// implies Finished is true.
     /// </summary>
     public bool FinishedWithError =>
         this.Status is
-            Operation.FinishedWithError or
-            Operation.FinishedWithDownloadError or
-            Operation.FinishedWithTimeout or
-            Operation.FinishedWithPreinstallError;
+            Operation.FINISH_ERROR or
+            Operation.FINISH_DOWNLOAD_FAILED or
+            Operation.FINISH_ERROR_TIMEOUT_METADATA or
+            Operation.FINISH_ERROR_METADATA;
 }

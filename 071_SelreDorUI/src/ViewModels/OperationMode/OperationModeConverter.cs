@@ -12,16 +12,16 @@ namespace SelreDor.UI.ViewModels.OperationMode
         /// Uses only the wrapped OperationModeItem; any other data on the command is not carried
         /// over.
         /// </summary>
-        public static OperationModeViewModel ConvertTo(this InstallOperationMode installOperationMode)
+        public static OperationModeViewModel ConvertTo(this InstallOperationMode installOperationMode, string releaseNotesFileNamePrefix)
         {
-            return installOperationMode.OperationModeItem.ConvertTo();
+            return installOperationMode.OperationModeItem.ConvertTo(releaseNotesFileNamePrefix);
         }
 
-        public static OperationModeViewModel ConvertTo(this OperationModeItem operationModeItem)
+        public static OperationModeViewModel ConvertTo(this OperationModeItem operationModeItem, string releaseNotesFileNamePrefix)
         {
             // Version.Parse throws on a null or malformed version string, and MetadataFileName is
             // passed on as non-null without a check.
-            OperationModeVersionViewModel operationModeVersionViewModel = new OperationModeVersionViewModel(Version.Parse(operationModeItem.Version), operationModeItem.MetadataFileName!, operationModeItem.FullPath, operationModeItem.License, operationModeItem.Timeout, operationModeItem.DisplayTimeout, operationModeItem.Packages, operationModeItem.Name);
+            OperationModeVersionViewModel operationModeVersionViewModel = new OperationModeVersionViewModel(Version.Parse(operationModeItem.Version), operationModeItem.MetadataFileName!, operationModeItem.FullPath, operationModeItem.License, operationModeItem.Timeout, operationModeItem.DisplayTimeout, operationModeItem.Packages.ToHashSet(), operationModeItem.Name, releaseNotesFileNamePrefix);
             return new OperationModeViewModel(operationModeItem.Name, operationModeItem.DisplayName, operationModeVersionViewModel);
         }
     }

@@ -122,7 +122,8 @@ namespace SelreDor.UI.ViewModels.OperationMode
             return new SelectedSoftwareViewModel(Name, DisplayName, SelectedVersion.Version.ToString(), SelectedVersion.Timeout, SelectedVersion.DisplayTimeout, SelectedVersion.MetadataFileName, SelectedVersion.FullPath, SelectedVersion.License, SelectedVersion.Packages)
                 .SetRootDirectory(SelectedVersion.RootDirectory)
                 .SetDirectory(SelectedVersion.Directory)
-                .SetRemoteUrl(SelectedVersion.RemoteUrl);
+                .SetRemoteUrl(SelectedVersion.RemoteUrl)
+                .SetPriority(SelectedVersion.Priority);
         }
         #endregion
 

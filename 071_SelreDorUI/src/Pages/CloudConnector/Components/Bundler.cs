@@ -78,11 +78,11 @@ public partial class Bundler : ComponentBase, IBundler
             // Any update ends loading. A status that matches no branch keeps the previous flags.
             _isLoading = false;
 
-            if(result.Status == RegistrationStatus.Registered)
+            if(result.Status == RegistrationStatus.REGISTERED)
             {
                 ShowCloudConnectorRegistered();
             }
-            else if (result.Status == RegistrationStatus.Unregistered)
+            else if (result.Status == RegistrationStatus.NOT_REGISTERED)
             {
                 ShowCloudConnectorUnregistered();
             }
@@ -94,9 +94,9 @@ public partial class Bundler : ComponentBase, IBundler
         });
     }
     /// <summary>
-    /// None counts as down, the same as Deprovisioned.
+    /// UNKNOWN counts as down, the same as CLOUD_CONNECTOR_DOWN.
     /// </summary>
-    private static bool CloudConnectorDown(RegistrationStatus status) => status == RegistrationStatus.Deprovisioned || status == RegistrationStatus.None;
+    private static bool CloudConnectorDown(RegistrationStatus status) => status == RegistrationStatus.CLOUD_CONNECTOR_DOWN || status == RegistrationStatus.UNKNOWN;
 
     private void ShowCloudConnectorDown()
     {

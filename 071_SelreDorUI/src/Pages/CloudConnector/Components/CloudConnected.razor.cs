@@ -145,8 +145,8 @@ public partial class CloudConnected
     {
         _connectionStatusObtained = true;
 
-        // Any status other than Registered is shown as offline.
-        _isConnected = CloudConnectionStatus.Registered.Equals(result.Status);
+        // Any status other than ONLINE is shown as offline.
+        _isConnected = CloudConnectionStatus.ONLINE.Equals(result.Status);
         // Hub callbacks run outside the renderer's synchronization context, so rendering goes
         // through InvokeAsync.
         InvokeAsync(StateHasChanged);
@@ -196,8 +196,8 @@ public partial class CloudConnected
         // shows the server's message unchanged.
         return status switch
         {
-            UnregisterStatus.CloudConnectorNotRegistered  => ERROR_UNKNOWN,
-            UnregisterStatus.Unknown                      => ERROR_UNKNOWN,
+            UnregisterStatus.CLOUD_CONNECTOR_DOWN         => ERROR_UNKNOWN,
+            UnregisterStatus.UNKNOWN                      => ERROR_UNKNOWN,
             _                                       => originalMessage
         };
     }

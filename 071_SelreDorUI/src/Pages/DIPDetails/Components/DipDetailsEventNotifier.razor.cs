@@ -60,34 +60,34 @@ namespace SelreDor.UI.Pages.DIPDetails.Components
             // Operations without a case leave the current notification unchanged.
             switch (operation)
             {
-                case Operation.Started:
+                case Operation.STARTED:
                     {
                         ShowPermanentNotification(new NotificationParameter(NotificationType.INFO, EventNotifierResource.Lbl_Starting));
                         break;
                     }
-                case Operation.Downloading:
+                case Operation.DOWNLOADING:
                     {
                         ShowPermanentNotification(new NotificationParameter(NotificationType.INFO, EventNotifierResource.Lbl_Downloading));
                         break;
                     }
-                case Operation.DownloadFailed:
+                case Operation.FINISH_DOWNLOAD_FAILED:
                     {
                         ShowNotificationWithTimeout(new NotificationParameter(NotificationType.ERROR, EventNotifierResource.Lbl_DownloadFailed));
                         break;
                     }
-                case Operation.Failed:
-                case Operation.ElevationDeniedError:
-                case Operation.SilentError:
+                case Operation.FINISH_ERROR:
+                case Operation.FINISH_ERROR_METADATA:
+                case Operation.FINISH_ERROR_TIMEOUT_METADATA:
                     {
                         ShowNotificationWithTimeout(new NotificationParameter(NotificationType.ERROR, EventNotifierResource.Lbl_InstallationFailed));
                         break;
                     }
-                case Operation.Finished:
+                case Operation.FINISH_SUCCESS:
                     {
                         ShowNotificationWithTimeout(new NotificationParameter(NotificationType.SUCCESS, EventNotifierResource.Lbl_InstallationFinishedWithSuccess));
                         break;
                     }
-                case Operation.Installing:
+                case Operation.INSTALLING:
                     {
                         ShowPermanentNotification(new NotificationParameter(NotificationType.INFO, EventNotifierResource.Lbl_Installing));
                         break;

@@ -31,17 +31,17 @@ public sealed class OperationStatus : Enumeration
     public string Message { get; }
 
     /// <summary>
-    /// Only four operations map directly. Downloading, DownloadFailed, ElevationDeniedError and
-    /// SilentError all become UNKNOWN, with INFO type.
+    /// Only four operations map directly. DOWNLOADING, FINISH_DOWNLOAD_FAILED, FINISH_ERROR_METADATA and
+    /// FINISH_ERROR_TIMEOUT_METADATA all become UNKNOWN, with INFO type.
     /// </summary>
     public static explicit operator OperationStatus(Operation status)
     {
         return status switch
         {
-            Operation.Started => STARTED,
-            Operation.Installing => INSTALLING,
-            Operation.Finished => FINISHED_SUCCESS,
-            Operation.Failed => FINISHED_ERROR,
+            Operation.STARTED => STARTED,
+            Operation.INSTALLING => INSTALLING,
+            Operation.FINISH_SUCCESS => FINISHED_SUCCESS,
+            Operation.FINISH_ERROR => FINISHED_ERROR,
             _ => UNKNOWN
         };
     }

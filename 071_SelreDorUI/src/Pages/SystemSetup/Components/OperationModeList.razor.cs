@@ -501,15 +501,15 @@ public partial class OperationModeList : ComponentBase
         }
 
         /// <summary>
-        /// Cancelled counts as an error, so any terminal state makes this true.
+        /// Every error status counts, so any terminal state makes this true.
         /// </summary>
         public bool Finished => FinishedWithError || FinishedWithSuccess;
 
-        public bool FinishedWithError => Operation is Operation.FinishedError
-            or Operation.FinishedErrorTimeout
-            or Operation.FinishedErrorTimeoutMetadata
-            or Operation.Cancelled;
+        public bool FinishedWithError => Operation is Operation.FINISH_ERROR
+            or Operation.FINISH_ERROR_METADATA
+            or Operation.FINISH_ERROR_TIMEOUT_METADATA
+            or Operation.FINISH_DOWNLOAD_FAILED;
 
-        public bool FinishedWithSuccess => Operation == Operation.FinishedSuccess;
+        public bool FinishedWithSuccess => Operation == Operation.FINISH_SUCCESS;
     }
 }
