@@ -13,8 +13,9 @@ namespace SelreDor.UI.Security
 		protected override Task HandleRequirementAsync(AuthorizationHandlerContext context, AdminRoleAuthorizationRequirement requirement)
 		{
 			// Any claim whose value equals the SID string matches, whatever its type. Fail()
-			// blocks the requirement even if another handler succeeds.
-			if (context.User.Claims.FirstOrDefault(claim => claim.Value.Equals(requirement.SID.Value)) != null)
+			// blocks the requirement even if another handler succeeds. The string is compared as
+			// it is, since building a SecurityIdentifier throws off Windows.
+			if (context.User.Claims.FirstOrDefault(claim => claim.Value.Equals(AdminRoleAuthorizationRequirement.AdministratorsSid)) != null)
 				context.Succeed(requirement);
 			else
 				context.Fail();

@@ -12,14 +12,17 @@ namespace SelreDor.UI.Security
 	[SupportedOSPlatform("windows")]
 	public class AdminRoleAuthorizationRequirement : IAuthorizationRequirement
 	{
+		/// <summary>
+		/// The well-known SID of the Administrators group, the string the handler compares claim values with.
+		/// </summary>
+		public const string AdministratorsSid = "S-1-5-32-544"; //https://learn.microsoft.com/en-us/windows/win32/secauthz/well-known-sids
+
 		public SecurityIdentifier SID
 		{
 			get
 			{
-				// A new identifier is built on every access, and the handler compares its string
-				// form with claim values.
-				return new SecurityIdentifier(
-					"S-1-5-32-544"); //https://learn.microsoft.com/en-us/windows/win32/secauthz/well-known-sids
+				// A new identifier is built on every access.
+				return new SecurityIdentifier(AdministratorsSid);
 			}
 		}
 	}
