@@ -112,10 +112,16 @@ public class HealthMonitorActorsTests : global::Akka.TestKit.Xunit2.TestKit
         File.WriteAllLines(_logFile, ["Date,Time,CPU Temp,FAN1,Vcore", "2026/05/04,10:00:00,41(OK),3000(OK),1.2(OK)"]);
         Subscribe(nameof(MappedProviderAvailable));
 
+        // The providers actor subscribes as it starts: the request is published until it is answered.
         var request = new MapProvidersAvailable();
-        DistributedPubSub.Get(Sys).Mediator.Tell(new Publish(nameof(MapProvidersAvailable), request));
+        MappedProviderAvailable? reply = null;
+        for (var attempt = 0; reply is null && attempt < 20; attempt++)
+        {
+            DistributedPubSub.Get(Sys).Mediator.Tell(new Publish(nameof(MapProvidersAvailable), request));
+            reply = ReceiveOne(TimeSpan.FromSeconds(1)) as MappedProviderAvailable;
+        }
 
-        var reply = ExpectMsg<MappedProviderAvailable>(TimeSpan.FromSeconds(20));
+        Assert.NotNull(reply);
         Assert.Equal((request.RequestorId, "Super_Doctor"), (reply.RequestorId, reply.Provider));
         Assert.Equal("RUNNING", reply.Status.Ok.State.Name);
         Assert.Equal(["CPU Temp", "FAN1"], reply.Status.Ok.Metrics.Keys.Order());
