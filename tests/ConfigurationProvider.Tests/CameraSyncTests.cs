@@ -51,11 +51,18 @@ public sealed class CameraSyncTests : TestKit, IAsyncLifetime
         var exportPath = Path.Combine(_folder, "cameras.json");
         await StartService(exportPath, false);
 
-        await File.WriteAllTextAsync(exportPath, Export(kept, added));
-
+        // The watcher starts with the service's actors: until the DMS has the new camera, the export is written again
+        // now and then (not so often that each write aborts the sync the last one started).
+        var export = Export(kept, added);
+        var written = DateTime.MinValue;
         await AwaitAssertAsync(async () =>
         {
             var things = await GetThings();
+            if (!things.ContainsKey(added) && DateTime.UtcNow - written > TimeSpan.FromSeconds(15))
+            {
+                await File.WriteAllTextAsync(exportPath, export);
+                written = DateTime.UtcNow;
+            }
             Assert.Equal(new[] { added, kept, "ixdalin-dms" }.Order(), things.Keys.Order());
             Assert.Equal("rtsp://10.0.0.2/live", Configuration(things[kept])["url"]!.GetValue<string>());
             Assert.Equal("admin", Configuration(things[kept])["authorization"]!["credentials"]!["name"]!.GetValue<string>());
