@@ -46,14 +46,10 @@ public sealed class NetworkFoldersTests : IDisposable
             {
                 foreach (var x in WindowsHost.UiServices((s, c) => s.ConfigureNetworkDrivesModule(c))) services.Add(x);
                 services.AddTransient(_ => new FileSystem().File);
-                services.ConfigureServiceCollectionSecurityManagerWindows();
                 services.AddSingleton<ICredentialManager>(_credentials);
                 services.AddSingleton<IRSACryptoServiceProvider>(_keys);
                 services.AddAkka("SystemManagementUI", (builder, _) => builder.WithActors((system, registry, resolver) =>
-                {
-                    registry.ConfigureActorRegistrySecurityWindows(system, resolver);
-                    AkkaRegistry.ConfigureNetworkDrivesAkkaRegistry(registry, system, resolver);
-                }));
+                    AkkaRegistry.ConfigureNetworkDrivesAkkaRegistry(registry, system, resolver)));
             })
             .Build();
         await ui.StartAsync();

@@ -14,7 +14,7 @@ using Ixdalin.SelreDor.SDK.Features.Software.Messages.Events;
 using SelreDor.UI.Akka.Features.Installation.Actors;
 using SelreDor.UI.Akka.Features.Installation.Messages.Commands;
 using SelreDor.UI.Akka.Features.Installation.Messages.Events;
-using SelreDor.UI.Akka.Features.OperationMode.Services.Contract;
+using SelreDor.UI.Akka.Features.OperationMode.Services;
 using SelreDor.UI.Akka.Services.Contract;
 using InstallPackageElement = SelreDor.UI.Akka.Features.Installation.Messages.Commands.InstallPackageElement;
 using InstallPackageManager = Ixdalin.SelreDor.SDK.Features.Software.Actors.InstallPackageManager;

@@ -25,9 +25,9 @@ public static class AkkaRegistry
         IDependencyResolver resolver
     )
     {
-        // Windows security actors are registered only when running on Windows. On other platforms
-        // this step is skipped.
-        if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+        // Windows security actors are registered on Windows, and on Linux where the Windows host's
+        // stand-ins answer.
+        if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows) || RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
             registry.ConfigureActorRegistrySecurityWindows(system, resolver);
 
         // Each routee handles one message at a time, so the pool of five runs at most five status

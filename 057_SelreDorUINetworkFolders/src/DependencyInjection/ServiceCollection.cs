@@ -40,7 +40,7 @@ public static class ServiceCollection
             configuration.GetSection(NetworkDrivesOptions.NAME)
         );
 
-        if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+        if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows) || RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
             services.ConfigureServiceCollectionSecurityManagerWindows();
 
         return services;
