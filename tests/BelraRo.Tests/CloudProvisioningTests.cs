@@ -37,6 +37,7 @@ using MQTTnet;
 using MQTTnet.Protocol;
 using Newtonsoft.Json.Linq;
 using MqttClientOptions = Ixdalin.M2Mqtt.Akka.MqttClientOptions;
+using Tests.Shared;
 
 namespace BelraRo.Tests;
 
@@ -47,28 +48,17 @@ namespace BelraRo.Tests;
 /// with a plain MQTT client; a probe stands for 007 (device type, hardware details) and 011 (installed packages).
 /// Topics and client ids are this test's own, so other tests may share the broker.
 /// </summary>
-public sealed class CloudProvisioningTests : Akka.TestKit.Xunit2.TestKit
+public sealed class CloudProvisioningTests : OneNodeClusterTestKit
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-
-    private const string Hocon = @"
-        akka.actor.provider = cluster
-        akka.remote.dot-netty.tcp { hostname = 127.0.0.1, port = 0 }
-        akka.loglevel = INFO";
-
     private readonly IServiceProvider _services;
-    private readonly IActorRef _mediator;
-
     public CloudProvisioningTests() : this(BuildServices())
     {
     }
 
     private CloudProvisioningTests(IServiceProvider services)
-        : base(BootstrapSetup.Create().WithConfig(ConfigurationFactory.ParseString(Hocon)).And(DependencyResolverSetup.Create(services)), "SystemManagement")
+        : base(services)
     {
         _services = services;
-        Cluster.Get(Sys).Join(Cluster.Get(Sys).SelfAddress);
-        _mediator = DistributedPubSub.Get(Sys).Mediator;
     }
 
     /// <summary>
@@ -115,17 +105,6 @@ public sealed class CloudProvisioningTests : Akka.TestKit.Xunit2.TestKit
 
     private MqttClientOptions Broker => _services.GetRequiredService<IOptions<MqttClientOptions>>().Value;
 
-    private TestProbe SubscribedProbe(params string[] topics)
-    {
-        var probe = CreateTestProbe();
-        foreach (var topic in topics)
-        {
-            _mediator.Tell(new Subscribe(topic, probe.Ref), probe.Ref);
-            probe.ExpectMsg<SubscribeAck>(Wait);
-        }
-        return probe;
-    }
-
     /// <summary>The Commander's cloud actors, in InitializationService's order, once the MQTT client is connected.</summary>
     private void StartCommander()
     {
@@ -152,14 +131,14 @@ public sealed class CloudProvisioningTests : Akka.TestKit.Xunit2.TestKit
             switch (message)
             {
                 case MapDeviceTypeDetails msg:
-                    _mediator.Tell(new Publish(nameof(MappedDeviceTypeDetails),
+                    Mediator.Tell(new Publish(nameof(MappedDeviceTypeDetails),
                         new MappedDeviceTypeDetails(msg.RequesterId, new DeviceType(BelraRoDeviceTypes.DIP, "Standard"))));
                     break;
                 case MapDeviceHardwareDetails msg:
-                    _mediator.Tell(new Publish(nameof(MappedDeviceHardwareDetails), new MappedDeviceHardwareDetails(msg.RequesterId, hardware)));
+                    Mediator.Tell(new Publish(nameof(MappedDeviceHardwareDetails), new MappedDeviceHardwareDetails(msg.RequesterId, hardware)));
                     break;
                 case MapPackagesInstalled msg:
-                    _mediator.Tell(new Publish(nameof(MappedPackagesInstalled),
+                    Mediator.Tell(new Publish(nameof(MappedPackagesInstalled),
                         new MappedPackagesInstalled(msg.RequestorId, new[] { KeyValuePair.Create(package.Name, package) })));
                     break;
             }

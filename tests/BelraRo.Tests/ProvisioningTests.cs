@@ -17,6 +17,7 @@ using Ixdalin.Ditto.Akka.Services;
 using Ixdalin.Ditto.Akka.Services.Contract;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using Tests.Shared;
 
 namespace BelraRo.Tests;
 
@@ -25,22 +26,11 @@ namespace BelraRo.Tests;
 /// (BelraRoActor with "/user/DigitalTwinInfo"), made as 025 makes them and driven through the pub/sub topics that
 /// 034's MqttBelraRoMapActor and the installation domain publish on.
 /// </summary>
-public sealed class ProvisioningTests : Akka.TestKit.Xunit2.TestKit
+public sealed class ProvisioningTests : OneNodeClusterTestKit
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
-
-    private const string Hocon = @"
-        akka.actor.provider = cluster
-        akka.remote.dot-netty.tcp { hostname = 127.0.0.1, port = 0 }
-        akka.loglevel = INFO";
-
-    private readonly IActorRef _mediator;
-
     public ProvisioningTests()
-        : base(BootstrapSetup.Create().WithConfig(ConfigurationFactory.ParseString(Hocon)).And(DependencyResolverSetup.Create(Services())), "SystemManagement")
+        : base(Services())
     {
-        Cluster.Get(Sys).Join(Cluster.Get(Sys).SelfAddress);
-        _mediator = DistributedPubSub.Get(Sys).Mediator;
     }
 
     /// <summary>The provisioning map and Ditto services of 025's BelraRoConfiguration.</summary>
@@ -58,26 +48,15 @@ public sealed class ProvisioningTests : Akka.TestKit.Xunit2.TestKit
         return services.BuildServiceProvider().CreateScope().ServiceProvider;
     }
 
-    private TestProbe SubscribedProbe(params string[] topics)
-    {
-        var probe = CreateTestProbe();
-        foreach (var topic in topics)
-        {
-            _mediator.Tell(new Subscribe(topic, probe.Ref), probe.Ref);
-            probe.ExpectMsg<SubscribeAck>(Wait);
-        }
-        return probe;
-    }
-
     /// <summary>Publishes on a topic once the actor under test has subscribed to it.</summary>
     private void PublishWhenSubscribed(string topic, object message)
     {
         AwaitAssert(() =>
         {
-            var topics = _mediator.Ask<CurrentTopics>(GetTopics.Instance, Wait).GetAwaiter().GetResult();
+            var topics = Mediator.Ask<CurrentTopics>(GetTopics.Instance, Wait).GetAwaiter().GetResult();
             Assert.Contains(topic, topics.Topics);
         }, Wait);
-        _mediator.Tell(new Publish(topic, message));
+        Mediator.Tell(new Publish(topic, message));
     }
 
     private static byte[] Json(string json) => Encoding.UTF8.GetBytes(json);

@@ -19,6 +19,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using Microsoft.Win32;
+using Tests.Shared;
 
 namespace Dip.Tests;
 
@@ -28,22 +29,10 @@ namespace Dip.Tests;
 /// on the pub/sub topics. The device's serial number comes from the WMI stand-in's DMI folder, the mapping table is
 /// the one that ships with 054, and the operation mode lives in the registry stand-in.
 /// </summary>
-public sealed class DipActorTests : Akka.TestKit.Xunit2.TestKit
+public sealed class DipActorTests : OneNodeClusterTestKit
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
-
-    private const string Hocon = @"
-        akka.actor.provider = cluster
-        akka.remote.dot-netty.tcp { hostname = 127.0.0.1, port = 0 }";
-
-    private readonly IActorRef _mediator;
-
-    public DipActorTests()
-        : base(BootstrapSetup.Create().WithConfig(ConfigurationFactory.ParseString(Hocon))
-            .And(DependencyResolverSetup.Create(BuildServices())), "SystemManagement")
+    public DipActorTests() : base(BuildServices())
     {
-        Cluster.Get(Sys).Join(Cluster.Get(Sys).SelfAddress);
-        _mediator = DistributedPubSub.Get(Sys).Mediator;
         var diResolver = DependencyResolver.For(Sys);
         Sys.ActorOf(diResolver.Props<WindowsPlatformActor>(), "PlatformInfo");
         Sys.ActorOf(diResolver.Props<DipActor>(), nameof(DipActor));
@@ -81,20 +70,12 @@ public sealed class DipActorTests : Akka.TestKit.Xunit2.TestKit
         if (serial != null) File.WriteAllText(Path.Combine(WindowsHost.Dmi, "product_serial"), serial);
     }
 
-    private Akka.TestKit.TestProbe Subscribed(string topic)
-    {
-        var probe = CreateTestProbe();
-        _mediator.Tell(new Subscribe(topic, probe.Ref), probe.Ref);
-        probe.ExpectMsg<SubscribeAck>(Wait);
-        return probe;
-    }
-
     /// <summary>Publishes once the actor's subscription has reached the mediator.</summary>
     private T Request<T>(string topic, object request, Predicate<T> isReply)
     {
-        var replies = Subscribed(typeof(T).Name);
-        AwaitCondition(() => _mediator.Ask<CurrentTopics>(GetTopics.Instance).Result.Topics.Contains(topic), Wait);
-        _mediator.Tell(new Publish(topic, request));
+        var replies = SubscribedProbe(typeof(T).Name);
+        AwaitCondition(() => Mediator.Ask<CurrentTopics>(GetTopics.Instance).Result.Topics.Contains(topic), Wait);
+        Mediator.Tell(new Publish(topic, request));
         return replies.FishForMessage<T>(isReply, Wait);
     }
 

@@ -16,6 +16,7 @@ using Microsoft.Extensions.Options;
 using MQTTnet;
 using MqttBodyMessage = Ixdalin.M2Mqtt.Akka.Messages.MqttBodyMessage;
 using MqttClientOptions = Ixdalin.M2Mqtt.Akka.MqttClientOptions;
+using Tests.Shared;
 
 namespace Mqtt.Tests;
 
@@ -24,28 +25,18 @@ namespace Mqtt.Tests;
 /// on 127.0.0.1:1883 that tests/Mqtt.Tests/mosquitto.sh starts. The settings come from appsettings.json, registered
 /// as 025_InstallationCommander's M2MQTTConfiguration registers them.
 /// </summary>
-public sealed class ClusterMqttClientActorTests : Akka.TestKit.Xunit2.TestKit
+public sealed class ClusterMqttClientActorTests : OneNodeClusterTestKit
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
-
-    private const string Hocon = @"
-        akka.actor.provider = cluster
-        akka.remote.dot-netty.tcp { hostname = 127.0.0.1, port = 0 }
-        akka.loglevel = INFO";
-
     private readonly IServiceProvider _services;
-    private readonly IActorRef _mediator;
 
     public ClusterMqttClientActorTests() : this(BuildServices())
     {
     }
 
     private ClusterMqttClientActorTests(IServiceProvider services)
-        : base(BootstrapSetup.Create().WithConfig(ConfigurationFactory.ParseString(Hocon)).And(DependencyResolverSetup.Create(services)))
+        : base(services)
     {
         _services = services;
-        Cluster.Get(Sys).Join(Cluster.Get(Sys).SelfAddress);
-        _mediator = DistributedPubSub.Get(Sys).Mediator;
     }
 
     /// <summary>
@@ -67,14 +58,6 @@ public sealed class ClusterMqttClientActorTests : Akka.TestKit.Xunit2.TestKit
     }
 
     private MqttClientOptions Settings => _services.GetRequiredService<IOptionsMonitor<MqttClientOptions>>().CurrentValue;
-
-    private Akka.TestKit.TestProbe SubscribedProbe(string topic)
-    {
-        var probe = CreateTestProbe();
-        _mediator.Tell(new Subscribe(topic, probe.Ref), probe.Ref);
-        probe.ExpectMsg<SubscribeAck>(Wait);
-        return probe;
-    }
 
     /// <summary>Creates the actor as 025's InitializationService does and waits for its connect heartbeat.</summary>
     private IActorRef StartConnected(Akka.TestKit.TestProbe heartbeat)
@@ -108,7 +91,7 @@ public sealed class ClusterMqttClientActorTests : Akka.TestKit.Xunit2.TestKit
         var messages = SubscribedProbe("MQTTMessage");
         StartConnected(heartbeat);
 
-        _mediator.Tell(new Publish("MQTT", new MqttSelfSubscribe(new[] { topic }, new byte[] { 1 })));
+        Mediator.Tell(new Publish("MQTT", new MqttSelfSubscribe(new[] { topic }, new byte[] { 1 })));
 
         // Nothing tells when the subscription is in place, so the cloud side publishes until it arrives.
         MqttBodyMessage? received = null;
@@ -134,7 +117,7 @@ public sealed class ClusterMqttClientActorTests : Akka.TestKit.Xunit2.TestKit
 
         StartConnected(SubscribedProbe("MqttHeartbeat"));
 
-        _mediator.Tell(new Publish("MQTT", new MqttPublish(topic, Encoding.UTF8.GetBytes("to the broker"), 1, false)));
+        Mediator.Tell(new Publish("MQTT", new MqttPublish(topic, Encoding.UTF8.GetBytes("to the broker"), 1, false)));
 
         var message = await delivered.Task.WaitAsync(Wait);
         Assert.Equal("to the broker", message.ConvertPayloadToString());
@@ -170,7 +153,7 @@ public sealed class ClusterMqttClientActorTests : Akka.TestKit.Xunit2.TestKit
         actor.Tell(new MqttDisconnect());
         heartbeat.ExpectNoMsg(TimeSpan.FromSeconds(1));
 
-        _mediator.Tell(new Publish("MQTT", new MqttPublish(topic, Encoding.UTF8.GetBytes("after the stop"), 1, false)));
+        Mediator.Tell(new Publish("MQTT", new MqttPublish(topic, Encoding.UTF8.GetBytes("after the stop"), 1, false)));
         await Task.Delay(TimeSpan.FromSeconds(1));
         Assert.False(delivered.Task.IsCompleted);
     }

@@ -1,24 +1,16 @@
 using Akka.Actor;
-using Akka.Actor.Setup;
 using Akka.Cluster;
-using Akka.Cluster.Hosting;
 using Akka.Cluster.Tools.PublishSubscribe;
-using Akka.Configuration;
 using Akka.DependencyInjection;
 using Akka.Hosting;
-using Akka.Remote.Hosting;
-using Akka.Serialization;
 using Akka.TestKit;
 using Ixdalin.Foundation;
-using Ixdalin.SelreDor.SDK.Configurations;
 using Ixdalin.SelreDor.SDK.Features.OperatingSystem;
 using Ixdalin.SelreDor.SDK.Features.Operation.Actors;
 using Ixdalin.SelreDor.SDK.Features.Operation.Messages.Commands;
 using Ixdalin.SelreDor.SDK.Features.Operation.Messages.Events;
 using Ixdalin.SelreDor.SDK.Features.Software.Messages.Events;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Hosting;
 using ServiceBus.Akka;
 using ServiceBus.Akka.Actors;
 using ServiceBus.Akka.Features.PeerToPeer.DTO;
@@ -27,12 +19,11 @@ using ServiceBus.Akka.Features.PeerToPeer.Messages.Events;
 using ServiceBus.Akka.Features.Subscription.Messages.Events;
 using ServiceBus.Akka.Messages.Commands;
 using ServiceBus.Akka.Messages.Events;
-using ServiceBus.Akka.Services;
-using ServiceBus.Akka.WindowsPlatform.Configuration;
 using Ixdalin.SelreDor.SDK.Messages.Commands;
 using Ixdalin.SelreDor.SDK.Messages.Events;
 using DownloadDetails = ServiceBus.Akka.Features.Subscription.Messages.Events.DownloadDetails;
 using SdkInstallationStatus = Ixdalin.SelreDor.SDK.InstallationStatus;
+using Tests.Shared;
 
 namespace ServiceBus.Tests;
 
@@ -42,97 +33,21 @@ namespace ServiceBus.Tests;
 /// 071's Startup makes it. A probe on the Commander's pub-sub stands in for the parts that answer the bus
 /// (the platform and DIP parts).
 /// </summary>
-public sealed class ServiceBusTests : global::Akka.TestKit.Xunit2.TestKit
+public sealed class ServiceBusTests : CommanderNodeTestKit
 {
-    private const string CommanderHocon = """
-        akka.actor.provider = cluster
-        akka.remote.dot-netty.tcp.hostname = localhost
-        akka.remote.dot-netty.tcp.port = 5373
-        akka.cluster.seed-nodes = ["akka.tcp://SystemManagement@localhost:5373"]
-        akka.actor.serializers.hyperion = "Akka.Serialization.HyperionSerializer, Akka.Serialization.Hyperion"
-        akka.actor.serialization-bindings { "System.Object" = hyperion }
-        """;
-
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-
     private readonly IActorRef _mediator;
     private readonly DependencyResolver _resolver;
-    private IHost? _ui;
 
-    public ServiceBusTests() : base(CommanderSetup(), "SystemManagement")
+    public ServiceBusTests()
     {
         _mediator = DistributedPubSub.Get(Sys).Mediator;
         _resolver = DependencyResolver.For(Sys);
-        AwaitCondition(() => Cluster.Get(Sys).SelfMember.Status == MemberStatus.Up, Wait);
-
-        // 025's InitializationService: the ServiceBusActor, then the one line that joins 014's registration.
-        Sys.ActorOf(_resolver.Props<ServiceBusActor>(), nameof(ServiceBusActor));
-        ServiceBus.Akka.Configuration.ActorRegistry.ConfigureActorRegistryServiceBus(global::Akka.Hosting.ActorRegistry.For(Sys), Sys, _resolver.Resolver);
     }
 
-    /// <summary>
-    /// The Commander's services as 025's Program registers them, with 001's registration added; each test
-    /// gets a registry of its own.
-    /// </summary>
-    private static ActorSystemSetup CommanderSetup()
-    {
-        Environment.SetEnvironmentVariable("WINDOWS_HOST", Directory.CreateTempSubdirectory("windows-host-").FullName);
-        var configuration = new ConfigurationBuilder().Build();
-        var services = new Microsoft.Extensions.DependencyInjection.ServiceCollection();
-        services.AddScoped(typeof(IRequestersPersistance), typeof(RequestersPersistance));
-        services.ConfigureServiceCollectionServiceBusWindowsPlatform(configuration);
-        var scope = services.BuildServiceProvider().CreateScope();
-
-        return BootstrapSetup.Create()
-            .WithConfig(ConfigurationFactory.ParseString(CommanderHocon))
-            .And(DependencyResolverSetup.Create(scope.ServiceProvider));
-    }
-
-    /// <summary>
-    /// The UI's node as 071's Startup makes it: Hyperion for every message, the SDK's services and its
-    /// subscription and peer-to-peer actors.
-    /// </summary>
     private (ActorSystem System, IActorRegistry Registry) StartUi()
     {
-        _ui = Host.CreateDefaultBuilder()
-            .ConfigureServices((context, services) =>
-            {
-                services.AddAkka("SystemManagementUI", (builder, provider) =>
-                {
-                    builder.WithCustomSerializer("hyperion", new[] { typeof(object) }, actorSystem => new HyperionSerializer(actorSystem))
-                        .WithActors((system, registry, resolver) =>
-                        {
-                            Ixdalin.SelreDor.SDK.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorSDKSubscription(registry, system, resolver);
-                            Ixdalin.SelreDor.SDK.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorSDKPeerToPeer(registry, system, resolver);
-                        })
-                        .WithClustering(new ClusterOptions { SeedNodes = new[] { "akka.tcp://SystemManagementUI@localhost:5377" } })
-                        .WithRemoting(hostname: "localhost", port: 5377);
-                });
-                services.ConfigureServiceCollectionSelreDorSDK(context.Configuration);
-            })
-            .Build();
-        _ui.Start();
-        var system = _ui.Services.GetRequiredService<ActorSystem>();
-        AwaitCondition(() => Cluster.Get(system).SelfMember.Status == MemberStatus.Up, Wait);
-        return (system, _ui.Services.GetRequiredService<IActorRegistry>());
-    }
-
-    private TestProbe SubscribedProbe(ActorSystem system, string topic)
-    {
-        var probe = CreateTestProbe(system);
-        DistributedPubSub.Get(system).Mediator.Tell(new Subscribe(topic, probe.Ref), probe.Ref);
-        probe.ExpectMsg<SubscribeAck>(Wait);
-        return probe;
-    }
-
-    protected override void AfterAll()
-    {
-        if (_ui is not null)
-        {
-            _ui.StopAsync().Wait(Wait);
-            _ui.Dispose();
-        }
-        base.AfterAll();
+        var ui = StartUi((_, _) => { });
+        return (ui.GetRequiredService<ActorSystem>(), ui.GetRequiredService<IActorRegistry>());
     }
 
     [Fact]
