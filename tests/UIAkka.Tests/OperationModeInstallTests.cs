@@ -28,6 +28,7 @@ using InstallationStatusChangedEvent = SelreDor.UI.Akka.Features.Installation.Ac
 using InstallOperationModeCommand = SelreDor.UI.Akka.Features.Installation.Actors.InstallerActor.InstallOperationModeCommand;
 using OperationModeItem = SelreDor.UI.Akka.DTOs.OperationModeItem;
 using SdkInstallationStatus = Ixdalin.SelreDor.SDK.InstallationStatus;
+using Tests.Shared;
 
 namespace UIAkka.Tests;
 
@@ -43,6 +44,12 @@ public sealed class RecordingSoftwareHubHelper(IHubContext<SoftwareHub> hubConte
         Updates.Enqueue(package!);
         return base.NotifyInstallationUpdatedAsync(package);
     }
+
+    public override Task NotifyAvailableInstallerAsync<T>(T package)
+    {
+        Updates.Enqueue(package!);
+        return base.NotifyAvailableInstallerAsync(package);
+    }
 }
 
 /// <summary>
@@ -50,40 +57,13 @@ public sealed class RecordingSoftwareHubHelper(IHubContext<SoftwareHub> hubConte
 /// starts it; a probe on its pub-sub plays the installation domain) and the UI's node made as 071's Startup makes
 /// it, with 058's services and actors.
 /// </summary>
-public sealed class OperationModeInstallTests : global::Akka.TestKit.Xunit2.TestKit
+public sealed class OperationModeInstallTests : CommanderNodeTestKit
 {
-    private const string CommanderHocon = """
-        akka.actor.provider = cluster
-        akka.remote.dot-netty.tcp.hostname = localhost
-        akka.remote.dot-netty.tcp.port = 5373
-        akka.cluster.seed-nodes = ["akka.tcp://SystemManagement@localhost:5373"]
-        akka.actor.serializers.hyperion = "Akka.Serialization.HyperionSerializer, Akka.Serialization.Hyperion"
-        akka.actor.serialization-bindings { "System.Object" = hyperion }
-        """;
-
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-
     private readonly IActorRef _mediator;
-    private IHost? _ui;
 
-    public OperationModeInstallTests() : base(CommanderSetup(), "SystemManagement")
+    public OperationModeInstallTests()
     {
         _mediator = DistributedPubSub.Get(Sys).Mediator;
-        AwaitCondition(() => Cluster.Get(Sys).SelfMember.Status == MemberStatus.Up, Wait);
-        var resolver = DependencyResolver.For(Sys);
-        Sys.ActorOf(resolver.Props<ServiceBusActor>(), nameof(ServiceBusActor));
-        ServiceBus.Akka.Configuration.ActorRegistry.ConfigureActorRegistryServiceBus(global::Akka.Hosting.ActorRegistry.For(Sys), Sys, resolver.Resolver);
-    }
-
-    private static ActorSystemSetup CommanderSetup()
-    {
-        Environment.SetEnvironmentVariable("WINDOWS_HOST", Directory.CreateTempSubdirectory("windows-host-").FullName);
-        var services = new Microsoft.Extensions.DependencyInjection.ServiceCollection();
-        services.AddScoped(typeof(IRequestersPersistance), typeof(RequestersPersistance));
-        services.ConfigureServiceCollectionServiceBusWindowsPlatform(new ConfigurationBuilder().Build());
-        return BootstrapSetup.Create()
-            .WithConfig(ConfigurationFactory.ParseString(CommanderHocon))
-            .And(DependencyResolverSetup.Create(services.BuildServiceProvider().CreateScope().ServiceProvider));
     }
 
     /// <summary>
@@ -102,56 +82,26 @@ public sealed class OperationModeInstallTests : global::Akka.TestKit.Xunit2.Test
 
     private (ActorSystem System, IServiceProvider Services) StartUi(string localRepository)
     {
-        _ui = Host.CreateDefaultBuilder()
-            .ConfigureAppConfiguration(builder => builder.AddConfiguration(UiSettings(localRepository)))
-            .ConfigureServices((context, services) =>
+        var ui = StartUi((context, services) =>
             {
                 services.AddSingleton<RecordingSoftwareHubHelper>();
                 services.AddSingleton<SoftwareHubHelper>(provider => provider.GetRequiredService<RecordingSoftwareHubHelper>());
                 services.AddSingleton<ICloudConnectorHubHelper, CloudConnectorHubHelper>();
                 services.AddSignalR();
-                services.AddAkka("SystemManagementUI", (builder, provider) =>
-                {
-                    builder.WithCustomSerializer("hyperion", new[] { typeof(object) }, actorSystem => new HyperionSerializer(actorSystem))
-                        .WithActors((system, registry, resolver) =>
-                        {
-                            SelreDor.UI.Akka.Configurations.ServiceCollection.RegisterUiAkkaActors(registry, system, resolver);
-                            Ixdalin.SelreDor.SDK.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorSDKSubscription(registry, system, resolver);
-                            Ixdalin.SelreDor.SDK.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorSDKPeerToPeer(registry, system, resolver);
-                            SelreDor.Downloader.Configuration.DependencyInjection.ConfigureDownloaderActors(registry, system);
-                        })
-                        .WithClustering(new ClusterOptions { SeedNodes = new[] { "akka.tcp://SystemManagementUI@localhost:5377" } })
-                        .WithRemoting(hostname: "localhost", port: 5377);
-                });
-                Ixdalin.SelreDor.SDK.Configurations.ServiceCollection.ConfigureServiceCollectionSelreDorSDK(services, context.Configuration);
                 services.ConfigureServiceCollectionSecurityManager();
                 services.ConfigureServiceCollectionSelreDorUIAkka(context.Configuration);
                 SelreDor.Downloader.Configuration.DependencyInjection.ConfigureDownloaderServices(services);
-            })
-            .Build();
-        _ui.Start();
-        var system = _ui.Services.GetRequiredService<ActorSystem>();
-        AwaitCondition(() => Cluster.Get(system).SelfMember.Status == MemberStatus.Up, Wait);
-        return (system, _ui.Services);
+            },
+            (system, registry, resolver) =>
+            {
+                SelreDor.UI.Akka.Configurations.ServiceCollection.RegisterUiAkkaActors(registry, system, resolver);
+                SelreDor.Downloader.Configuration.DependencyInjection.ConfigureDownloaderActors(registry, system);
+            },
+            UiSettings(localRepository));
+        return (ui.GetRequiredService<ActorSystem>(), ui);
     }
 
-    private TestProbe SubscribedProbe(string topic)
-    {
-        var probe = CreateTestProbe();
-        _mediator.Tell(new Subscribe(topic, probe.Ref), probe.Ref);
-        probe.ExpectMsg<SubscribeAck>(Wait);
-        return probe;
-    }
-
-    protected override void AfterAll()
-    {
-        if (_ui is not null)
-        {
-            _ui.StopAsync().Wait(Wait);
-            _ui.Dispose();
-        }
-        base.AfterAll();
-    }
+    private TestProbe SubscribedProbe(string topic) => SubscribedProbe(Sys, topic);
 
     [Fact]
     public void Choosing_an_operation_mode_installs_it_through_the_Commander_and_its_progress_reaches_the_software_hub()

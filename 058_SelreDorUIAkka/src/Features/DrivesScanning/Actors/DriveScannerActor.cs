@@ -104,11 +104,11 @@ public sealed class DriveScannerActor : ReceiveActor, IWithTimers
     {
         Receive<ScanDrivesCommand>(scanDrives =>
         {
-            // Excludes drives that are not ready and any drive whose name contains "C:\", compared
-            // case-insensitively.
+            // Excludes drives that are not ready and the system drive: any drive whose name contains
+            // "C:\", compared case-insensitively, or the root "/" off Windows.
             var drivesPriority = _driveService.GetRemovableDrives()
                                               .Concat(_driveService.GetFixedDrives())
-                                              .Where(driveInfo => driveInfo.IsReady && !driveInfo.Name.Contains(@"C:\", StringComparison.OrdinalIgnoreCase))
+                                              .Where(driveInfo => driveInfo.IsReady && !driveInfo.Name.Contains(@"C:\", StringComparison.OrdinalIgnoreCase) && driveInfo.Name != "/")
                                               .Select(driveInfo => DriveInfoPriority.Create(driveInfo, _packagePrioriryOptions.ObtainPriority(driveInfo.DriveType)))
                                               .GroupBy(driveInfoPriority => driveInfoPriority.DriveInfo)
                                               .Select(driveInfoPriorities => driveInfoPriorities.MinBy(driveInfoPriority => driveInfoPriority.Priority));

@@ -153,9 +153,8 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
                     var package = new PackageElementValueObject(installSoftwarePackage.PackageInstaller.ComponentName,
                                                                 installSoftwarePackage.PackageInstaller.Version);
 
-                    // The path is joined with a hard-coded backslash. For example, "C:\pkgs\A" and
-                    // "meta.json" give "C:\pkgs\A\meta.json".
-                    var metadataFilePath = $"{installSoftwarePackage.PackageInstaller.Directory}\\{installSoftwarePackage.PackageInstaller.MetadataFilePath}";
+                    // For example, "C:\pkgs\A" and "meta.json" give "C:\pkgs\A\meta.json".
+                    var metadataFilePath = Path.Combine(installSoftwarePackage.PackageInstaller.Directory, installSoftwarePackage.PackageInstaller.MetadataFilePath);
                     // A zero timeout means none was configured, and the installer default is used
                     // instead. Any other value, including a negative one, is passed through
                     // unchanged.
@@ -426,7 +425,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
             var package = new PackageElementValueObject(installSoftwarePackage.PackageInstaller.ComponentName,
                                                         installSoftwarePackage.PackageInstaller.Version);
 
-            var metadataFilePath = $"{installSoftwarePackage.PackageInstaller.Directory}\\{installSoftwarePackage.PackageInstaller.MetadataFilePath}";
+            var metadataFilePath = Path.Combine(installSoftwarePackage.PackageInstaller.Directory, installSoftwarePackage.PackageInstaller.MetadataFilePath);
             var timeout = installSoftwarePackage.PackageInstaller.Timeout.Equals(TimeSpan.Zero)
                 ? _options.DefaultTimeout
                 : installSoftwarePackage.PackageInstaller.Timeout;

@@ -135,7 +135,7 @@ public sealed class PackageDescriptionValidatorActor : ReceiveActor
                 _log.Info("ValidatePackageCommand - Signature valid");
 
                 /// Check the package hash value
-                Task<HashValidatedEvent> taskPackageHash = ValidatePackageHash(validatePackageDescription.Package.FileContent, validatePackageDescription.Package.PackageDescriptionSummary.SoftwareComponent.Hash);
+                Task<HashValidatedEvent> taskPackageHash = ValidatePackageHash(File.ReadAllBytes(Path.Combine(validatePackageDescription.Package.PackageDirectory, validatePackageDescription.Package.PackageDescriptionSummary.SoftwareComponent.MetadataFilename)), validatePackageDescription.Package.PackageDescriptionSummary.SoftwareComponent.Hash);
 
                 /// Check the EULA hash value
                 Task<HashValidatedEvent> taskEulaHash;

@@ -24,7 +24,7 @@ using static SelreDor.UI.Akka.ValueObjects;
 namespace SelreDor.UI.Akka.Features.SoftwarePackages.Actors.PackageDescription;
 
 [ExcludeFromCodeCoverage]
-public sealed class PackageScannerActor : ReceiveActor, IWithUnrestrictedStash
+public sealed class PackageScannerActor : ReceiveActor, IWithUnboundedStash
 {
     #region Public API
 

@@ -1,0 +1,265 @@
+using System.IO.Abstractions;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using Akka.Actor;
+using Akka.Cluster;
+using Akka.Cluster.Hosting;
+using Akka.Cluster.Tools.PublishSubscribe;
+using Akka.DependencyInjection;
+using Akka.Hosting;
+using Akka.Remote.Hosting;
+using Akka.Serialization;
+using Akka.TestKit;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Newtonsoft.Json.Linq;
+using SelreDor.UI.About.DependencyInjection;
+using SelreDor.UI.About.ViewModels;
+using SelreDor.UI.Akka.Configurations;
+using SelreDor.UI.Akka.Features.OperationMode.Services;
+using SelreDor.UI.Akka.Services;
+using SelreDor.UI.Components.Configurations;
+using SelreDor.UI.SignalR.CloudConnector;
+using SelreDor.UI.SignalR.Software;
+using ServiceBus.Akka.Actors;
+using ServiceBus.Akka.Features.PeerToPeer.DTO;
+using ServiceBus.Akka.Features.PeerToPeer.Messages.Commands;
+using ServiceBus.Akka.Features.PeerToPeer.Messages.Events;
+using PackageInstallerAvailableEvent = SelreDor.UI.Akka.Features.Notification.Actors.NotifyActor.PackageInstallerAvailableEvent;
+using Tests.Shared;
+
+namespace UIAkka.Tests;
+
+/// <summary>
+/// The drives of this machine as the UI's file system sees them: one folder, a fixed (local) drive. Everything else
+/// is this machine's file system.
+/// </summary>
+public sealed class FolderDriveFileSystem(string folder) : FileSystem
+{
+    public override IDriveInfoFactory DriveInfo => new FolderDrives(this, folder);
+
+    private sealed class FolderDrives(IFileSystem fileSystem, string folder) : IDriveInfoFactory
+    {
+        public IFileSystem FileSystem => fileSystem;
+
+        public IDriveInfo[] GetDrives() => [New(folder)];
+
+        public IDriveInfo New(string driveName) => new DriveInfoWrapper(fileSystem, new DriveInfo(driveName));
+
+        public IDriveInfo? Wrap(DriveInfo? driveInfo) => driveInfo is null ? null : new DriveInfoWrapper(fileSystem, driveInfo);
+    }
+}
+
+/// <summary>
+/// Signed package descriptions on a local drive, found by the UI's scanners as 071's Startup makes them (058, the
+/// SDK's peer-to-peer actors, 028's security manager, 023's device details, 072's bus). The Commander's node (this
+/// TestKit's system, with 014's service bus) answers the operation mode and the hardware through a probe playing the
+/// device side; the signer's certificate is a root of this machine for the test process (test.runsettings).
+/// </summary>
+public sealed class PackageScanTests : CommanderNodeTestKit
+{
+    private const string SignerSubject = "SelreDor.Packages.Tests";
+    private const string DescriptionFileName = "PackageDescription.json";
+    private static new readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
+    private static readonly X509Certificate2 Signer = TrustedCertificate();
+
+    private readonly string _drive = Directory.CreateTempSubdirectory("drive-").FullName + Path.DirectorySeparatorChar;
+
+    public PackageScanTests()
+    {
+        // The device side of the Commander: the operation mode GARTEVO and the DIP's hardware (its SKU names the model).
+        var mediator = DistributedPubSub.Get(Sys).Mediator;
+        var device = CreateTestProbe();
+        device.SetAutoPilot(new DelegateAutoPilot((_, message) =>
+        {
+            switch (message)
+            {
+                case MapSystemOperationMode map:
+                    mediator.Tell(new Publish(MappedSystemOperationMode.TOPIC,
+                        new MappedSystemOperationMode(map.CorrelationId, new SystemOperationModeDetails("GARTEVO"))));
+                    break;
+                case MapSystemHardware map:
+                    mediator.Tell(new Publish(MappedSystemHardware.TOPIC, new MappedSystemHardware(map.CorrelationId,
+                        new SystemHardwareDetails("Ixdalin", "SN-1", "DIP 7380", "DIP-7380-8HD", "dip", "8", "16", "Rack", "DIVAR IP", "CTN-1"))));
+                    break;
+            }
+            return AutoPilot.KeepRunning;
+        }));
+        foreach (var topic in new[] { MapSystemOperationMode.TOPIC, MapSystemHardware.TOPIC })
+        {
+            mediator.Tell(new Subscribe(topic, device.Ref), device.Ref);
+        }
+    }
+
+    /// <summary>
+    /// The settings sections 058's options bind (the values the UI's appsettings gives them).
+    /// </summary>
+    private static IConfiguration UiSettings() => new ConfigurationBuilder()
+        .AddInMemoryCollection(new Dictionary<string, string?>
+        {
+            ["PackageDescription:Filename"] = DescriptionFileName,
+            ["PackageDescription:MaximumRetryAttempts"] = "3",
+            ["PackageDescription:BackoffTimeInSeconds"] = "1",
+            ["PackageDescription:BackoffTimeIncreaseFactor"] = "2",
+            ["Scanner:IgnoredPaths:0"] = "$RECYCLE.BIN",
+            ["Scanner:IgnoredPaths:1"] = "System Volume Information",
+            ["ArtifactPriority:Order:0"] = "Local",
+            ["ArtifactPriority:Order:1"] = "Removable",
+            ["ArtifactPriority:Order:2"] = "NetworkMapping",
+            ["ArtifactPriority:Order:3"] = "Internet",
+            ["Security:Certificate:SubjectName"] = SignerSubject,
+            ["Installer:LocalRepositoryPath"] = Directory.CreateTempSubdirectory("repository-").FullName,
+            ["Installer:DefaultTimeout"] = "00:10:00",
+            ["Reboot:ShutdownFileName"] = "shutdown.exe",
+            ["Reboot:ShutdownParameter"] = "/r /t 0",
+            ["ReleaseNotes:FilenamePrefix"] = "ReleaseNotes",
+        })
+        .Build();
+
+    /// <summary>
+    /// Starts the UI's node and does what its first page does: the layout's device dialog starts the device details
+    /// and the start page asks the Commander for the operation mode, which starts the drive and package scanners.
+    /// </summary>
+    private (ActorSystem System, IServiceProvider Services) StartUi(Action<ActorSystem>? beforeFirstPage = null)
+    {
+        var ui = StartUi((context, services) =>
+            {
+                services.AddSingleton<RecordingSoftwareHubHelper>();
+                services.AddSingleton<SoftwareHubHelper>(provider => provider.GetRequiredService<RecordingSoftwareHubHelper>());
+                services.AddSingleton<ICloudConnectorHubHelper, CloudConnectorHubHelper>();
+                services.AddSignalR();
+                services.AddSelreDorUIComponents(context.Configuration);
+                services.ConfigureAboutModule(context.Configuration);
+                SelreDor.Security.Akka.Windows.Configurations.ServiceCollection.ConfigureServiceCollectionSecurityManagerWindows(services);
+                services.ConfigureServiceCollectionSelreDorUIAkka(context.Configuration);
+                services.AddTransient<IFileSystem>(_ => new FolderDriveFileSystem(_drive));
+            },
+            (system, registry, resolver) =>
+            {
+                SelreDor.UI.Akka.Configurations.ServiceCollection.RegisterUiAkkaActors(registry, system, resolver);
+                SelreDor.Security.Akka.Windows.Configurations.ActorRegistry.ConfigureActorRegistrySecurityWindows(registry, system, resolver);
+            },
+            UiSettings());
+        var system = ui.GetRequiredService<ActorSystem>();
+        beforeFirstPage?.Invoke(system);
+
+        _ = ui.GetRequiredService<IDivarIPDetailsViewModel>();
+        _ = ui.GetRequiredService<IOperationModeService>().RequestOperationModeAsync();
+        return (system, ui);
+    }
+
+    [Fact]
+    public void A_signed_package_description_on_a_local_drive_becomes_an_available_package_with_its_versions()
+    {
+        var older = WritePackage("Gartevo", "2.1.0");
+        var newer = WritePackage("Gartevo", "2.2.0");
+        var (_, services) = StartUi();
+        var hub = services.GetRequiredService<RecordingSoftwareHubHelper>();
+
+        var available = AwaitAvailable(hub, 2);
+
+        Assert.Equal(new[] { "2.1.0", "2.2.0" }, available.Select(a => a.PackageInstaller.Version).Order());
+        var installer = available.Single(a => a.PackageInstaller.Version == "2.1.0").PackageInstaller;
+        Assert.Equal(("Gartevo", "gartevo", "gartevo.zip"), (installer.PackageName, installer.ComponentName, installer.MetadataFilePath));
+        Assert.Equal(Path.Combine(older, DescriptionFileName), installer.FullPath);
+        Assert.Equal(older, installer.Directory);
+        Assert.Equal(TimeSpan.FromMinutes(30), installer.Timeout);
+        // A local (fixed) drive ranks first in ArtifactPriority:Order.
+        Assert.Equal(1, installer.Priority);
+        Assert.Equal(newer, available.Single(a => a.PackageInstaller.Version == "2.2.0").PackageInstaller.Directory);
+
+        // The packages page, opened after the scan, asks for the available packages and gets both versions again.
+        hub.Updates.Clear();
+        services.GetRequiredService<ISoftwareProvider>().CollectAvailablePackages();
+        Assert.Equal(new[] { "2.1.0", "2.2.0" }, AwaitAvailable(hub, 2).Select(a => a.PackageInstaller.Version).Order());
+    }
+
+    [Fact]
+    public void A_package_whose_signature_or_metadata_hash_does_not_hold_is_refused()
+    {
+        WritePackage("Gartevo", "2.1.0");
+        var badSignature = WritePackage("Gartevo", "2.3.0", description => description["PackageVersion"] = "2.3.1");
+        var badHash = WritePackage("Gartevo", "2.4.0");
+        File.AppendAllText(Path.Combine(badHash, "gartevo.zip"), "changed after hashing");
+        TestProbe? errors = null;
+        var (_, services) = StartUi(ui =>
+        {
+            errors = CreateTestProbe(ui);
+            ui.EventStream.Subscribe(errors.Ref, typeof(global::Akka.Event.Error));
+        });
+        var hub = services.GetRequiredService<RecordingSoftwareHubHelper>();
+
+        var refused = new List<string>();
+        while (refused.Count < 2)
+        {
+            var error = errors!.FishForMessage<global::Akka.Event.Error>(e => $"{e.Message}".Contains("Package Description Invalid"), Wait);
+            refused.Add($"{error.Message}");
+        }
+
+        Assert.Contains(refused, message => message.Contains(badSignature) && message.Contains("Signature validation failed"));
+        Assert.Contains(refused, message => message.Contains(badHash) && message.Contains("Hash validation failed"));
+        Assert.Equal("2.1.0", Assert.Single(AwaitAvailable(hub, 1)).PackageInstaller.Version);
+        hub.Updates.Clear();
+        services.GetRequiredService<ISoftwareProvider>().CollectAvailablePackages();
+        Assert.Equal("2.1.0", Assert.Single(AwaitAvailable(hub, 1)).PackageInstaller.Version);
+    }
+
+    /// <summary>
+    /// The available packages the software hub was handed, once there are at least <paramref name="count"/>.
+    /// </summary>
+    private List<PackageInstallerAvailableEvent> AwaitAvailable(RecordingSoftwareHubHelper hub, int count)
+    {
+        AwaitCondition(() => hub.Updates.OfType<PackageInstallerAvailableEvent>().Count() >= count, Wait);
+        return hub.Updates.OfType<PackageInstallerAvailableEvent>().ToList();
+    }
+
+    /// <summary>
+    /// A package folder on the drive: its component's metadata file and the description naming it with its SHA-256
+    /// (hex), signed (Base64, RSA PKCS#1 over the description without its signature) by the trusted signer;
+    /// <paramref name="afterSigning"/> changes the description after it was signed.
+    /// </summary>
+    private string WritePackage(string name, string version, Action<JObject>? afterSigning = null)
+    {
+        var directory = Directory.CreateDirectory(Path.Combine(_drive, name, version)).FullName;
+        var metadata = Encoding.UTF8.GetBytes($"{{\"version\":\"{version}\"}}");
+        File.WriteAllBytes(Path.Combine(directory, "gartevo.zip"), metadata);
+        var description = new JObject
+        {
+            ["DataSchemaNumber"] = 2,
+            ["PackageName"] = name,
+            ["PackageVersion"] = version,
+            ["SoftwareModuleTypes"] = new JArray("dip:GARTEVO"),
+            ["SoftwareComponents"] = new JArray(new JObject
+            {
+                ["ComponentName"] = "gartevo",
+                ["FileName"] = "gartevo.zip",
+                ["Timeout"] = "00:30:00",
+                ["EULAFile"] = "",
+                ["EULAFileHash"] = "",
+                ["Sha256"] = Convert.ToHexString(SHA256.HashData(metadata)),
+            }),
+        };
+        using var key = Signer.GetRSAPrivateKey()!;
+        var signature = Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(description.ToString()), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+        afterSigning?.Invoke(description);
+        var signed = new JObject { ["Signature"] = signature };
+        signed.Merge(description);
+        File.WriteAllText(Path.Combine(directory, DescriptionFileName), signed.ToString());
+        return directory;
+    }
+
+    /// <summary>
+    /// The package signer's certificate, trusted as a root of this machine for the test process: test.runsettings
+    /// starts it with SSL_CERT_FILE naming roots.pem in the output folder, where the validator looks it up.
+    /// </summary>
+    private static X509Certificate2 TrustedCertificate()
+    {
+        using var rsa = RSA.Create(2048);
+        var request = new CertificateRequest($"CN={SignerSubject}", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        var certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+        File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "roots.pem"), certificate.ExportCertificatePem());
+        return certificate;
+    }
+}
