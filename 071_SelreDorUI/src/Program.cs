@@ -9,5 +9,7 @@ public class Program
     public static IHostBuilder CreateHostBuilder(string[] args) =>
         Host.CreateDefaultBuilder(args)
             .UseSerilog((context, logger) => logger.ReadFrom.Configuration(context.Configuration))
-            .ConfigureWebHostDefaults(webBuilder => webBuilder.UseStartup<Startup>());
+            // Static web assets (blazor.server.js, the parts' and Radzen's _content) are served from the build output in
+            // every environment, as `dotnet run` starts it.
+            .ConfigureWebHostDefaults(webBuilder => webBuilder.UseStaticWebAssets().UseStartup<Startup>());
 }

@@ -9,6 +9,8 @@ public sealed class WebUiTests : IDisposable
 {
     private const string Url = "http://127.0.0.1:5379";
     private readonly Process _ui;
+    // 057's network folders file (a fixed Windows path), which the UI writes into its working directory here.
+    private readonly string _networkFolders;
 
     public WebUiTests()
     {
@@ -16,6 +18,7 @@ public sealed class WebUiTests : IDisposable
         while (!File.Exists(Path.Combine(root.FullName, "Program.slnx"))) root = root.Parent!;
         var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent!.Name;
         var project = Path.Combine(root.FullName, "071_SelreDorUI");
+        _networkFolders = Path.Combine(project, @"C:\ProgramData\Ixdalin\SelreDorService\NetworkFolders.json");
         var start = new ProcessStartInfo("dotnet",
             $"{Path.Combine(project, "bin", configuration, "net10.0", "SelreDor.UI.dll")} --urls {Url}")
         {
@@ -52,5 +55,6 @@ public sealed class WebUiTests : IDisposable
         _ui.Kill(true);
         _ui.WaitForExit();
         _ui.Dispose();
+        File.Delete(_networkFolders);
     }
 }

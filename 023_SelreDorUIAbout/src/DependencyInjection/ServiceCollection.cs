@@ -19,6 +19,7 @@ public static class ServiceCollection
         services.AddTransient<IOperatingSystemDetailsViewModel, OperatingSystemDetailsViewModel>();
         services.AddTransient<ISelreDorDetailsViewModel, SelreDorDetailsViewModel>();
         services.AddSingleton<IQRCodeService, QRCodeService>();
+        services.AddSingleton<IUrlDipRegistration, UrlDipRegistration>();
 
         return services;
     }

@@ -21,7 +21,7 @@ namespace SelreDor.UI.NetworkFolders.Features.ConfigureNetworkDrive;
 /// <summary>
 /// Configures a network drive to be accessed by the current user.
 /// </summary>
-internal sealed class NetworkDriveConfiguratorActor : ReceiveActor, IWithUnrestrictedStash
+internal sealed class NetworkDriveConfiguratorActor : ReceiveActor, IWithStash
 {
     private readonly ILoggingAdapter _log = Logging.GetLogger(Context);
 

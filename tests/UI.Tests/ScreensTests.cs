@@ -1,0 +1,250 @@
+using System.IO.Abstractions;
+using System.Net;
+using Akka.Actor;
+using Akka.Cluster;
+using Akka.Cluster.Tools.PublishSubscribe;
+using Akka.TestKit;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using SelreDor.Security.Akka.Windows.Features.Vault.Services.Contracts;
+using SelreDor.UI.NetworkFolders.Abstractions.Domain.Interfaces;
+using SelreDor.UI.NetworkFolders.Abstractions.DTOs;
+using SelreDor.UI.Pages.Index.Services;
+using Security.Tests;
+using ServiceBus.Akka.Features.PeerToPeer.DTO;
+using ServiceBus.Akka.Features.PeerToPeer.Messages.Commands;
+using ServiceBus.Akka.Features.PeerToPeer.Messages.Events;
+using Tests.Shared;
+
+// The tests share the process-wide Windows host (WINDOWS_HOST) and the product's fixed ports: one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace UI.Tests;
+
+/// <summary>
+/// The screens' jobs against the Commander: the Commander's node is this TestKit's system (with probes on its pub/sub
+/// answering as the Commander's domain does), the web UI is started in this process by its own Program (Startup's
+/// registrations, appsettings.json, Kestrel on 127.0.0.1:5379), and each screen is rendered by bUnit over the UI's
+/// services, its SignalR hub connections reaching the started host.
+/// </summary>
+public sealed class ScreensTests : CommanderNodeTestKit
+{
+    private const string Url = "http://127.0.0.1:5379/";
+    // 057's FilePersistenceService's fixed Windows path, which names a file in the working directory here.
+    private const string NetworkFoldersFile = @"C:\ProgramData\Ixdalin\SelreDorService\NetworkFolders.json";
+
+    private readonly BunitContext _screens = new();
+    private readonly IActorRef _mediator;
+    private IHost? _web;
+
+    public ScreensTests()
+    {
+        _mediator = DistributedPubSub.Get(Sys).Mediator;
+        File.Delete(NetworkFoldersFile);
+    }
+
+    /// <summary>
+    /// The UI as `dotnet run` starts it from its folder, once its node has reached the Commander's peer-to-peer
+    /// manager; <paramref name="replace"/> stands in for services that cannot run here.
+    /// </summary>
+    private IServiceProvider StartWebUi(Action<IServiceCollection>? replace = null)
+    {
+        var repo = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(repo.FullName, "Program.slnx"))) repo = repo.Parent!;
+        _web = SelreDor.UI.Program.CreateHostBuilder([
+                "--urls", Url.TrimEnd('/'), "--applicationName", "SelreDor.UI",
+                "--contentRoot", Path.Combine(repo.FullName, "071_SelreDorUI"), "--Serilog:MinimumLevel", "Warning"])
+            .ConfigureServices(services => replace?.Invoke(services))
+            .Build();
+        _web.Start();
+        var system = _web.Services.GetRequiredService<ActorSystem>();
+        AwaitCondition(() => Cluster.Get(system).SelfMember.Status == MemberStatus.Up, Wait);
+        system.ActorSelection("akka.tcp://SystemManagement@localhost:5373/user/PeerToPeerManager").ResolveOne(Wait).Wait(Wait);
+
+        _screens.JSInterop.Mode = JSRuntimeMode.Loose;
+        _screens.Services.AddSingleton<NavigationManager>(new UiNavigationManager());
+        _screens.Services.AddFallbackServiceProvider(_web.Services);
+        return _web.Services;
+    }
+
+    private NavigationManager Navigation => _screens.Services.GetRequiredService<NavigationManager>();
+
+    /// <summary>The Commander's DIP part: a probe answering each mapping request of its topic with the reply made from it.</summary>
+    private void Answer<TRequest>(string topic, Func<TRequest, (string Topic, object Reply)> reply)
+    {
+        var probe = SubscribedProbe(Sys, topic);
+        probe.SetAutoPilot(new DelegateAutoPilot((_, message) =>
+        {
+            if (message is TRequest request)
+            {
+                var (replyTopic, answer) = reply(request);
+                _mediator.Tell(new Publish(replyTopic, answer));
+            }
+            return AutoPilot.KeepRunning;
+        }));
+    }
+
+    private void OperationModeIs(string mode) =>
+        Answer<MapSystemOperationMode>(MapSystemOperationMode.TOPIC,
+            request => (MappedSystemOperationMode.TOPIC, new MappedSystemOperationMode(request.CorrelationId, new SystemOperationModeDetails(mode))));
+
+    [Fact]
+    public void Start_page_shows_the_licence_until_it_is_accepted()
+    {
+        OperationModeIs("GARTEVO");
+        StartWebUi();
+
+        var start = _screens.Render<SelreDor.UI.Pages.Index.Components.Container>();
+
+        start.WaitForElement("#eula-modal #eula-checkbox", Wait);
+        Assert.Equal(Url, Navigation.Uri);
+    }
+
+    [Theory]
+    [InlineData("", "SystemSetup")]
+    [InlineData("GARTEVO", "DipDetails")]
+    public async Task Start_page_with_the_licence_accepted_routes_by_the_Commanders_operation_mode(string mode, string page)
+    {
+        OperationModeIs(mode);
+        var ui = StartWebUi();
+        await ui.GetRequiredService<IEulaAcceptanceService>().AcceptEulaAsync(DateTimeOffset.UtcNow);
+
+        _screens.Render<SelreDor.UI.Pages.Index.Components.Container>();
+
+        AwaitCondition(() => Navigation.Uri == Url + page, Wait);
+    }
+
+    [Fact]
+    public void Accepting_the_licence_persists_it_and_opens_the_setup()
+    {
+        var ui = StartWebUi();
+        var eula = _screens.Render<SelreDor.UI.Pages.Index.Components.EulaModal>();
+
+        eula.Find("#eula-checkbox").Change(true);
+        eula.Find("#btnYES").Click();
+
+        Assert.True(ui.GetRequiredService<IEulaAcceptanceService>().IsEulaAccepted());
+        Assert.Equal(Url + "SystemSetup", Navigation.Uri);
+    }
+
+    [Fact]
+    public void Accepting_without_ticking_the_box_warns_and_stores_nothing()
+    {
+        var ui = StartWebUi();
+        var eula = _screens.Render<SelreDor.UI.Pages.Index.Components.EulaModal>();
+
+        eula.Find("#btnYES").Click();
+
+        eula.WaitForElement("#eula-alert");
+        Assert.False(ui.GetRequiredService<IEulaAcceptanceService>().IsEulaAccepted());
+        Assert.Equal(Url, Navigation.Uri);
+    }
+
+    [Fact]
+    public void About_shows_the_details_the_Commander_maps_for_this_machine()
+    {
+        Answer<MapSystemHardware>(MapSystemHardware.TOPIC, request => (MappedSystemHardware.TOPIC,
+            new MappedSystemHardware(request.CorrelationId, new SystemHardwareDetails("Ixdalin", "ABC123400000000001",
+                "DIVAR IP all-in-one 7000", "DIP-7000-8HD", "dip-host", "CPU", "16 GB", "2U", "DIVAR IP all-in-one", "DIP-1234"))));
+        Answer<MapOperatingSystem>(MapOperatingSystem.TOPIC, request => (MappedOperatingSystem.TOPIC,
+            new MappedOperatingSystem(request.CorrelationId, Ixdalin.Foundation.Result.Ok<OperatingSystemDetails, Exception>(
+                new OperatingSystemDetails("Debian GNU/Linux 12 (bookworm)", "6.1", "12", "4", new DateTime(2026, 11, 16))))));
+        StartWebUi();
+
+        var about = _screens.Render<SelreDor.UI.About.Container>(p => p.Add(x => x.OperationMode, "GARTEVO"));
+
+        about.WaitForAssertion(() =>
+        {
+            var text = about.Find("#about").TextContent;
+            Assert.Contains("dip-host", text);
+            Assert.Contains("ABC123400000000001", text);
+            Assert.Contains("DIP-1234", text);
+            Assert.Contains("GARTEVO", text);
+            Assert.Contains("Debian GNU/Linux 12 (bookworm)", text);
+            Assert.Contains("12.4", text);
+        }, Wait);
+    }
+
+    [Fact]
+    public void About_asks_again_when_the_Commander_fails_to_map_the_hardware()
+    {
+        var requests = 0;
+        Answer<MapSystemHardware>(MapSystemHardware.TOPIC, request => (MappedSystemHardware.TOPIC, Interlocked.Increment(ref requests) == 1
+            ? new MappedSystemHardware(request.CorrelationId, new Exception("WMI is busy"))
+            : new MappedSystemHardware(request.CorrelationId, new SystemHardwareDetails("Ixdalin", "ABC123400000000001",
+                "DIVAR IP all-in-one 7000", "DIP-7000-8HD", "dip-host", "CPU", "16 GB", "2U", "DIVAR IP all-in-one", "DIP-1234"))));
+        StartWebUi();
+
+        var about = _screens.Render<SelreDor.UI.About.Container>(p => p.Add(x => x.OperationMode, "GARTEVO"));
+
+        // Only a second request is answered with the details.
+        about.WaitForAssertion(() => Assert.Contains("ABC123400000000001", about.Find("#about-divar-ip").TextContent), Wait);
+    }
+
+    [Fact]
+    public async Task Culture_in_the_query_becomes_the_apps_culture_for_the_circuits_requests()
+    {
+        StartWebUi();
+        using var client = new HttpClient(new HttpClientHandler { UseCookies = false }) { BaseAddress = new Uri(Url) };
+
+        using var chosen = await client.GetAsync("?culture=de");
+        var cookie = chosen.Headers.GetValues("Set-Cookie").Single(x => x.StartsWith(".AspNetCore.Culture=")).Split(';')[0];
+        // The circuit's own requests carry no query, only the cookie that the page set: they run in German too.
+        using var next = new HttpRequestMessage(HttpMethod.Get, "");
+        next.Headers.Add("Cookie", cookie);
+        using var circuit = await client.SendAsync(next);
+
+        Assert.Contains("<html lang=\"de\">", await chosen.Content.ReadAsStringAsync());
+        Assert.Contains("<html lang=\"de\">", await circuit.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task Network_drives_lists_a_stored_drive_and_deletes_it_with_its_secret()
+    {
+        // 028's vault keeps secrets through two Windows-only services (DPAPI-locked registry stores, CAPI key
+        // containers): the security tests' doubles stand in for those two.
+        var ui = StartWebUi(services =>
+        {
+            services.AddSingleton<ICredentialManager>(new Credentials());
+            services.AddSingleton<IRSACryptoServiceProvider>(new KeyContainers());
+        });
+        var id = Guid.NewGuid();
+        // A folder as the configurator stores it, its drive letter cleared as the unmap at start leaves it here
+        // (WNet, which maps and unmaps drive letters, does not run on Linux).
+        await ui.GetRequiredService<IPersistenceService>().SaveNetworkDrivesAsync([new NetworkDriveDto(id, @"\\server\share", "operator", "")]);
+        var vault = ui.GetRequiredService<Akka.Hosting.IRequiredActor<SelreDor.Security.Akka.Actors.Contracts.ISecurityManager>>().ActorRef;
+        Assert.True((await vault.Ask<SelreDor.Security.Akka.Features.Vault.Actors.SecretStoredEvent>(
+            new SelreDor.Security.Akka.Features.Vault.Actors.StoreSecretCommand(id.ToString(), "operator", "secret"), Wait)).Success);
+
+        var drives = _screens.Render<SelreDor.UI.NetworkFolders.Container>();
+
+        drives.WaitForAssertion(() => Assert.Contains(@"\\server\share", drives.Find("table").TextContent), Wait);
+        drives.Find("#deleteButton-").Click();
+        drives.WaitForElement("#btnYES").Click();
+
+        drives.WaitForAssertion(() => Assert.DoesNotContain(@"\\server\share", drives.Markup), Wait);
+        Assert.Empty(await ui.GetRequiredService<IPersistenceService>().GetNetworkDrivesAsync());
+    }
+
+    protected override void AfterAll()
+    {
+        _screens.Dispose();
+        if (_web is not null)
+        {
+            _web.StopAsync().Wait(Wait);
+            _web.Dispose();
+        }
+        File.Delete(NetworkFoldersFile);
+        base.AfterAll();
+    }
+
+    /// <summary>The browser's view of the app's address: the started UI's base address; navigation is recorded.</summary>
+    private sealed class UiNavigationManager : NavigationManager
+    {
+        public UiNavigationManager() => Initialize(Url, Url);
+
+        protected override void NavigateToCore(string uri, NavigationOptions options) => Uri = ToAbsoluteUri(uri).ToString();
+    }
+}
