@@ -73,6 +73,27 @@ public sealed class ServiceBusTests : CommanderNodeTestKit
     }
 
     [Fact]
+    public async Task PackagesInstalledMapper_of_the_UI_gets_the_components_the_Commanders_installation_domain_collects()
+    {
+        // 066's map actor as 025 starts it; a probe plays 051, which collects the installed components.
+        Sys.ActorOf(InstallationDomain.Akka.ServiceBus.Actors.ServiceBusInstallationDomainMapActor.CreateProps());
+        var domain = SubscribedProbe(Sys, nameof(InstallationDomain.Akka.Messages.Queries.CollectComponentsInstalled));
+        var (_, registry) = StartUi();
+
+        var answer = registry.Get<Ixdalin.SelreDor.SDK.Features.Software.Actors.PackagesInstalledMapper>()
+            .Ask<Ixdalin.SelreDor.SDK.Features.Software.Messages.Events.MappedPackagesInstalled>(
+                new Ixdalin.SelreDor.SDK.Features.Software.Messages.Commands.MapPackagesInstalled(Guid.NewGuid(), Wait), Wait);
+        var request = domain.ExpectMsg<InstallationDomain.Akka.Messages.Queries.CollectComponentsInstalled>(Wait);
+        _mediator.Tell(new Publish(nameof(InstallationDomain.Akka.Messages.Queries.ComponentsInstalledCollected),
+            new InstallationDomain.Akka.Messages.Queries.ComponentsInstalledCollected(request.RequestorId,
+                [KeyValuePair.Create<string, InstallationDomain.Akka.DTO.Interface.IComponentDetails>("gartevo",
+                    new InstallationDomain.Akka.DTO.ComponentDetails("gartevo", "2.1.0", "Ixdalin"))])));
+
+        var mapped = await answer;
+        Assert.Equal(new Ixdalin.SelreDor.SDK.Features.Software.DTOs.PackageDetails("gartevo", "2.1.0", "Ixdalin"), Assert.Single(mapped.Outcome.Ok));
+    }
+
+    [Fact]
     public async Task DeviceOperationManager_of_the_UI_gets_the_operation_mode_and_its_errors_from_the_Commander()
     {
         var dip = SubscribedProbe(Sys, MapSystemOperationMode.TOPIC);

@@ -79,6 +79,10 @@ public class ServiceBusInstallationDomainMapActor : ReceiveActor
             var request = new CollectComponentsInstalled(msg.RequestorId);
             _mediator.Tell(new Publish(nameof(CollectComponentsInstalled), request));
         });
+
+        // The peer-to-peer manager's generation of the request, on the same topic: answered the same way.
+        Receive<global::ServiceBus.Akka.Features.Subscription.Messages.Commands.CollectPackagesInstalled>(msg =>
+            _mediator.Tell(new Publish(nameof(CollectComponentsInstalled), new CollectComponentsInstalled(msg.CorrelationId))));
         
         Receive<ComponentsInstalledCollected>(msg =>
         {
@@ -97,6 +101,11 @@ public class ServiceBusInstallationDomainMapActor : ReceiveActor
             
             var response = new CollectedPackagesInstalled(msg.RequestorId, packages);
             _mediator.Tell(new Publish(nameof(CollectedPackagesInstalled), response));
+            // The same answer in the peer-to-peer manager's generation, which takes only its own type.
+            _mediator.Tell(new Publish(nameof(CollectedPackagesInstalled),
+                new global::ServiceBus.Akka.Features.Subscription.Messages.Events.CollectedPackagesInstalled(msg.RequestorId,
+                    packages.Select(package => KeyValuePair.Create(package.Key,
+                        new global::ServiceBus.Akka.Features.Subscription.DTO.PackageSummary(package.Value.Name, package.Value.Version, package.Value.Owner))))));
         });
 
         Receive<RequestInstallPackage>(msg =>
