@@ -60,13 +60,11 @@ public class ManagementObject : ManagementBaseObject
     public ManagementScope Scope { get; set; }
 
     /// <summary>
-    /// The instance is bound first, so a path that names none throws "Not found". The stand-in carries out no WMI
-    /// method (renaming the machine, changing its network settings): each throws "Not supported".
-    /// </summary>
-    /// <summary>
+    /// The instance is bound first, so a path that names none throws "Not found".
     /// The network configuration methods answer as WMI does for an address that does not parse (70: IP address,
     /// 66: subnet mask, 71: gateway); a request with good addresses is recorded in $WINDOWS_HOST/requests.log, as
-    /// the program stand-ins record what would change this machine, and answers 0. Other methods are not carried out.
+    /// the program stand-ins record what would change this machine, and answers 0; so is renaming the machine. Other
+    /// methods are not carried out.
     /// </summary>
     public object InvokeMethod(string methodName, object[]? args)
     {
@@ -85,6 +83,17 @@ public class ManagementObject : ManagementBaseObject
                 Record($"WMI {ClassName}.{methodName} {string.Join(" ", (args ?? new object[0]).Select(Text))}");
             if (code != null)
                 return (uint)code.Value;
+        }
+
+        // Renaming the machine takes effect at the next start on Windows: the request is recorded; a name that is no
+        // computer name (1 to 63 characters, none of \/:*?"<>|,~!@#$%^&'.(){} or a space) answers 1210.
+        if (string.Equals(ClassName, "Win32_ComputerSystem", StringComparison.OrdinalIgnoreCase) && methodName == "Rename")
+        {
+            var name = args?.FirstOrDefault()?.ToString() ?? string.Empty;
+            if (name.Length is < 1 or > 63 || name.Any(c => "\\/:*?\"<>|,~!@#$%^&'.(){} ".Contains(c)))
+                return 1210u;
+            Record($"WMI {ClassName}.Rename {name}");
+            return 0u;
         }
 
         throw new ManagementException(ManagementStatus.NotSupported, $"Not supported: {ClassName}.{methodName} is not carried out on this host.");

@@ -1,0 +1,77 @@
+using System.IO.Abstractions;
+using Akka.Actor;
+using Akka.Cluster.Tools.PublishSubscribe;
+using AngleSharp.Dom;
+using Microsoft.Extensions.DependencyInjection;
+using SelreDor.UI.Resources;
+using ServiceBus.Akka;
+using ServiceBus.Akka.Features.Subscription.Messages.Commands;
+using ServiceBus.Akka.Features.Subscription.Messages.Events;
+
+namespace UISetup.Tests;
+
+/// <summary>
+/// The DIP details page (071's Pages/DIPDetails) on a device with an operation mode: its packages list (the installed
+/// packages the Commander reports, named by their display info, and the versions the scanners find on a drive) and the
+/// installation of a selected version through 058's installer, 021's mappers and the SDK to the Commander, whose
+/// progress comes back to the page's progress modal.
+/// </summary>
+public sealed class DipDetailsTests : UiTestKit
+{
+    private readonly PackageDrive _drive = new();
+    private readonly string _baseline = Directory.CreateTempSubdirectory("baseline-").FullName;
+
+    protected override Dictionary<string, string?> Settings()
+    {
+        var settings = base.Settings();
+        settings["Security:Certificate:SubjectName"] = PackageDrive.SignerSubject;
+        settings["PackageDisplayInfo:BaselinePath"] = _baseline;
+        return settings;
+    }
+
+    [Fact]
+    public void The_page_lists_the_installed_package_with_its_newer_version_and_installs_it_with_progress()
+    {
+        OperationMode = "GARTEVO";
+        Installed.Add(("gartevo", "2.1.0"));
+        File.WriteAllText(Path.Combine(_baseline, "PackageDisplayInfo.json"), "{\"PackageName\":\"Gartevo\",\"ComponentName\":\"gartevo\"}");
+        _drive.WritePackage("Gartevo", "gartevo", "2.2.0");
+        var installations = SubscribedProbe(Sys, SelreDorInstallCommand.TOPIC);
+        var site = StartSite(services => services.AddSingleton<IFileSystem>(_drive));
+
+        var page = site.Pages.Render<SelreDor.UI.Pages.DIPDetails.Index>();
+
+        // The installed version and the newer one found on the drive.
+        page.WaitForAssertion(() =>
+        {
+            var row = page.Find("#table-software-packages tbody tr");
+            Assert.Equal(new[] { "Gartevo", "2.1.0" }, row.QuerySelectorAll("td").Take(2).Select(x => x.TextContent.Trim()));
+            Assert.Contains("2.2.0", row.QuerySelector("#selectgartevo .dropdown-toggle-button")!.TextContent);
+        }, Wait);
+
+        // Choose it, install, confirm.
+        page.Find("#checkboxGartevo").Change(true);
+        page.WaitForAssertion(() =>
+        {
+            page.FindAll("button").First(x => x.TextContent.Trim() == SoftwareSelectionResource.INSTALL_BUTTON_SOFTWARE_PACKAGES).Click();
+            Assert.Contains("2.2.0", page.Find("#modalConfirmationInstall #software-details").TextContent);
+        }, Wait);
+        page.Find("#modalConfirmationInstall #btnYES").Click();
+
+        var command = installations.ExpectMsg<SelreDorInstallCommand>(Wait);
+        Assert.Equal(("gartevo", "2.2.0"), (command.PackageName, command.PackageVersion));
+
+        // The Commander's installation domain reports progress.
+        var mediator = DistributedPubSub.Get(Sys).Mediator;
+        page.WaitForAssertion(() =>
+        {
+            mediator.Tell(new Publish(PackageInstallationStatusChanged.TOPIC, new PackageInstallationStatusChanged(command.CorrelationId,
+                command.InstallationCorrelationId, "Gartevo", "2.2.0", "Gartevo", InstallationOperationStatus.INSTALLING, "installing",
+                "gartevo", "2.2.0", "Gartevo component", 50, command.Timeout)));
+            var progress = page.Find("#modalInstallationProgress");
+            Assert.Contains("Gartevo", progress.QuerySelector("#software-details")!.TextContent);
+            Assert.Contains("Gartevo component", progress.QuerySelector("h5")!.TextContent);
+            Assert.Equal("141.37", progress.QuerySelector("circle.progress-circle")!.GetAttribute("stroke-dashoffset"));
+        }, Wait);
+    }
+}

@@ -1,0 +1,59 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using Microsoft.Extensions.Options;
+using Microsoft.Extensions.Hosting;
+
+namespace UISetup.Tests;
+
+/// <summary>
+/// The web UI started as its Program starts it (071's Startup: its services, actors, SignalR hubs), on the product's
+/// test address with the given settings, and a bUnit context that renders its pages with the site's services and a
+/// navigation at the site's address (the pages connect their hubs there).
+/// </summary>
+public sealed class UiSite : IDisposable
+{
+    public const string Url = "http://127.0.0.1:5379";
+
+    private readonly IHost _host;
+
+    public UiSite(IDictionary<string, string?> settings, Action<IServiceCollection>? replace = null)
+    {
+        _host = SelreDor.UI.Program.CreateHostBuilder(new[] { "--urls", Url })
+            .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(settings))
+            .ConfigureServices(services => replace?.Invoke(services))
+            .Build();
+        _host.Start();
+        Pages = new BunitContext();
+        Pages.JSInterop.Mode = JSRuntimeMode.Loose;
+        Pages.Services.AddAuthorization();
+        Pages.Services.AddSingleton<NavigationManager>(Navigation);
+        // The pages' options are the site's (bUnit's own container would make empty ones).
+        Pages.Services.RemoveAll(typeof(IOptions<>));
+        Pages.Services.AddFallbackServiceProvider(_host.Services);
+    }
+
+    public IServiceProvider Services => _host.Services;
+
+    public BunitContext Pages { get; }
+
+    public SiteNavigation Navigation { get; } = new();
+
+    public void Dispose()
+    {
+        Pages.Dispose();
+        _host.StopAsync().Wait(TimeSpan.FromSeconds(20));
+        _host.Dispose();
+    }
+}
+
+/// <summary>
+/// The browser's address bar: at the site's address, recording where a page sends it.
+/// </summary>
+public sealed class SiteNavigation : NavigationManager
+{
+    public SiteNavigation() => Initialize(UiSite.Url + "/", UiSite.Url + "/");
+
+    protected override void NavigateToCore(string uri, NavigationOptions options) => Uri = ToAbsoluteUri(uri).ToString();
+}

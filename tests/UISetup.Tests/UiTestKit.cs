@@ -1,0 +1,128 @@
+using Akka.Actor;
+using Akka.Cluster.Tools.PublishSubscribe;
+using Akka.TestKit;
+using Microsoft.Extensions.DependencyInjection;
+using SelreDor.UI.About.ViewModels;
+using SelreDor.UI.Akka.Features.OperationMode.Services;
+using SelreDor.UI.Pages.Index.Services;
+using ServiceBus.Akka.Features.PeerToPeer.DTO;
+using ServiceBus.Akka.Features.PeerToPeer.Messages.Commands;
+using ServiceBus.Akka.Features.PeerToPeer.Messages.Events;
+using ServiceBus.Akka.Features.Subscription.DTO;
+using ServiceBus.Akka.Features.Subscription.Messages.Commands;
+using ServiceBus.Akka.Features.Subscription.Messages.Events;
+using Tests.Shared;
+
+namespace UISetup.Tests;
+
+/// <summary>
+/// The Commander's node with its device side played by a probe on its pub/sub (the operation mode, the hardware and
+/// the installed packages it reports), and the web UI started against it over this test's Windows host, with stubs/bin
+/// first on PATH.
+/// </summary>
+public abstract class UiTestKit : CommanderNodeTestKit
+{
+    private UiSite? _site;
+
+    protected UiTestKit()
+    {
+        var repository = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
+        Environment.SetEnvironmentVariable("PATH", $"{Path.Combine(repository, "stubs", "bin")}:{Environment.GetEnvironmentVariable("PATH")}");
+        // The machine's own zone is one that the system lists, as on Windows (Etc/UTC, a container's default, is not).
+        Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
+        TimeZoneInfo.ClearCachedData();
+    }
+
+    /// <summary>The operation mode the device reports ("" when none is installed).</summary>
+    protected string OperationMode { get; set; } = string.Empty;
+
+    /// <summary>The packages the Commander reports as installed (name, version).</summary>
+    protected List<(string Name, string Version)> Installed { get; } = new();
+
+    /// <summary>
+    /// The UI's settings sections (the values its appsettings gives them), with a repository of the test's own.
+    /// </summary>
+    protected virtual Dictionary<string, string?> Settings() => new()
+    {
+        ["Installer:LocalRepositoryPath"] = Directory.CreateTempSubdirectory("repository-").FullName,
+        ["Installer:DefaultTimeout"] = "00:10:00",
+        ["Reboot:ShutdownFileName"] = "shutdown.exe",
+        ["Reboot:ShutdownParameter"] = "/r /t 0",
+        ["ReleaseNotes:FilenamePrefix"] = "ReleaseNotes",
+        ["AutoUpdate:Path"] = "AutoUpdate",
+        ["PackageDescription:Filename"] = "PackageDescription.json",
+        ["PackageDescription:MaximumRetryAttempts"] = "3",
+        ["PackageDescription:BackoffTimeInSeconds"] = "1",
+        ["PackageDescription:BackoffTimeIncreaseFactor"] = "2",
+        ["OperationModeDescription:Filename"] = "OpModeDescription.json",
+        ["OperationModeDescription:MaximumRetryAttempts"] = "3",
+        ["OperationModeDescription:BackoffTimeInSeconds"] = "1",
+        ["OperationModeDescription:BackoffTimeIncreaseFactor"] = "2",
+        ["PackageDisplayInfo:Filename"] = "PackageDisplayInfo.json",
+        ["Scanner:IgnoredPaths:0"] = "$RECYCLE.BIN",
+        ["ArtifactPriority:Order:0"] = "Local",
+        ["ArtifactPriority:Order:1"] = "Removable",
+        ["ArtifactPriority:Order:2"] = "NetworkMapping",
+        ["ArtifactPriority:Order:3"] = "Internet",
+        ["Notification:DurationInMiliseconds"] = "5000",
+        ["CloudConnector:TimeoutProvisioning"] = "00:01:00",
+        ["CloudConnectorHttp:Url"] = "http://127.0.0.1:5390/",
+        ["RemotePortalHttp:CloudConnectorUrl"] = "http://127.0.0.1:5390/",
+    };
+
+    /// <summary>
+    /// Starts the device side and the web UI, and does what the layout and the start page do before the user is sent
+    /// on: the layout's device dialog starts the device details, the EULA is accepted and the Commander is asked for
+    /// the operation mode, which the UI keeps.
+    /// </summary>
+    protected UiSite StartSite(Action<IServiceCollection>? replace = null)
+    {
+        PlayDevice();
+        _site = new UiSite(Settings(), replace);
+        _ = _site.Services.GetRequiredService<IDivarIPDetailsViewModel>();
+        _site.Services.GetRequiredService<IEulaAcceptanceService>().AcceptEulaAsync(DateTimeOffset.Now).Wait(Wait);
+        var operationMode = _site.Services.GetRequiredService<IOperationModeService>();
+        AwaitCondition(() =>
+        {
+            operationMode.RequestOperationModeAsync().Wait(Wait);
+            return operationMode.GetOperationMode() != SelreDor.UI.Domain.Enums.OperationModeStatus.UNDEFINED;
+        }, Wait);
+        return _site;
+    }
+
+    private void PlayDevice()
+    {
+        var mediator = DistributedPubSub.Get(Sys).Mediator;
+        var device = CreateTestProbe();
+        device.SetAutoPilot(new DelegateAutoPilot((_, message) =>
+        {
+            switch (message)
+            {
+                case MapSystemOperationMode map:
+                    mediator.Tell(new Publish(MappedSystemOperationMode.TOPIC,
+                        new MappedSystemOperationMode(map.CorrelationId, new SystemOperationModeDetails(OperationMode))));
+                    break;
+                case MapSystemHardware map:
+                    mediator.Tell(new Publish(MappedSystemHardware.TOPIC, new MappedSystemHardware(map.CorrelationId,
+                        new SystemHardwareDetails("Ixdalin", "SN-1", "DIP 7380", "DIP-7380-8HD", "dip", "8", "16", "Rack", "DIVAR IP", "CTN-1"))));
+                    break;
+                case CollectPackagesInstalled collect:
+                    mediator.Tell(new Publish(CollectedPackagesInstalled.TOPIC, new CollectedPackagesInstalled(collect.CorrelationId,
+                        Installed.Select(x => KeyValuePair.Create(x.Name, new PackageSummary(x.Name, x.Version, "Ixdalin"))).ToList())));
+                    break;
+            }
+            return AutoPilot.KeepRunning;
+        }));
+        foreach (var topic in new[] { MapSystemOperationMode.TOPIC, MapSystemHardware.TOPIC, CollectPackagesInstalled.TOPIC })
+        {
+            mediator.Tell(new Subscribe(topic, device.Ref), device.Ref);
+            device.ExpectMsg<SubscribeAck>(Wait);
+        }
+    }
+
+    protected override void AfterAll()
+    {
+        _site?.Dispose();
+        base.AfterAll();
+    }
+}
