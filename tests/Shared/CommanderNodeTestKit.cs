@@ -55,7 +55,11 @@ public abstract class CommanderNodeTestKit : Akka.TestKit.Xunit2.TestKit
     /// </summary>
     private static ActorSystemSetup CommanderSetup()
     {
-        Environment.SetEnvironmentVariable("WINDOWS_HOST", Directory.CreateTempSubdirectory("windows-host-").FullName);
+        var host = Directory.CreateTempSubdirectory("windows-host-").FullName;
+        Environment.SetEnvironmentVariable("WINDOWS_HOST", host);
+        // The native stand-ins (stubs/WindowsNative) read the process environment, which .NET's SetEnvironmentVariable
+        // does not reach off Windows.
+        if (!OperatingSystem.IsWindows()) setenv("WINDOWS_HOST", host, 1);
         var services = new Microsoft.Extensions.DependencyInjection.ServiceCollection();
         services.AddScoped(typeof(IRequestersPersistance), typeof(RequestersPersistance));
         services.ConfigureServiceCollectionServiceBusWindowsPlatform(new ConfigurationBuilder().Build());
@@ -65,6 +69,9 @@ public abstract class CommanderNodeTestKit : Akka.TestKit.Xunit2.TestKit
             .WithConfig(ConfigurationFactory.ParseString(CommanderHocon))
             .And(DependencyResolverSetup.Create(scope.ServiceProvider));
     }
+
+    [System.Runtime.InteropServices.DllImport("libc")]
+    private static extern int setenv(string name, string value, int overwrite);
 
     /// <summary>
     /// The UI's node as 071's Startup makes it: Hyperion for every message, the SDK's services and its subscription

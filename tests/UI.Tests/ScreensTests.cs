@@ -211,8 +211,7 @@ public sealed class ScreensTests : CommanderNodeTestKit
             services.AddSingleton<IRSACryptoServiceProvider>(new KeyContainers());
         });
         var id = Guid.NewGuid();
-        // A folder as the configurator stores it, its drive letter cleared as the unmap at start leaves it here
-        // (WNet, which maps and unmaps drive letters, does not run on Linux).
+        // A folder as the configurator stores it, its drive letter cleared as the unmap at start leaves it.
         await ui.GetRequiredService<IPersistenceService>().SaveNetworkDrivesAsync([new NetworkDriveDto(id, @"\\server\share", "operator", "")]);
         var vault = ui.GetRequiredService<Akka.Hosting.IRequiredActor<SelreDor.Security.Akka.Actors.Contracts.ISecurityManager>>().ActorRef;
         Assert.True((await vault.Ask<SelreDor.Security.Akka.Features.Vault.Actors.SecretStoredEvent>(
@@ -226,6 +225,51 @@ public sealed class ScreensTests : CommanderNodeTestKit
 
         drives.WaitForAssertion(() => Assert.DoesNotContain(@"\\server\share", drives.Markup), Wait);
         Assert.Empty(await ui.GetRequiredService<IPersistenceService>().GetNetworkDrivesAsync());
+    }
+
+    [Fact]
+    public async Task Network_drives_adds_a_folder()
+    {
+        OperationModeIs("GARTEVO");
+        var ui = StartWebUi(services =>
+        {
+            services.AddSingleton<ICredentialManager>(new Credentials());
+            services.AddSingleton<IRSACryptoServiceProvider>(new KeyContainers());
+        });
+        // The start page asks for the operation mode, which the configurator awaits.
+        await ui.GetRequiredService<SelreDor.UI.Akka.Features.OperationMode.Services.IOperationModeService>().RequestOperationModeAsync();
+        var host = Environment.GetEnvironmentVariable("WINDOWS_HOST")!;
+
+        var drives = _screens.Render<SelreDor.UI.NetworkFolders.Container>();
+        drives.WaitForElement("#connectButton", Wait).Click();
+        drives.WaitForElement("#path").Input(@"\\localhost\share");
+        drives.Find("#username").Input("operator");
+        drives.Find("#password").Input("secret");
+        drives.Find("#remember-network-credentials").Change(true);
+        // The first accept connects to check the share, the second maps it.
+        drives.Find("#btnYES").Click();
+        drives.WaitForAssertion(() =>
+        {
+            var save = drives.Find("#btnYES");
+            Assert.Equal(SelreDor.UI.Resources.NetworkFoldersResource.MODAL_CONFIGURATION_ACCEPT_BUTTON_SAVE, save.TextContent.Trim());
+            Assert.False(save.HasAttribute("disabled"));
+        }, Wait);
+        // Clicked as from a circuit, on a thread that is no actor's: a Tell from the test body would carry the test actor
+        // as its sender, and the configurator answers a sender instead of the page's bus.
+        await Task.Run(() =>
+        {
+            Akka.Actor.Internal.InternalCurrentActorCellKeeper.Current = null;
+            drives.Find("#btnYES").Click();
+        });
+
+        drives.WaitForAssertion(() => Assert.Contains(@"\\localhost\share", drives.Find("table").TextContent), Wait);
+        var stored = Assert.Single(await ui.GetRequiredService<IPersistenceService>().GetNetworkDrivesAsync());
+        Assert.Equal((@"\\localhost\share", "operator"), (stored.Path, stored.Username));
+        Assert.StartsWith(@"\\localhost\share" + "\n", File.ReadAllText(Path.Combine(host, "drives", stored.DriveLetter)));
+        var vault = ui.GetRequiredService<Akka.Hosting.IRequiredActor<SelreDor.Security.Akka.Actors.Contracts.ISecurityManager>>().ActorRef;
+        var secret = await vault.Ask<SelreDor.Security.Akka.Features.Vault.Actors.SecretRetrievedEvent>(
+            new SelreDor.Security.Akka.Features.Vault.Actors.RetreiveSecretCommand(stored.Id.ToString()), Wait);
+        Assert.Equal("secret", secret.Secret);
     }
 
     protected override void AfterAll()

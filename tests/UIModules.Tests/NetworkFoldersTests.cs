@@ -19,9 +19,9 @@ namespace UIModules.Tests;
 
 /// <summary>
 /// The network-folders module (057) as Startup registers it (ConfigureNetworkDrivesModule, its Akka registry, 039's
-/// services, the IFile 071 gives), with the Windows vault registered as 057 registers it on Windows and its two
-/// Windows-only services replaced by the security tests' doubles. WNet (mpr.dll) and shell32 do not run here: the
-/// mapping itself was followed through the code, and the folder is stored as the configurator stores it once mapped.
+/// services, the IFile 071 gives), with the Windows vault registered as 057 registers it and its two Windows-only
+/// services replaced by the security tests' doubles. The folder is stored as the configurator stores it once mapped
+/// (tests/UI.Tests maps one through the add screen).
 /// </summary>
 public sealed class NetworkFoldersTests : IDisposable
 {
@@ -78,7 +78,7 @@ public sealed class NetworkFoldersTests : IDisposable
         await Until(() => (listed = list.NetworkDrives?.SingleOrDefault()) is { } x && x.StatusMessage != NetworkFoldersResource.LIST_STATUS_UNDEFINED);
 
         // The unmap at start (F: to Z:) cleared the stored letter: the folder is kept for its secret and shown down,
-        // not available, until the list's remap (WNet here not carried out) maps it again.
+        // not available, until the list's remap maps it again.
         Assert.Equal(@"\\server\share", listed!.Path);
         Assert.Equal("operator", listed.Username);
         Assert.Null(listed.DriveLetter);

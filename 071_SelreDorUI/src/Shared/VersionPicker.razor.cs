@@ -108,8 +108,7 @@ public partial class VersionPicker : ComponentBase, IDisposable
 
         // Resolves a mapped drive letter to its share. Any non-zero result leaves the input
         // unchanged. With Z: mapped to "\\srv\share", "Z:\pkgs" becomes "\\srv\share\pkgs".
-        // Off Windows there are no mapped drive letters (and no mpr.dll): the path stays as it is.
-        if (!OperatingSystem.IsWindows() || WNetGetConnection(input[..(input.IndexOf(':') + 1)], sb, ref size) != 0)
+        if (WNetGetConnection(input[..(input.IndexOf(':') + 1)], sb, ref size) != 0)
             return input;
 
         return $"{sb}\\{input[(input.IndexOf(':') + 2)..]}";
