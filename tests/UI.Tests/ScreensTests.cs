@@ -31,13 +31,12 @@ namespace UI.Tests;
 /// </summary>
 public sealed class ScreensTests : CommanderNodeTestKit
 {
-    private const string Url = "http://127.0.0.1:5379/";
+    private const string Url = UiSite.Url + "/";
     // 057's FilePersistenceService's fixed Windows path, which names a file in the working directory here.
     private const string NetworkFoldersFile = @"C:\ProgramData\Ixdalin\SelreDorService\NetworkFolders.json";
 
-    private readonly BunitContext _screens = new();
     private readonly IActorRef _mediator;
-    private IHost? _web;
+    private UiSite? _site;
 
     public ScreensTests()
     {
@@ -53,23 +52,15 @@ public sealed class ScreensTests : CommanderNodeTestKit
     {
         var repo = new DirectoryInfo(AppContext.BaseDirectory);
         while (!File.Exists(Path.Combine(repo.FullName, "Program.slnx"))) repo = repo.Parent!;
-        _web = SelreDor.UI.Program.CreateHostBuilder([
-                "--urls", Url.TrimEnd('/'), "--applicationName", "SelreDor.UI",
-                "--contentRoot", Path.Combine(repo.FullName, "071_SelreDorUI"), "--Serilog:MinimumLevel", "Warning"])
-            .ConfigureServices(services => replace?.Invoke(services))
-            .Build();
-        _web.Start();
-        var system = _web.Services.GetRequiredService<ActorSystem>();
+        _site = new UiSite(replace: replace, args: ["--applicationName", "SelreDor.UI",
+            "--contentRoot", Path.Combine(repo.FullName, "071_SelreDorUI"), "--Serilog:MinimumLevel", "Warning"]);
+        var system = _site.Services.GetRequiredService<ActorSystem>();
         AwaitCondition(() => Cluster.Get(system).SelfMember.Status == MemberStatus.Up, Wait);
         system.ActorSelection("akka.tcp://SystemManagement@localhost:5373/user/PeerToPeerManager").ResolveOne(Wait).Wait(Wait);
-
-        _screens.JSInterop.Mode = JSRuntimeMode.Loose;
-        _screens.Services.AddSingleton<NavigationManager>(new UiNavigationManager());
-        _screens.Services.AddFallbackServiceProvider(_web.Services);
-        return _web.Services;
+        return _site.Services;
     }
 
-    private NavigationManager Navigation => _screens.Services.GetRequiredService<NavigationManager>();
+    private NavigationManager Navigation => _site!.Navigation;
 
     /// <summary>The Commander's DIP part: a probe answering each mapping request of its topic with the reply made from it.</summary>
     private void Answer<TRequest>(string topic, Func<TRequest, (string Topic, object Reply)> reply)
@@ -96,7 +87,7 @@ public sealed class ScreensTests : CommanderNodeTestKit
         OperationModeIs("GARTEVO");
         StartWebUi();
 
-        var start = _screens.Render<SelreDor.UI.Pages.Index.Components.Container>();
+        var start = _site!.Pages.Render<SelreDor.UI.Pages.Index.Components.Container>();
 
         start.WaitForElement("#eula-modal #eula-checkbox", Wait);
         Assert.Equal(Url, Navigation.Uri);
@@ -111,7 +102,7 @@ public sealed class ScreensTests : CommanderNodeTestKit
         var ui = StartWebUi();
         await ui.GetRequiredService<IEulaAcceptanceService>().AcceptEulaAsync(DateTimeOffset.UtcNow);
 
-        _screens.Render<SelreDor.UI.Pages.Index.Components.Container>();
+        _site!.Pages.Render<SelreDor.UI.Pages.Index.Components.Container>();
 
         AwaitCondition(() => Navigation.Uri == Url + page, Wait);
     }
@@ -120,7 +111,7 @@ public sealed class ScreensTests : CommanderNodeTestKit
     public void Accepting_the_licence_persists_it_and_opens_the_setup()
     {
         var ui = StartWebUi();
-        var eula = _screens.Render<SelreDor.UI.Pages.Index.Components.EulaModal>();
+        var eula = _site!.Pages.Render<SelreDor.UI.Pages.Index.Components.EulaModal>();
 
         eula.Find("#eula-checkbox").Change(true);
         eula.Find("#btnYES").Click();
@@ -133,7 +124,7 @@ public sealed class ScreensTests : CommanderNodeTestKit
     public void Accepting_without_ticking_the_box_warns_and_stores_nothing()
     {
         var ui = StartWebUi();
-        var eula = _screens.Render<SelreDor.UI.Pages.Index.Components.EulaModal>();
+        var eula = _site!.Pages.Render<SelreDor.UI.Pages.Index.Components.EulaModal>();
 
         eula.Find("#btnYES").Click();
 
@@ -153,7 +144,7 @@ public sealed class ScreensTests : CommanderNodeTestKit
                 new OperatingSystemDetails("Debian GNU/Linux 12 (bookworm)", "6.1", "12", "4", new DateTime(2026, 11, 16))))));
         StartWebUi();
 
-        var about = _screens.Render<SelreDor.UI.About.Container>(p => p.Add(x => x.OperationMode, "GARTEVO"));
+        var about = _site!.Pages.Render<SelreDor.UI.About.Container>(p => p.Add(x => x.OperationMode, "GARTEVO"));
 
         about.WaitForAssertion(() =>
         {
@@ -177,7 +168,7 @@ public sealed class ScreensTests : CommanderNodeTestKit
                 "DIVAR IP all-in-one 7000", "DIP-7000-8HD", "dip-host", "CPU", "16 GB", "2U", "DIVAR IP all-in-one", "DIP-1234"))));
         StartWebUi();
 
-        var about = _screens.Render<SelreDor.UI.About.Container>(p => p.Add(x => x.OperationMode, "GARTEVO"));
+        var about = _site!.Pages.Render<SelreDor.UI.About.Container>(p => p.Add(x => x.OperationMode, "GARTEVO"));
 
         // Only a second request is answered with the details.
         about.WaitForAssertion(() => Assert.Contains("ABC123400000000001", about.Find("#about-divar-ip").TextContent), Wait);
@@ -217,7 +208,7 @@ public sealed class ScreensTests : CommanderNodeTestKit
         Assert.True((await vault.Ask<SelreDor.Security.Akka.Features.Vault.Actors.SecretStoredEvent>(
             new SelreDor.Security.Akka.Features.Vault.Actors.StoreSecretCommand(id.ToString(), "operator", "secret"), Wait)).Success);
 
-        var drives = _screens.Render<SelreDor.UI.NetworkFolders.Container>();
+        var drives = _site!.Pages.Render<SelreDor.UI.NetworkFolders.Container>();
 
         drives.WaitForAssertion(() => Assert.Contains(@"\\server\share", drives.Find("table").TextContent), Wait);
         drives.Find("#deleteButton-").Click();
@@ -240,7 +231,7 @@ public sealed class ScreensTests : CommanderNodeTestKit
         await ui.GetRequiredService<SelreDor.UI.Akka.Features.OperationMode.Services.IOperationModeService>().RequestOperationModeAsync();
         var host = Environment.GetEnvironmentVariable("WINDOWS_HOST")!;
 
-        var drives = _screens.Render<SelreDor.UI.NetworkFolders.Container>();
+        var drives = _site!.Pages.Render<SelreDor.UI.NetworkFolders.Container>();
         drives.WaitForElement("#connectButton", Wait).Click();
         drives.WaitForElement("#path").Input(@"\\localhost\share");
         drives.Find("#username").Input("operator");
@@ -274,21 +265,8 @@ public sealed class ScreensTests : CommanderNodeTestKit
 
     protected override void AfterAll()
     {
-        _screens.Dispose();
-        if (_web is not null)
-        {
-            _web.StopAsync().Wait(Wait);
-            _web.Dispose();
-        }
+        _site?.Dispose();
         File.Delete(NetworkFoldersFile);
         base.AfterAll();
-    }
-
-    /// <summary>The browser's view of the app's address: the started UI's base address; navigation is recorded.</summary>
-    private sealed class UiNavigationManager : NavigationManager
-    {
-        public UiNavigationManager() => Initialize(Url, Url);
-
-        protected override void NavigateToCore(string uri, NavigationOptions options) => Uri = ToAbsoluteUri(uri).ToString();
     }
 }

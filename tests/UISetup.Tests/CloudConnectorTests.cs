@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using RemotePortal.Stub;
 using SelreDor.UI.Resources;
+using Tests.Shared;
 
 namespace UISetup.Tests;
 

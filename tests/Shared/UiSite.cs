@@ -1,3 +1,4 @@
+using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -5,12 +6,12 @@ using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Hosting;
 
-namespace UISetup.Tests;
+namespace Tests.Shared;
 
 /// <summary>
 /// The web UI started as its Program starts it (071's Startup: its services, actors, SignalR hubs), on the product's
 /// test address with the given settings, and a bUnit context that renders its pages with the site's services and a
-/// navigation at the site's address (the pages connect their hubs there).
+/// navigation at the site's address (the pages connect their hubs there). Linked into the test projects of the screens.
 /// </summary>
 public sealed class UiSite : IDisposable
 {
@@ -18,10 +19,10 @@ public sealed class UiSite : IDisposable
 
     private readonly IHost _host;
 
-    public UiSite(IDictionary<string, string?> settings, Action<IServiceCollection>? replace = null)
+    public UiSite(IDictionary<string, string?>? settings = null, Action<IServiceCollection>? replace = null, params string[] args)
     {
-        _host = SelreDor.UI.Program.CreateHostBuilder(new[] { "--urls", Url })
-            .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(settings))
+        _host = SelreDor.UI.Program.CreateHostBuilder(["--urls", Url, .. args])
+            .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(settings ?? new Dictionary<string, string?>()))
             .ConfigureServices(services => replace?.Invoke(services))
             .Build();
         _host.Start();
