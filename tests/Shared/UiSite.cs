@@ -21,7 +21,11 @@ public sealed class UiSite : IDisposable
 
     public UiSite(IDictionary<string, string?>? settings = null, Action<IServiceCollection>? replace = null, params string[] args)
     {
-        _host = SelreDor.UI.Program.CreateHostBuilder(["--urls", Url, .. args])
+        var repository = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(repository.FullName, "Program.slnx"))) repository = repository.Parent!;
+        // From the UI's project folder, as `dotnet run` starts it: its appsettings.json, then the test's settings.
+        _host = SelreDor.UI.Program.CreateHostBuilder(["--urls", Url, "--applicationName", "SelreDor.UI",
+                "--contentRoot", Path.Combine(repository.FullName, "071_SelreDorUI"), .. args])
             .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(settings ?? new Dictionary<string, string?>()))
             .ConfigureServices(services => replace?.Invoke(services))
             .Build();

@@ -50,10 +50,7 @@ public sealed class ScreensTests : CommanderNodeTestKit
     /// </summary>
     private IServiceProvider StartWebUi(Action<IServiceCollection>? replace = null)
     {
-        var repo = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(repo.FullName, "Program.slnx"))) repo = repo.Parent!;
-        _site = new UiSite(replace: replace, args: ["--applicationName", "SelreDor.UI",
-            "--contentRoot", Path.Combine(repo.FullName, "071_SelreDorUI"), "--Serilog:MinimumLevel", "Warning"]);
+        _site = new UiSite(replace: replace, args: ["--Serilog:MinimumLevel", "Warning"]);
         var system = _site.Services.GetRequiredService<ActorSystem>();
         AwaitCondition(() => Cluster.Get(system).SelfMember.Status == MemberStatus.Up, Wait);
         system.ActorSelection("akka.tcp://SystemManagement@localhost:5373/user/PeerToPeerManager").ResolveOne(Wait).Wait(Wait);

@@ -33,26 +33,6 @@ using Tests.Shared;
 namespace UIAkka.Tests;
 
 /// <summary>
-/// The drives of this machine as the UI's file system sees them: one folder, a fixed (local) drive. Everything else
-/// is this machine's file system.
-/// </summary>
-public sealed class FolderDriveFileSystem(string folder) : FileSystem
-{
-    public override IDriveInfoFactory DriveInfo => new FolderDrives(this, folder);
-
-    private sealed class FolderDrives(IFileSystem fileSystem, string folder) : IDriveInfoFactory
-    {
-        public IFileSystem FileSystem => fileSystem;
-
-        public IDriveInfo[] GetDrives() => [New(folder)];
-
-        public IDriveInfo New(string driveName) => new DriveInfoWrapper(fileSystem, new DriveInfo(driveName));
-
-        public IDriveInfo? Wrap(DriveInfo? driveInfo) => driveInfo is null ? null : new DriveInfoWrapper(fileSystem, driveInfo);
-    }
-}
-
-/// <summary>
 /// Signed package descriptions on a local drive, found by the UI's scanners as 071's Startup makes them (058, the
 /// SDK's peer-to-peer actors, 028's security manager, 023's device details, 072's bus). The Commander's node (this
 /// TestKit's system, with 014's service bus) answers the operation mode and the hardware through a probe playing the
@@ -60,12 +40,10 @@ public sealed class FolderDriveFileSystem(string folder) : FileSystem
 /// </summary>
 public sealed class PackageScanTests : CommanderNodeTestKit
 {
-    private const string SignerSubject = "SelreDor.Packages.Tests";
     private const string DescriptionFileName = "PackageDescription.json";
     private static new readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
-    private static readonly X509Certificate2 Signer = TrustedCertificate();
 
-    private readonly string _drive = Directory.CreateTempSubdirectory("drive-").FullName + Path.DirectorySeparatorChar;
+    private readonly PackageDrive _drive = new();
 
     public PackageScanTests()
     {
@@ -109,7 +87,7 @@ public sealed class PackageScanTests : CommanderNodeTestKit
             ["ArtifactPriority:Order:1"] = "Removable",
             ["ArtifactPriority:Order:2"] = "NetworkMapping",
             ["ArtifactPriority:Order:3"] = "Internet",
-            ["Security:Certificate:SubjectName"] = SignerSubject,
+            ["Security:Certificate:SubjectName"] = PackageDrive.SignerSubject,
             ["Installer:LocalRepositoryPath"] = Directory.CreateTempSubdirectory("repository-").FullName,
             ["Installer:DefaultTimeout"] = "00:10:00",
             ["Reboot:ShutdownFileName"] = "shutdown.exe",
@@ -134,7 +112,7 @@ public sealed class PackageScanTests : CommanderNodeTestKit
                 services.ConfigureAboutModule(context.Configuration);
                 SelreDor.Security.Akka.Windows.Configurations.ServiceCollection.ConfigureServiceCollectionSecurityManagerWindows(services);
                 services.ConfigureServiceCollectionSelreDorUIAkka(context.Configuration);
-                services.AddTransient<IFileSystem>(_ => new FolderDriveFileSystem(_drive));
+                services.AddTransient<IFileSystem>(_ => _drive);
             },
             (system, registry, resolver) =>
             {
@@ -153,8 +131,8 @@ public sealed class PackageScanTests : CommanderNodeTestKit
     [Fact]
     public void A_signed_package_description_on_a_local_drive_becomes_an_available_package_with_its_versions()
     {
-        var older = WritePackage("Gartevo", "2.1.0");
-        var newer = WritePackage("Gartevo", "2.2.0");
+        var older = _drive.WritePackage("Gartevo", "gartevo", "2.1.0");
+        var newer = _drive.WritePackage("Gartevo", "gartevo", "2.2.0");
         var (_, services) = StartUi();
         var hub = services.GetRequiredService<RecordingSoftwareHubHelper>();
 
@@ -179,9 +157,9 @@ public sealed class PackageScanTests : CommanderNodeTestKit
     [Fact]
     public void A_package_whose_signature_or_metadata_hash_does_not_hold_is_refused()
     {
-        WritePackage("Gartevo", "2.1.0");
-        var badSignature = WritePackage("Gartevo", "2.3.0", description => description["PackageVersion"] = "2.3.1");
-        var badHash = WritePackage("Gartevo", "2.4.0");
+        _drive.WritePackage("Gartevo", "gartevo", "2.1.0");
+        var badSignature = _drive.WritePackage("Gartevo", "gartevo", "2.3.0", description => description["PackageVersion"] = "2.3.1");
+        var badHash = _drive.WritePackage("Gartevo", "gartevo", "2.4.0");
         File.AppendAllText(Path.Combine(badHash, "gartevo.zip"), "changed after hashing");
         TestProbe? errors = null;
         var (_, services) = StartUi(ui =>
@@ -213,53 +191,5 @@ public sealed class PackageScanTests : CommanderNodeTestKit
     {
         AwaitCondition(() => hub.Updates.OfType<PackageInstallerAvailableEvent>().Count() >= count, Wait);
         return hub.Updates.OfType<PackageInstallerAvailableEvent>().ToList();
-    }
-
-    /// <summary>
-    /// A package folder on the drive: its component's metadata file and the description naming it with its SHA-256
-    /// (hex), signed (Base64, RSA PKCS#1 over the description without its signature) by the trusted signer;
-    /// <paramref name="afterSigning"/> changes the description after it was signed.
-    /// </summary>
-    private string WritePackage(string name, string version, Action<JObject>? afterSigning = null)
-    {
-        var directory = Directory.CreateDirectory(Path.Combine(_drive, name, version)).FullName;
-        var metadata = Encoding.UTF8.GetBytes($"{{\"version\":\"{version}\"}}");
-        File.WriteAllBytes(Path.Combine(directory, "gartevo.zip"), metadata);
-        var description = new JObject
-        {
-            ["DataSchemaNumber"] = 2,
-            ["PackageName"] = name,
-            ["PackageVersion"] = version,
-            ["SoftwareModuleTypes"] = new JArray("dip:GARTEVO"),
-            ["SoftwareComponents"] = new JArray(new JObject
-            {
-                ["ComponentName"] = "gartevo",
-                ["FileName"] = "gartevo.zip",
-                ["Timeout"] = "00:30:00",
-                ["EULAFile"] = "",
-                ["EULAFileHash"] = "",
-                ["Sha256"] = Convert.ToHexString(SHA256.HashData(metadata)),
-            }),
-        };
-        using var key = Signer.GetRSAPrivateKey()!;
-        var signature = Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(description.ToString()), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
-        afterSigning?.Invoke(description);
-        var signed = new JObject { ["Signature"] = signature };
-        signed.Merge(description);
-        File.WriteAllText(Path.Combine(directory, DescriptionFileName), signed.ToString());
-        return directory;
-    }
-
-    /// <summary>
-    /// The package signer's certificate, trusted as a root of this machine for the test process: test.runsettings
-    /// starts it with SSL_CERT_FILE naming roots.pem in the output folder, where the validator looks it up.
-    /// </summary>
-    private static X509Certificate2 TrustedCertificate()
-    {
-        using var rsa = RSA.Create(2048);
-        var request = new CertificateRequest($"CN={SignerSubject}", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-        var certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
-        File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "roots.pem"), certificate.ExportCertificatePem());
-        return certificate;
     }
 }

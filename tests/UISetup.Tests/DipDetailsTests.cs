@@ -7,6 +7,7 @@ using SelreDor.UI.Resources;
 using ServiceBus.Akka;
 using ServiceBus.Akka.Features.Subscription.Messages.Commands;
 using ServiceBus.Akka.Features.Subscription.Messages.Events;
+using Tests.Shared;
 
 namespace UISetup.Tests;
 

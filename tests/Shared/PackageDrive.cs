@@ -5,16 +5,17 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using Newtonsoft.Json.Linq;
 
-namespace UISetup.Tests;
+namespace Tests.Shared;
 
 /// <summary>
 /// A drive of this machine holding signed packages, as the UI's scanners find them: one folder, a fixed (local) drive;
 /// everything else is this machine's file system. The packages are signed by a certificate that this test process
-/// trusts as a root (test.runsettings names roots.pem in the output folder as SSL_CERT_FILE).
+/// trusts as a root (test.runsettings names roots.pem in the output folder as SSL_CERT_FILE). Linked into the test
+/// projects that scan packages.
 /// </summary>
 public sealed class PackageDrive : FileSystem
 {
-    public const string SignerSubject = "SelreDor.UISetup.Tests";
+    public const string SignerSubject = "SelreDor.Packages.Tests";
 
     private static X509Certificate2 s_signer = null!;
 
@@ -35,9 +36,10 @@ public sealed class PackageDrive : FileSystem
 
     /// <summary>
     /// A package folder: its component's metadata file and the description (PackageDescription.json) naming it with
-    /// its SHA-256 (hex), signed (Base64, RSA PKCS#1 over the description without its signature).
+    /// its SHA-256 (hex), signed (Base64, RSA PKCS#1 over the description without its signature);
+    /// <paramref name="afterSigning"/> changes the description after it was signed.
     /// </summary>
-    public string WritePackage(string name, string component, string version)
+    public string WritePackage(string name, string component, string version, Action<JObject>? afterSigning = null)
     {
         var directory = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Folder, name, version)).FullName;
         var metadata = Encoding.UTF8.GetBytes($"{{\"version\":\"{version}\"}}");
@@ -60,6 +62,7 @@ public sealed class PackageDrive : FileSystem
         };
         using var key = s_signer.GetRSAPrivateKey()!;
         var signature = Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(description.ToString()), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+        afterSigning?.Invoke(description);
         var signed = new JObject { ["Signature"] = signature };
         signed.Merge(description);
         System.IO.File.WriteAllText(System.IO.Path.Combine(directory, "PackageDescription.json"), signed.ToString());
