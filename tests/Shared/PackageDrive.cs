@@ -69,6 +69,38 @@ public sealed class PackageDrive : FileSystem
         return directory;
     }
 
+    /// <summary>
+    /// An operation mode under the drive's <c>modes</c> folder: its metadata file and the signed description
+    /// (OpModeDescription.json) naming it with its SHA-256 (hex), beside the folders of its packages, each holding a file.
+    /// </summary>
+    public string WriteOperationMode(string name, string version, params string[] packages)
+    {
+        var root = System.IO.Path.Combine(Folder, "modes");
+        var directory = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, name + "-" + version)).FullName;
+        foreach (var package in packages)
+            System.IO.File.WriteAllText(System.IO.Path.Combine(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, package)).FullName, "package.zip"), package);
+        var metadata = Encoding.UTF8.GetBytes($"{{\"name\":\"{name}\",\"version\":\"{version}\"}}");
+        System.IO.File.WriteAllBytes(System.IO.Path.Combine(directory, name + ".json"), metadata);
+        var description = new JObject
+        {
+            ["Name"] = name,
+            ["DisplayName"] = name,
+            ["Version"] = version,
+            ["FileName"] = name + ".json",
+            ["FileNameHash"] = Convert.ToHexString(SHA256.HashData(metadata)),
+            ["Timeout"] = "00:30:00",
+            ["DisplayTimeout"] = "00:20:00",
+            ["EULAFile"] = "",
+            ["EULAFileHash"] = "",
+            ["Packages"] = new JArray(packages),
+        };
+        using var key = s_signer.GetRSAPrivateKey()!;
+        var signed = new JObject { ["Signature"] = Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(description.ToString()), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)) };
+        signed.Merge(description);
+        System.IO.File.WriteAllText(System.IO.Path.Combine(directory, "OpModeDescription.json"), signed.ToString());
+        return directory;
+    }
+
     private sealed class Drives(IFileSystem fileSystem, string folder) : IDriveInfoFactory
     {
         public IFileSystem FileSystem => fileSystem;

@@ -50,6 +50,12 @@ public sealed class RecordingSoftwareHubHelper(IHubContext<SoftwareHub> hubConte
         Updates.Enqueue(package!);
         return base.NotifyAvailableInstallerAsync(package);
     }
+
+    public override Task NotifyAvailableOperationModeAsync<T>(T operationMode)
+    {
+        Updates.Enqueue(operationMode!);
+        return base.NotifyAvailableOperationModeAsync(operationMode);
+    }
 }
 
 /// <summary>

@@ -28,6 +28,7 @@ using ServiceBus.Akka.Features.PeerToPeer.DTO;
 using ServiceBus.Akka.Features.PeerToPeer.Messages.Commands;
 using ServiceBus.Akka.Features.PeerToPeer.Messages.Events;
 using PackageInstallerAvailableEvent = SelreDor.UI.Akka.Features.Notification.Actors.NotifyActor.PackageInstallerAvailableEvent;
+using OperationModeItemAvailableEvent = SelreDor.UI.Akka.Features.Notification.Actors.NotifyActor.OperationModeItemAvailableEvent;
 using Tests.Shared;
 
 namespace UIAkka.Tests;
@@ -45,9 +46,12 @@ public sealed class PackageScanTests : CommanderNodeTestKit
 
     private readonly PackageDrive _drive = new();
 
+    /// <summary>The device's operation mode, as the Commander answers it (empty: none yet, as in the setup wizard).</summary>
+    private string _operationMode = "GARTEVO";
+
     public PackageScanTests()
     {
-        // The device side of the Commander: the operation mode GARTEVO and the DIP's hardware (its SKU names the model).
+        // The device side of the Commander: its operation mode and the DIP's hardware (its SKU names the model).
         var mediator = DistributedPubSub.Get(Sys).Mediator;
         var device = CreateTestProbe();
         device.SetAutoPilot(new DelegateAutoPilot((_, message) =>
@@ -56,7 +60,7 @@ public sealed class PackageScanTests : CommanderNodeTestKit
             {
                 case MapSystemOperationMode map:
                     mediator.Tell(new Publish(MappedSystemOperationMode.TOPIC,
-                        new MappedSystemOperationMode(map.CorrelationId, new SystemOperationModeDetails("GARTEVO"))));
+                        new MappedSystemOperationMode(map.CorrelationId, new SystemOperationModeDetails(_operationMode))));
                     break;
                 case MapSystemHardware map:
                     mediator.Tell(new Publish(MappedSystemHardware.TOPIC, new MappedSystemHardware(map.CorrelationId,
@@ -78,6 +82,7 @@ public sealed class PackageScanTests : CommanderNodeTestKit
         .AddInMemoryCollection(new Dictionary<string, string?>
         {
             ["PackageDescription:Filename"] = DescriptionFileName,
+            ["OperationModeDescription:Filename"] = "OpModeDescription.json",
             ["PackageDescription:MaximumRetryAttempts"] = "3",
             ["PackageDescription:BackoffTimeInSeconds"] = "1",
             ["PackageDescription:BackoffTimeIncreaseFactor"] = "2",
@@ -128,6 +133,18 @@ public sealed class PackageScanTests : CommanderNodeTestKit
         return (system, ui);
     }
 
+    /// <summary>The UI started with a probe on its event stream's errors, where the scanners report what they refuse.</summary>
+    private (IServiceProvider Services, TestProbe Errors) StartUiWatchingErrors()
+    {
+        TestProbe? errors = null;
+        var (_, services) = StartUi(ui =>
+        {
+            errors = CreateTestProbe(ui);
+            ui.EventStream.Subscribe(errors.Ref, typeof(global::Akka.Event.Error));
+        });
+        return (services, errors!);
+    }
+
     [Fact]
     public void A_signed_package_description_on_a_local_drive_becomes_an_available_package_with_its_versions()
     {
@@ -161,18 +178,13 @@ public sealed class PackageScanTests : CommanderNodeTestKit
         var badSignature = _drive.WritePackage("Gartevo", "gartevo", "2.3.0", description => description["PackageVersion"] = "2.3.1");
         var badHash = _drive.WritePackage("Gartevo", "gartevo", "2.4.0");
         File.AppendAllText(Path.Combine(badHash, "gartevo.zip"), "changed after hashing");
-        TestProbe? errors = null;
-        var (_, services) = StartUi(ui =>
-        {
-            errors = CreateTestProbe(ui);
-            ui.EventStream.Subscribe(errors.Ref, typeof(global::Akka.Event.Error));
-        });
+        var (services, errors) = StartUiWatchingErrors();
         var hub = services.GetRequiredService<RecordingSoftwareHubHelper>();
 
         var refused = new List<string>();
         while (refused.Count < 2)
         {
-            var error = errors!.FishForMessage<global::Akka.Event.Error>(e => $"{e.Message}".Contains("Package Description Invalid"), Wait);
+            var error = errors.FishForMessage<global::Akka.Event.Error>(e => $"{e.Message}".Contains("Package Description Invalid"), Wait);
             refused.Add($"{error.Message}");
         }
 
@@ -182,6 +194,26 @@ public sealed class PackageScanTests : CommanderNodeTestKit
         hub.Updates.Clear();
         services.GetRequiredService<ISoftwareProvider>().CollectAvailablePackages();
         Assert.Equal("2.1.0", Assert.Single(AwaitAvailable(hub, 1)).PackageInstaller.Version);
+    }
+
+    [Fact]
+    public void Signed_operation_modes_on_a_local_drive_are_offered_and_one_whose_metadata_changed_after_signing_is_refused()
+    {
+        // A device without an operation mode scans for them.
+        _operationMode = string.Empty;
+        _drive.WriteOperationMode("GARTEVO", "2.1.0", "Gartevo");
+        _drive.WriteOperationMode("VRM", "3.0.0", "Vrm");
+        var changed = _drive.WriteOperationMode("GARTEVO", "2.2.0", "Gartevo");
+        File.AppendAllText(Path.Combine(changed, "GARTEVO.json"), "changed after hashing");
+        var (services, errors) = StartUiWatchingErrors();
+        var hub = services.GetRequiredService<RecordingSoftwareHubHelper>();
+
+        var refused = errors.FishForMessage<global::Akka.Event.Error>(e => $"{e.Message}".Contains("Operation Mode Invalid"), Wait);
+        Assert.Contains(changed, $"{refused.Message}");
+        Assert.Contains("Hash validation failed", $"{refused.Message}");
+        AwaitCondition(() => hub.Updates.OfType<OperationModeItemAvailableEvent>().Count() >= 2, Wait);
+        Assert.Equal(new[] { "GARTEVO 2.1.0", "VRM 3.0.0" }, hub.Updates.OfType<OperationModeItemAvailableEvent>()
+            .Select(x => $"{x.OperationModeItem.Name} {x.OperationModeItem.Version}").Order());
     }
 
     /// <summary>

@@ -16,11 +16,10 @@ namespace UIModules.Tests;
 /// </summary>
 public sealed class NetworkSettingsTests
 {
-    [Fact]
-    public async Task The_page_shows_this_machines_adapter_as_WMI_and_the_platform_actor_report_it()
+    /// <summary>The network-settings module and the UI's Windows platform actor, as Startup registers them.</summary>
+    private static async Task<IHost> StartUi()
     {
-        WindowsHost.Start();
-        using var ui = Host.CreateDefaultBuilder()
+        var ui = Host.CreateDefaultBuilder()
             .ConfigureServices((context, services) =>
             {
                 foreach (var x in WindowsHost.UiServices((s, c) => s.ConfigureNetworkSettingsModule(c))) services.Add(x);
@@ -29,6 +28,14 @@ public sealed class NetworkSettingsTests
             })
             .Build();
         await ui.StartAsync();
+        return ui;
+    }
+
+    [Fact]
+    public async Task The_page_shows_this_machines_adapter_as_WMI_and_the_platform_actor_report_it()
+    {
+        WindowsHost.Start();
+        using var ui = await StartUi();
 
         var viewModel = ui.Services.GetRequiredService<INetworkSettingsViewModel>();
 
@@ -48,15 +55,7 @@ public sealed class NetworkSettingsTests
     public async Task An_IP_address_that_does_not_parse_is_refused_and_the_field_says_so()
     {
         var host = WindowsHost.Start();
-        using var ui = Host.CreateDefaultBuilder()
-            .ConfigureServices((context, services) =>
-            {
-                foreach (var x in WindowsHost.UiServices((s, c) => s.ConfigureNetworkSettingsModule(c))) services.Add(x);
-                services.AddAkka("SystemManagementUI", (builder, _) => builder.WithActors((system, registry, resolver) =>
-                    SelreDor.UI.Akka.WindowsPlatform.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorUIAkkaWindowsPlatform(registry, system, resolver)));
-            })
-            .Build();
-        await ui.StartAsync();
+        using var ui = await StartUi();
         var viewModel = ui.Services.GetRequiredService<INetworkSettingsViewModel>();
         viewModel.SelectedNetworkAdapter = viewModel.NetworkAdapters.First(x => x.GetIPProperties().UnicastAddresses.Any(a => a.Address.AddressFamily == AddressFamily.InterNetwork));
         viewModel.AutoSettings = false;
@@ -69,6 +68,30 @@ public sealed class NetworkSettingsTests
             await Task.Delay(100);
         Assert.Equal(NetworkSettingsResource.INVALID_IP_ADDRESS, viewModel.IPAddress.ErrorMessage);
         Assert.DoesNotContain("EnableStatic", WindowsHost.Requests(host));
+        await ui.StopAsync();
+    }
+
+    [Fact]
+    public async Task Saving_valid_settings_ends_the_test_on_the_page()
+    {
+        var host = WindowsHost.Start();
+        using var ui = await StartUi();
+        var viewModel = ui.Services.GetRequiredService<INetworkSettingsViewModel>();
+        viewModel.SelectedNetworkAdapter = viewModel.NetworkAdapters.First(x => x.GetIPProperties().UnicastAddresses.Any(a => a.Address.AddressFamily == AddressFamily.InterNetwork));
+        viewModel.AutoSettings = false;
+        // What the page shows each time it re-renders on PropertyChanged.
+        var rendered = new System.Collections.Concurrent.ConcurrentQueue<bool>();
+        viewModel.PropertyChanged += (_, _) => rendered.Enqueue(viewModel.Loading);
+
+        viewModel.ApplyNetworkSettings();
+
+        var deadline = DateTime.UtcNow.AddSeconds(20);
+        while (!(rendered.Contains(true) && !rendered.Last()) && DateTime.UtcNow < deadline)
+            await Task.Delay(100);
+        Assert.Contains(true, rendered);
+        Assert.False(rendered.Last());
+        Assert.Contains("EnableStatic", WindowsHost.Requests(host));
+        Assert.Null(viewModel.IPAddress.ErrorMessage);
         await ui.StopAsync();
     }
 }

@@ -19,26 +19,15 @@ namespace UISetup.Tests;
 /// </summary>
 public sealed class DipDetailsTests : UiTestKit
 {
-    private readonly PackageDrive _drive = new();
-    private readonly string _baseline = Directory.CreateTempSubdirectory("baseline-").FullName;
-
-    protected override Dictionary<string, string?> Settings()
-    {
-        var settings = base.Settings();
-        settings["Security:Certificate:SubjectName"] = PackageDrive.SignerSubject;
-        settings["PackageDisplayInfo:BaselinePath"] = _baseline;
-        return settings;
-    }
-
     [Fact]
     public void The_page_lists_the_installed_package_with_its_newer_version_and_installs_it_with_progress()
     {
         OperationMode = "GARTEVO";
         Installed.Add(("gartevo", "2.1.0"));
-        File.WriteAllText(Path.Combine(_baseline, "PackageDisplayInfo.json"), "{\"PackageName\":\"Gartevo\",\"ComponentName\":\"gartevo\"}");
-        _drive.WritePackage("Gartevo", "gartevo", "2.2.0");
+        File.WriteAllText(Path.Combine(Baseline, "PackageDisplayInfo.json"), "{\"PackageName\":\"Gartevo\",\"ComponentName\":\"gartevo\"}");
+        Drive.WritePackage("Gartevo", "gartevo", "2.2.0");
         var installations = SubscribedProbe(Sys, SelreDorInstallCommand.TOPIC);
-        var site = StartSite(services => services.AddSingleton<IFileSystem>(_drive));
+        var site = StartSite(services => services.AddSingleton<IFileSystem>(Drive));
 
         var page = site.Pages.Render<SelreDor.UI.Pages.DIPDetails.Index>();
 

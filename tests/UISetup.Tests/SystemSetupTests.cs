@@ -1,3 +1,4 @@
+using System.IO.Abstractions;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using Microsoft.Extensions.DependencyInjection;
@@ -51,6 +52,37 @@ public sealed class SystemSetupTests : UiTestKit
         Assert.Equal(3, Registry.GetValue(SetupKey, "SystemSetupStep", null));
         Assert.Equal(new[] { "completed", "completed", "completed", "active" },
             page.FindAll("li.stepper-step").Select(x => x.ClassList.Last()));
+    }
+
+    [Fact]
+    public void The_update_step_lists_the_newer_signed_system_manager_versions_and_one_can_be_chosen()
+    {
+        Installed.Add(("systemmanager", "9.0.0"));
+        File.WriteAllText(Path.Combine(Baseline, "PackageDisplayInfo.json"), "{\"PackageName\":\"Divar IP System Manager\",\"ComponentName\":\"systemmanager\"}");
+        foreach (var version in new[] { "9.1.0", "9.3.0", "9.4.0" })
+            Drive.WritePackage("Divar IP System Manager", "systemmanager", version);
+        Registry.SetValue(SetupKey, "SystemSetupStep", 2, RegistryValueKind.DWord);
+        var site = StartSite(services => services.AddSingleton<IFileSystem>(Drive));
+
+        var page = site.Pages.Render<SelreDor.UI.Pages.SystemSetup.Index>();
+
+        page.WaitForAssertion(() =>
+        {
+            Assert.Equal(SoftwareSelectionResource.TITLE_SYSTEM_MANAGER_UPDATE, Title(page));
+            var row = page.Find("#table-software-packages tbody tr");
+            Assert.Equal(new[] { "Divar IP System Manager", "9.0.0" }, row.QuerySelectorAll("td").Take(2).Select(x => x.TextContent.Trim()));
+            var versions = row.QuerySelector("#selectsystemmanager")!.TextContent;
+            Assert.All(new[] { "9.1.0", "9.3.0", "9.4.0" }, version => Assert.Contains(version, versions));
+            Assert.NotNull(page.FindAll("button").SingleOrDefault(x => x.TextContent.Trim() == SoftwareSelectionResource.CONTINUE_WITHOUT_UPDATE && !x.ClassList.Contains("d-none")));
+        }, Wait);
+
+        // Choose it and update: the licence confirmation names the version to install.
+        page.WaitForAssertion(() =>
+        {
+            page.Find("input[name=checkboxPackage]").Change(true);
+            Click(page, SoftwareSelectionResource.INSTALL_BUTTON_SYSTEM_MANAGER_UPDATE);
+            Assert.Contains("9.4.0", page.Find("#modalConfirmationInstall #software-details").TextContent);
+        }, Wait);
     }
 
     private static string Title(IRenderedComponent<SelreDor.UI.Pages.SystemSetup.Index> page) => page.Find("h1").TextContent.Trim();

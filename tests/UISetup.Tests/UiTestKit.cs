@@ -39,6 +39,12 @@ public abstract class UiTestKit : CommanderNodeTestKit
     /// <summary>The packages the Commander reports as installed (name, version).</summary>
     protected List<(string Name, string Version)> Installed { get; } = new();
 
+    /// <summary>A local drive with the signed packages a test puts there, as the UI's scanners find them.</summary>
+    protected PackageDrive Drive { get; } = new();
+
+    /// <summary>The folder of the packages' display infos (PackageDisplayInfo:BaselinePath).</summary>
+    protected string Baseline { get; } = Directory.CreateTempSubdirectory("baseline-").FullName;
+
     /// <summary>
     /// The UI's settings sections (the values its appsettings gives them), with a repository of the test's own.
     /// </summary>
@@ -68,6 +74,8 @@ public abstract class UiTestKit : CommanderNodeTestKit
         ["CloudConnector:TimeoutProvisioning"] = "00:01:00",
         ["CloudConnectorHttp:Url"] = "http://127.0.0.1:5390/",
         ["RemotePortalHttp:CloudConnectorUrl"] = "http://127.0.0.1:5390/",
+        ["Security:Certificate:SubjectName"] = PackageDrive.SignerSubject,
+        ["PackageDisplayInfo:BaselinePath"] = Baseline,
     };
 
     /// <summary>

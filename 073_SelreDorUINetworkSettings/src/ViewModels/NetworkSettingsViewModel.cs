@@ -276,7 +276,7 @@ namespace SelreDor.UI.NetworkSettings.ViewModels
                     SelectedNetworkAdapter = NetworkAdapters.Single(x => x.Id.Equals(SelectedNetworkAdapter.Id));
                 }
 
-                _loading = false;
+                Loading = false;
 
                 // In auto mode neither errors nor the success alert are shown.
                 if (AutoSettings)

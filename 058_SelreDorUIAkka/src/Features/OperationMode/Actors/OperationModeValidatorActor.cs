@@ -70,9 +70,9 @@ namespace SelreDor.UI.Akka.Features.OperationMode.Actors
                        }
                        _log.Info($"{nameof(ValidateOperationModeCommand)} - Signature valid");
 
-                       // The package bytes are compared against FileNameHash from the description,
-                       // not against a hash of the path.
-                       var taskOperationModeHash = ValidateOperationModeHash(validateOperationMode.OperationMode.FileContent, validateOperationMode.OperationMode.OperationModeDescription.FileNameHash);
+                       // The bytes of the file that FileName names, beside the description, are
+                       // compared against FileNameHash from the description.
+                       var taskOperationModeHash = ValidateOperationModeHash(File.ReadAllBytes(Path.Combine(validateOperationMode.OperationMode.OperationModeDirectory, validateOperationMode.OperationMode.OperationModeDescription.FileName)), validateOperationMode.OperationMode.OperationModeDescription.FileNameHash);
                        // When there is no EULA, a successful placeholder result stands in for its
                        // check. The array below then still holds two entries, and only the package
                        // hash can fail.
