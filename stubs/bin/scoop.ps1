@@ -1,8 +1,8 @@
 # Stand-in for Scoop, the Windows package manager (scoop.ps1), for the installation domain's calls:
 #   scoop install|update|uninstall <app> [--global], scoop update, scoop cache rm <app>, scoop export, scoop list.
-# It reads the app's manifest (version, url or architecture.64bit.url, bin) from the buckets under the Scoop root,
-# fetches the url into <root>/cache, puts it (extracted when a .zip) into <root>/apps/<app>/<version>, writes a shim
-# for each bin into <root>/shims and keeps the manifest beside it. "export" lists the installed apps, one
+# It reads the app's manifest (version, url and hash or architecture.64bit's, bin) from the buckets under the Scoop
+# root, fetches the url into <root>/cache, refuses it when its hash does not match, puts it (extracted when a .zip)
+# into <root>/apps/<app>/<version>, writes a shim for each bin into <root>/shims and keeps the manifest beside it. "export" lists the installed apps, one
 # "name (version) [bucket]" line each, as one array (so that "| ConvertTo-Json" gives a JSON array).
 # Root: $env:SCOOP (--global: $env:SCOOP_GLOBAL, else $env:SCOOP), default $WINDOWS_HOST/scoop.
 $ErrorActionPreference = 'Stop'
@@ -36,16 +36,32 @@ function Install-App([string] $app) {
     if (-not $found) { Write-Error "Couldn't find manifest for '$app'." }
     $manifest = $found.Json
     $version = [string]$manifest.version
-    $url = if ($manifest.url) { $manifest.url } elseif ($manifest.architecture.'64bit'.url) { $manifest.architecture.'64bit'.url } else { $null }
+    $source = if ($manifest.url) { $manifest } elseif ($manifest.architecture.'64bit'.url) { $manifest.architecture.'64bit' } else { $null }
+    $urls = @($source.url | Where-Object { $_ }); $hashes = @($source.hash | Where-Object { $_ })
+    # Each url is fetched into the cache and checked against its hash (hex, SHA-256 unless "md5:", "sha1:", "sha512:"
+    # names another algorithm) before anything is installed; a mismatch installs nothing.
+    $fetched = for ($i = 0; $i -lt $urls.Count; $i++) {
+        $u = [string]$urls[$i]
+        # A url without a scheme is a path of this machine, as Windows takes "D:\packages\app.zip".
+        $local = if ($u -match '^https?://') { $null } elseif ([System.IO.Path]::IsPathRooted($u)) { $u } else { ([uri]$u).LocalPath }
+        $name = [System.IO.Path]::GetFileName($(if ($local) { $local } else { ([uri]$u).LocalPath }))
+        $cached = Join-Path $cache "$app#$version#$name"
+        if ($local) { Copy-Item -LiteralPath $local -Destination $cached } else { Invoke-WebRequest -Uri $u -OutFile $cached }
+        if ($i -lt $hashes.Count) {
+            $algorithm, $expected = if ([string]$hashes[$i] -match '^(md5|sha1|sha256|sha512):(.+)$') { $Matches[1], $Matches[2] } else { 'sha256', [string]$hashes[$i] }
+            $actual = (Get-FileHash -Algorithm $algorithm -LiteralPath $cached).Hash
+            if ($actual -ne $expected) {
+                Remove-Item -Force $cached
+                Write-Error "Hash check failed! App: $app URL: $u Expected: $expected Actual: $($actual.ToLower())"
+            }
+        }
+        @{ Name = $name; Cached = $cached }
+    }
     $dir = Join-Path $apps $app $version
     New-Item -ItemType Directory -Force -Path $dir | Out-Null
-    foreach ($u in @($url | Where-Object { $_ })) {
-        $name = [System.IO.Path]::GetFileName(([uri]$u).LocalPath)
-        $cached = Join-Path $cache "$app#$version#$name"
-        if ($u -match '^https?://') { Invoke-WebRequest -Uri $u -OutFile $cached }
-        else { Copy-Item -LiteralPath ([uri]$u).LocalPath -Destination $cached }
-        if ($name -like '*.zip') { Expand-Archive -LiteralPath $cached -DestinationPath $dir -Force }
-        else { Copy-Item -LiteralPath $cached -Destination (Join-Path $dir $name) }
+    foreach ($file in $fetched) {
+        if ($file.Name -like '*.zip') { Expand-Archive -LiteralPath $file.Cached -DestinationPath $dir -Force }
+        else { Copy-Item -LiteralPath $file.Cached -Destination (Join-Path $dir $file.Name) }
     }
     $manifest | Add-Member -NotePropertyName bucket -NotePropertyValue $found.Bucket -Force
     $manifest | ConvertTo-Json -Depth 100 | Set-Content (Join-Path $dir 'manifest.json')

@@ -52,17 +52,8 @@ public sealed class UiHost : IAsyncLifetime
         await _connector.StartAsync();
 
         var portalCertificate = RemotePortalServer.CreateCertificate(PortalHost);
-        _portal = RemotePortalServer.Build([
-            $"--Urls=https://127.0.0.1:{portalPort}",
-            $"--Users:{User}:Password={Password}",
-            $"--Users:{User}:Companies:0:remoteId=c-1001",
-            $"--Users:{User}:Companies:0:name=Example Security Ltd",
-            $"--Users:{User}:Companies:0:role=ADMIN",
-            $"--Users:{User}:Companies:0:verified=true",
-            $"--Users:{User}:Companies:1:remoteId=c-1002",
-            $"--Users:{User}:Companies:1:name=Example Facilities",
-            $"--Users:{User}:Companies:1:role=USER",
-            $"--Users:{User}:Companies:1:verified=false"], portalCertificate);
+        // The portal's users are those of its own appsettings.json (in this output folder).
+        _portal = RemotePortalServer.Build([$"--Urls=https://127.0.0.1:{portalPort}"], portalCertificate);
         await _portal.StartAsync();
 
         var builder = WebApplication.CreateSlimBuilder();

@@ -13,6 +13,10 @@ using Ixdalin.Security.Hash;
 using Ixdalin.Security.Signature.Services;
 using Ixdalin.SelreDor.SDK.Configurations;
 using Ixdalin.SelreDor.SDK.Features.OperatingSystem;
+using Ixdalin.SelreDor.SDK.Features.Software.Actors;
+using Ixdalin.SelreDor.SDK.Features.Software.DTOs;
+using Ixdalin.SelreDor.SDK.Features.Software.Messages.Commands;
+using Ixdalin.SelreDor.SDK.Features.Software.Messages.Events;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using MQTTnet;
@@ -88,18 +92,7 @@ public sealed class CommanderTests : Akka.TestKit.Xunit2.TestKit, IClassFixture<
         const string component = "demo-tool", version = "1.4.2";
         using var server = new Repository();
         server.Files[$"/repository/{component}/{component}-{version}.zip"] = Zip(("tool.sh", "#!/bin/sh\necho demo\n"));
-        // The manifest signed with the certificate the Commander trusts; the package url's last two segments are
-        // taken under the metadata's own address.
-        var manifest = new JObject
-        {
-            ["version"] = version,
-            ["url"] = $"https://packages.example/{component}/{component}-{version}.zip",
-            ["bin"] = new JArray("tool.sh"),
-        };
-        var signed = new JObject { ["Signature"] = SignatureService.CreateSHA256HashService()
-            .GetRSASignatureAsString(manifest.ToString(), HashEncode.BASE64, _commander.SigningCertificate) };
-        signed.Merge(manifest);
-        server.Files[$"/repository/metadata/{component}.zip"] = Zip(($"{component}.json", signed.ToString()));
+        server.Files[$"/repository/metadata/{component}.zip"] = SignedMetadata(component, version);
 
         // The Commander hands the install's commands to a node with role "executor" once one is up.
         var cluster = Cluster.Get(Sys);
@@ -155,22 +148,7 @@ public sealed class CommanderTests : Akka.TestKit.Xunit2.TestKit, IClassFixture<
     [Fact]
     public async Task The_UI_SDKs_OperatingSystemMapper_gets_this_machines_operating_system_from_the_Commander()
     {
-        // The UI's node as 071's Startup makes it, in a cluster of its own; the SDK reaches the Commander at :5373.
-        using var ui = Host.CreateDefaultBuilder()
-            .ConfigureServices((context, services) =>
-            {
-                services.AddAkka("SystemManagementUI", (builder, provider) =>
-                {
-                    builder.WithCustomSerializer("hyperion", new[] { typeof(object) }, system => new HyperionSerializer(system))
-                        .WithActors((system, registry, resolver) =>
-                            Ixdalin.SelreDor.SDK.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorSDKPeerToPeer(registry, system, resolver))
-                        .WithClustering(new ClusterOptions { SeedNodes = new[] { "akka.tcp://SystemManagementUI@localhost:5377" } })
-                        .WithRemoting(hostname: "localhost", port: 5377);
-                });
-                services.ConfigureServiceCollectionSelreDorSDK(context.Configuration);
-            })
-            .Build();
-        await ui.StartAsync();
+        using var ui = await StartUi();
         try
         {
             var mapper = ui.Services.GetRequiredService<IActorRegistry>().Get<OperatingSystemMapper>();
@@ -186,6 +164,95 @@ public sealed class CommanderTests : Akka.TestKit.Xunit2.TestKit, IClassFixture<
         {
             await ui.StopAsync();
         }
+    }
+
+    [Fact]
+    public async Task An_install_from_the_UI_SDK_installs_a_package_from_a_local_drive_through_the_Executor_and_reports_it()
+    {
+        const string component = "drive-tool", version = "2.0.1";
+        // A package folder as the UI finds it on a drive, laid out as the cloud's repository: the metadata file in
+        // metadata/, and the package under the manifest url's last two segments, which the Commander takes under the
+        // folder above the metadata's.
+        var folder = Directory.CreateTempSubdirectory("drive-").FullName;
+        foreach (var name in new[] { component, "metadata" }) Directory.CreateDirectory(Path.Combine(folder, name));
+        File.WriteAllBytes(Path.Combine(folder, component, $"{component}-{version}.zip"), Zip(("tool.sh", "#!/bin/sh\necho drive\n")));
+        var metadata = Path.Combine(folder, "metadata", $"{component}.zip");
+        File.WriteAllBytes(metadata, SignedMetadata(component, version));
+        AwaitCondition(() => Cluster.Get(Sys).State.Members.Any(m => m.Address.Port == 5374 && m.Status == MemberStatus.Up), Wait);
+        using var ui = await StartUi();
+        try
+        {
+            // What 058's InstallerActor hands the SDK's install manager for a package on a drive.
+            var requester = CreateTestProbe(ui.Services.GetRequiredService<ActorSystem>());
+            var statuses = new List<string>();
+            while (true)
+            {
+                var correlationId = Guid.NewGuid();
+                ui.Services.GetRequiredService<IActorRegistry>().Get<InstallPackageManager>().Tell(new InstallPackage(correlationId,
+                    TimeSpan.FromMinutes(5), $"{component}-{correlationId}", new PackageElement(component, version), metadata,
+                    Convert.ToBase64String(System.Security.Cryptography.SHA256.HashData(File.ReadAllBytes(metadata)))), requester.Ref);
+                InstallationStatusChanged changed;
+                do
+                {
+                    changed = requester.ExpectMsg<InstallationStatusChanged>(Wait);
+                    Assert.Equal(correlationId, changed.CorrelationId);
+                    statuses.Add(changed.Status.ToString());
+                } while (!changed.Status.ToString().StartsWith("FINISH"));
+                // Rejected while the Commander still checks for an unfinished installation after its start: sent again.
+                if (statuses is not ["FINISH_ERROR"]) break;
+                statuses.Clear();
+                await Task.Delay(TimeSpan.FromSeconds(2));
+            }
+
+            Assert.Equal(new[] { "START", "INSTALLING", "INSTALLING", "FINISH_SUCCESS" }, statuses);
+            Assert.True(File.Exists(Path.Combine(_commander.Scoop, "apps", component, version, "tool.sh")));
+            Assert.Contains($"scoop install '{component}'", _commander.ExecutorOutput);
+        }
+        finally
+        {
+            await ui.StopAsync();
+        }
+    }
+
+    /// <summary>
+    /// The UI's node as 071's Startup makes it, in a cluster of its own; the SDK reaches the Commander at :5373.
+    /// </summary>
+    private static async Task<IHost> StartUi()
+    {
+        var ui = Host.CreateDefaultBuilder()
+            .ConfigureServices((context, services) =>
+            {
+                services.AddAkka("SystemManagementUI", (builder, provider) =>
+                {
+                    builder.WithCustomSerializer("hyperion", new[] { typeof(object) }, system => new HyperionSerializer(system))
+                        .WithActors((system, registry, resolver) =>
+                            Ixdalin.SelreDor.SDK.Configurations.ActorRegistry.ConfigureActorRegistrySelreDorSDKPeerToPeer(registry, system, resolver))
+                        .WithClustering(new ClusterOptions { SeedNodes = new[] { "akka.tcp://SystemManagementUI@localhost:5377" } })
+                        .WithRemoting(hostname: "localhost", port: 5377);
+                });
+                services.ConfigureServiceCollectionSelreDorSDK(context.Configuration);
+            })
+            .Build();
+        await ui.StartAsync();
+        return ui;
+    }
+
+    /// <summary>
+    /// A component's metadata zip: its manifest, signed with the certificate the Commander trusts, naming the package
+    /// by a url whose last two segments the Commander takes under the metadata's own address.
+    /// </summary>
+    private byte[] SignedMetadata(string component, string version)
+    {
+        var manifest = new JObject
+        {
+            ["version"] = version,
+            ["url"] = $"https://packages.example/{component}/{component}-{version}.zip",
+            ["bin"] = new JArray("tool.sh"),
+        };
+        var signed = new JObject { ["Signature"] = SignatureService.CreateSHA256HashService()
+            .GetRSASignatureAsString(manifest.ToString(), HashEncode.BASE64, _commander.SigningCertificate) };
+        signed.Merge(manifest);
+        return Zip(($"{component}.json", signed.ToString()));
     }
 
     private static byte[] Zip(params (string Name, string Content)[] entries)

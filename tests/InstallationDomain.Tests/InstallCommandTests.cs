@@ -117,6 +117,17 @@ public sealed class InstallCommandTests : TestKit, IDisposable
         Assert.False(Directory.Exists(Path.Combine(Root, "scoop", "apps", ComponentName)));
     }
 
+    [Fact]
+    public void Install_of_a_package_that_does_not_match_its_manifest_hash_fails_and_installs_nothing()
+    {
+        var command = ServeComponent(signatureValid: true, hashValid: false);
+
+        var statuses = RunCommand(command, status => status == InstallationStatus.FINISHED_SUCCESS || !status.Success);
+
+        Assert.Equal(new[] { "START", "UPDATE_METADATA", "INSTALLING", "INSTALLATION_ERROR" }, statuses);
+        Assert.False(Directory.Exists(Path.Combine(Root, "scoop", "apps", ComponentName)));
+    }
+
     /// <summary>
     /// Publishes the command as 069 and 066 do, again while the manager still answers BUSY (its start-up check),
     /// and gives the names of the statuses up to the last one.
@@ -143,12 +154,13 @@ public sealed class InstallCommandTests : TestKit, IDisposable
     }
 
     /// <summary>
-    /// Serves the component's package and its metadata zip, which holds the manifest signed with the trusted
-    /// certificate (or changed after signing), and gives the command that installs it.
+    /// Serves the component's package and its metadata zip, which holds the manifest (with the package's SHA-256, or
+    /// another) signed with the trusted certificate (or changed after signing), and gives the command that installs it.
     /// </summary>
-    private SelreDorCommand ServeComponent(bool signatureValid)
+    private SelreDorCommand ServeComponent(bool signatureValid, bool hashValid = true)
     {
-        _served[$"/repository/{ComponentName}/{ComponentName}-{Version}.zip"] = Zip(("tool.sh", "#!/bin/sh\necho demo\n"));
+        var package = Zip(("tool.sh", "#!/bin/sh\necho demo\n"));
+        _served[$"/repository/{ComponentName}/{ComponentName}-{Version}.zip"] = package;
 
         // The url's last two segments are kept and put under the metadata's prefix url.
         var manifest = new JObject
@@ -156,6 +168,7 @@ public sealed class InstallCommandTests : TestKit, IDisposable
             ["version"] = Version,
             ["url"] = $"https://packages.example/{ComponentName}/{ComponentName}-{Version}.zip",
             ["bin"] = new JArray("tool.sh"),
+            ["hash"] = hashValid ? Convert.ToHexString(SHA256.HashData(package)) : new string('0', 64),
         };
         var signature = SignatureService.CreateSHA256HashService()
             .GetRSASignatureAsString(manifest.ToString(), HashEncode.BASE64, SigningCertificate);

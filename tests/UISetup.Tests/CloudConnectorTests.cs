@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using CloudConnector.Stub;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using RemotePortal.Stub;
 using SelreDor.UI.Resources;
@@ -32,17 +33,12 @@ public sealed class CloudConnectorTests : UiTestKit
     {
         _connector = CloudConnectorServer.Build([$"--Urls={_connectorUrl}", $"--RemotePortalUrl=https://{PortalHost}/"]);
         _connector.StartAsync().Wait(Wait);
-        _portal = RemotePortalServer.Build([
-            $"--Urls=https://127.0.0.1:{_portalPort}",
-            $"--Users:{User}:Password={Password}",
-            $"--Users:{User}:Companies:0:remoteId=c-1001",
-            $"--Users:{User}:Companies:0:name=Example Security Ltd",
-            $"--Users:{User}:Companies:0:role=ADMIN",
-            $"--Users:{User}:Companies:0:verified=true",
-            $"--Users:{User}:Companies:1:remoteId=c-1002",
-            $"--Users:{User}:Companies:1:name=Example Facilities",
-            $"--Users:{User}:Companies:1:role=USER",
-            $"--Users:{User}:Companies:1:verified=true"], _portalCertificate);
+        // The portal's own users (stubs/RemotePortal/appsettings.json; this output folder holds the UI's settings file).
+        var portalSettings = new ConfigurationBuilder().AddJsonFile(Path.GetFullPath(Path.Combine(AppContext.BaseDirectory,
+            "../../../../../stubs/RemotePortal/appsettings.json"))).Build();
+        _portal = RemotePortalServer.Build([$"--Urls=https://127.0.0.1:{_portalPort}",
+            .. portalSettings.AsEnumerable().Where(x => x.Key.StartsWith("Users:") && x.Value is not null).Select(x => $"--{x.Key}={x.Value}")],
+            _portalCertificate);
         _portal.StartAsync().Wait(Wait);
     }
 
@@ -70,10 +66,11 @@ public sealed class CloudConnectorTests : UiTestKit
         page.Find("#password").Input(Password);
         page.Find("#connectButton").Click();
 
-        // The user's companies, from the portal.
-        page.WaitForAssertion(() => Assert.Equal(new[] { "c-1002", "c-1001" },
+        // The user's companies, from the portal: only one where the user is an administrator can be chosen.
+        page.WaitForAssertion(() => Assert.Equal(new[] { "c-1001", "c-1002" },
             page.FindAll("#user-companies-table tbody tr td:nth-child(2)").Select(x => x.TextContent.Trim())), Wait);
-        page.Find("#checkboxc-1002").Change(true);
+        Assert.Equal(new[] { false, true }, page.FindAll("#user-companies-table tbody tr input").Select(x => x.HasAttribute("disabled")));
+        page.Find("#checkboxc-1001").Change(true);
         page.Find("#companiesListModal #btnYES").Click();
 
         // Registered with the connector, which calls the UI back: the device's remote id.

@@ -12,6 +12,7 @@ using ServiceBus.Akka.DTO.Interface;
 using ServiceBus.Akka.Messages.Commands;
 using ServiceBus.Akka.Messages.Events;
 using SharedDomain.Messages.Commands;
+using PackageInstallationStatusChanged = ServiceBus.Akka.Features.Subscription.Messages.Events.PackageInstallationStatusChanged;
 using Akka.Logger.Serilog;
 using static ServiceBus.Akka.ClientOperationStatus;
 
@@ -38,8 +39,12 @@ public class ServiceBusInstallationDomainMapActor : ReceiveActor
             nameof(ComponentsInstalledCollected),
             
             nameof(RequestInstallPackage),
-            nameof(InstallationStatusChanged)
+            nameof(InstallationStatusChanged),
+            global::ServiceBus.Akka.Features.Subscription.Messages.Commands.SelreDorInstallCommand.TOPIC
         };
+
+    /// <summary>The installs the peer-to-peer manager requested, by correlation id, whose statuses go back in its generation.</summary>
+    private readonly Dictionary<Guid, global::ServiceBus.Akka.Features.Subscription.Messages.Commands.SelreDorInstallCommand> _peerToPeerInstalls = new();
 
     public ServiceBusInstallationDomainMapActor()
     {
@@ -126,6 +131,14 @@ public class ServiceBusInstallationDomainMapActor : ReceiveActor
             _mediator.Tell(new Publish(nameof(SelreDorCommand), request));
         });
         
+        // The peer-to-peer manager's generation of the install request: the same command, its correlation id as requester.
+        Receive<global::ServiceBus.Akka.Features.Subscription.Messages.Commands.SelreDorInstallCommand>(msg =>
+        {
+            _peerToPeerInstalls[msg.CorrelationId] = msg;
+            _mediator.Tell(new Publish(nameof(SelreDorCommand), new SelreDorCommand(msg.CorrelationId, CommandType.install, msg.PackageName,
+                msg.PackageVersion, new SharedDomain.Timeout(msg.Timeout), msg.MetadataURL, msg.InstallationCorrelationId)));
+        });
+
         Receive<InstallationStatusChanged>(msg =>
         {
             _log.Info( nameof(InstallationStatusChanged), $"RequesterId: {msg.RequesterId} - CorrelationID: {msg.CorrelationId} - Status: {msg.Status.Name}");
@@ -138,8 +151,30 @@ public class ServiceBusInstallationDomainMapActor : ReceiveActor
                 ConvertToClientOperationStatus(msg.Status),
                 msg.Status.Description);
             _mediator.Tell(new Publish(nameof(RequestedInstallPackageStatus), response));
+            // The same status in the peer-to-peer manager's generation, for an install it requested.
+            if (_peerToPeerInstalls.TryGetValue(msg.RequesterId, out var install))
+            {
+                var module = msg.ComponentModule;
+                _mediator.Tell(new Publish(PackageInstallationStatusChanged.TOPIC, new PackageInstallationStatusChanged(msg.RequesterId,
+                    msg.CorrelationId, module.ComponentName, module.ComponentVersion, install.PackageName, ConvertToInstallationOperationStatus(response.Status),
+                    msg.Status.Description, module.ComponentName, module.ComponentVersion, install.PackageName, 0, install.Timeout)));
+            }
         });
     }
+
+    /// <summary>
+    /// The client status in the peer-to-peer manager's generation, where each has the same name.
+    /// </summary>
+    private static InstallationOperationStatus ConvertToInstallationOperationStatus(ClientOperationStatus status) => status.Name switch
+    {
+        nameof(STARTED) => InstallationOperationStatus.STARTED,
+        nameof(INSTALLING) => InstallationOperationStatus.INSTALLING,
+        nameof(FINISHED_SUCCESS) => InstallationOperationStatus.FINISHED_SUCCESS,
+        nameof(FINISHED_ERROR) => InstallationOperationStatus.FINISHED_ERROR,
+        nameof(FINISHED_ERROR_METADATA) => InstallationOperationStatus.FINISHED_ERROR_METADATA,
+        nameof(FINISHED_ERROR_ALREADYUPDATED) => InstallationOperationStatus.FINISHED_ERROR_ALREADYUPDATED,
+        _ => InstallationOperationStatus.UNKNOWN
+    };
 
     private IPackageRepresentation ConvertToPackageRepresentation(IComponentDetails componentDetails)
     {
