@@ -2,8 +2,9 @@
 #   scoop install|update|uninstall <app> [--global], scoop update, scoop cache rm <app>, scoop export, scoop list.
 # It reads the app's manifest (version, url and hash or architecture.64bit's, bin) from the buckets under the Scoop
 # root, fetches the url into <root>/cache, refuses it when its hash does not match, puts it (extracted when a .zip)
-# into <root>/apps/<app>/<version>, writes a shim for each bin into <root>/shims and keeps the manifest beside it. "export" lists the installed apps, one
-# "name (version) [bucket]" line each, as one array (so that "| ConvertTo-Json" gives a JSON array).
+# into <root>/apps/<app>/<version>, writes a shim for each bin into <root>/shims and keeps the manifest beside it.
+# "export" lists the installed apps, one "name (version) [bucket]" line each, as one array (so that "| ConvertTo-Json"
+# gives a JSON array).
 # Root: $env:SCOOP (--global: $env:SCOOP_GLOBAL, else $env:SCOOP), default $WINDOWS_HOST/scoop.
 $ErrorActionPreference = 'Stop'
 $global = $args -contains '--global' -or $args -contains '-g'

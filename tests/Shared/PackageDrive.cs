@@ -70,15 +70,16 @@ public sealed class PackageDrive : FileSystem
     }
 
     /// <summary>
-    /// An operation mode under the drive's <c>modes</c> folder: its metadata file and the signed description
-    /// (OpModeDescription.json) naming it with its SHA-256 (hex), beside the folders of its packages, each holding a file.
+    /// An operation mode in <paramref name="root"/> (default: the drive's <c>modes</c> folder), in the folder the product
+    /// names it (<c>Name_Version_OpMode</c>): its metadata file and the signed description (OpModeDescription.json) naming
+    /// it with its SHA-256 (hex), beside the folder of its package, which holds the package's metadata zip;
+    /// <paramref name="afterSigning"/> changes the description after it was signed.
     /// </summary>
-    public string WriteOperationMode(string name, string version, params string[] packages)
+    public string WriteOperationMode(string name, string version, string package, string? root = null, Action<JObject>? afterSigning = null)
     {
-        var root = System.IO.Path.Combine(Folder, "modes");
-        var directory = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, name + "-" + version)).FullName;
-        foreach (var package in packages)
-            System.IO.File.WriteAllText(System.IO.Path.Combine(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, package)).FullName, "package.zip"), package);
+        root ??= System.IO.Path.Combine(Folder, "modes");
+        var directory = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, $"{name}_{version}_OpMode")).FullName;
+        System.IO.File.WriteAllText(System.IO.Path.Combine(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, package)).FullName, package.ToLowerInvariant() + ".json.zip"), package);
         var metadata = Encoding.UTF8.GetBytes($"{{\"name\":\"{name}\",\"version\":\"{version}\"}}");
         System.IO.File.WriteAllBytes(System.IO.Path.Combine(directory, name + ".json"), metadata);
         var description = new JObject
@@ -92,10 +93,13 @@ public sealed class PackageDrive : FileSystem
             ["DisplayTimeout"] = "00:20:00",
             ["EULAFile"] = "",
             ["EULAFileHash"] = "",
-            ["Packages"] = new JArray(packages),
+            ["Packages"] = new JArray(package),
+            ["Description"] = name + " operation mode",
+            ["IconFile"] = new JArray(),
         };
         using var key = s_signer.GetRSAPrivateKey()!;
         var signed = new JObject { ["Signature"] = Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(description.ToString()), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)) };
+        afterSigning?.Invoke(description);
         signed.Merge(description);
         System.IO.File.WriteAllText(System.IO.Path.Combine(directory, "OpModeDescription.json"), signed.ToString());
         return directory;

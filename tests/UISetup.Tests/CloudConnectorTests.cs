@@ -113,13 +113,4 @@ public sealed class CloudConnectorTests : UiTestKit
         _portal.StopAsync().Wait(Wait);
         _connector.StopAsync().Wait(Wait);
     }
-
-    private static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
 }

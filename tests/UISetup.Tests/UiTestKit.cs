@@ -16,8 +16,8 @@ using Tests.Shared;
 namespace UISetup.Tests;
 
 /// <summary>
-/// The Commander's node with its device side played by a probe on its pub/sub (the operation mode, the hardware and
-/// the installed packages it reports), and the web UI started against it over this test's Windows host, with stubs/bin
+/// The Commander's node with its device side played by a probe on its pub/sub (the operation mode, the hardware, the
+/// operating system and the installed packages it reports), and the web UI started against it over this test's Windows host, with stubs/bin
 /// first on PATH.
 /// </summary>
 public abstract class UiTestKit : CommanderNodeTestKit
@@ -114,6 +114,10 @@ public abstract class UiTestKit : CommanderNodeTestKit
                     mediator.Tell(new Publish(MappedSystemHardware.TOPIC, new MappedSystemHardware(map.CorrelationId,
                         new SystemHardwareDetails("Ixdalin", "SN-1", "DIP 7380", "DIP-7380-8HD", "dip", "8", "16", "Rack", "DIVAR IP", "CTN-1"))));
                     break;
+                case MapOperatingSystem map:
+                    mediator.Tell(new Publish(MappedOperatingSystem.TOPIC, new MappedOperatingSystem(map.CorrelationId,
+                        Ixdalin.Foundation.Result.Ok<OperatingSystemDetails, Exception>(new OperatingSystemDetails("Windows Server IoT 2022", "10.0.20348", "20348", "2", DateTime.Today)))));
+                    break;
                 case CollectPackagesInstalled collect:
                     mediator.Tell(new Publish(CollectedPackagesInstalled.TOPIC, new CollectedPackagesInstalled(collect.CorrelationId,
                         Installed.Select(x => KeyValuePair.Create(x.Name, new PackageSummary(x.Name, x.Version, "Ixdalin"))).ToList())));
@@ -121,11 +125,21 @@ public abstract class UiTestKit : CommanderNodeTestKit
             }
             return AutoPilot.KeepRunning;
         }));
-        foreach (var topic in new[] { MapSystemOperationMode.TOPIC, MapSystemHardware.TOPIC, CollectPackagesInstalled.TOPIC })
+        foreach (var topic in new[] { MapSystemOperationMode.TOPIC, MapSystemHardware.TOPIC, MapOperatingSystem.TOPIC, CollectPackagesInstalled.TOPIC })
         {
             mediator.Tell(new Subscribe(topic, device.Ref), device.Ref);
             device.ExpectMsg<SubscribeAck>(Wait);
         }
+    }
+
+    /// <summary>A port of this machine that nothing listens on.</summary>
+    protected static int FreePort()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 
     protected override void AfterAll()
