@@ -117,6 +117,24 @@ public abstract class CommanderNodeTestKit : Akka.TestKit.Xunit2.TestKit
         return probe;
     }
 
+    /// <summary>
+    /// The Commander's device side for one request: a probe on its topic answers each request with the reply made from
+    /// it, published on the reply's topic.
+    /// </summary>
+    protected void Answer<TRequest>(string topic, Func<TRequest, (string Topic, object Reply)> reply)
+    {
+        var mediator = DistributedPubSub.Get(Sys).Mediator;
+        SubscribedProbe(Sys, topic).SetAutoPilot(new DelegateAutoPilot((_, message) =>
+        {
+            if (message is TRequest request)
+            {
+                var (replyTopic, answer) = reply(request);
+                mediator.Tell(new Publish(replyTopic, answer));
+            }
+            return AutoPilot.KeepRunning;
+        }));
+    }
+
     protected override void AfterAll()
     {
         if (_ui is not null)

@@ -2,8 +2,6 @@ using System.IO.Abstractions;
 using System.Net;
 using Akka.Actor;
 using Akka.Cluster;
-using Akka.Cluster.Tools.PublishSubscribe;
-using Akka.TestKit;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
@@ -35,12 +33,10 @@ public sealed class ScreensTests : CommanderNodeTestKit
     // 057's FilePersistenceService's fixed Windows path, which names a file in the working directory here.
     private const string NetworkFoldersFile = @"C:\ProgramData\Ixdalin\SelreDorService\NetworkFolders.json";
 
-    private readonly IActorRef _mediator;
     private UiSite? _site;
 
     public ScreensTests()
     {
-        _mediator = DistributedPubSub.Get(Sys).Mediator;
         File.Delete(NetworkFoldersFile);
     }
 
@@ -58,21 +54,6 @@ public sealed class ScreensTests : CommanderNodeTestKit
     }
 
     private NavigationManager Navigation => _site!.Navigation;
-
-    /// <summary>The Commander's DIP part: a probe answering each mapping request of its topic with the reply made from it.</summary>
-    private void Answer<TRequest>(string topic, Func<TRequest, (string Topic, object Reply)> reply)
-    {
-        var probe = SubscribedProbe(Sys, topic);
-        probe.SetAutoPilot(new DelegateAutoPilot((_, message) =>
-        {
-            if (message is TRequest request)
-            {
-                var (replyTopic, answer) = reply(request);
-                _mediator.Tell(new Publish(replyTopic, answer));
-            }
-            return AutoPilot.KeepRunning;
-        }));
-    }
 
     private void OperationModeIs(string mode) =>
         Answer<MapSystemOperationMode>(MapSystemOperationMode.TOPIC,

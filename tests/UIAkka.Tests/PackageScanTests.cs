@@ -5,7 +5,6 @@ using System.Text;
 using Akka.Actor;
 using Akka.Cluster;
 using Akka.Cluster.Hosting;
-using Akka.Cluster.Tools.PublishSubscribe;
 using Akka.DependencyInjection;
 using Akka.Hosting;
 using Akka.Remote.Hosting;
@@ -52,27 +51,10 @@ public sealed class PackageScanTests : CommanderNodeTestKit
     public PackageScanTests()
     {
         // The device side of the Commander: its operation mode and the DIP's hardware (its SKU names the model).
-        var mediator = DistributedPubSub.Get(Sys).Mediator;
-        var device = CreateTestProbe();
-        device.SetAutoPilot(new DelegateAutoPilot((_, message) =>
-        {
-            switch (message)
-            {
-                case MapSystemOperationMode map:
-                    mediator.Tell(new Publish(MappedSystemOperationMode.TOPIC,
-                        new MappedSystemOperationMode(map.CorrelationId, new SystemOperationModeDetails(_operationMode))));
-                    break;
-                case MapSystemHardware map:
-                    mediator.Tell(new Publish(MappedSystemHardware.TOPIC, new MappedSystemHardware(map.CorrelationId,
-                        new SystemHardwareDetails("Ixdalin", "SN-1", "DIP 7380", "DIP-7380-8HD", "dip", "8", "16", "Rack", "DIVAR IP", "CTN-1"))));
-                    break;
-            }
-            return AutoPilot.KeepRunning;
-        }));
-        foreach (var topic in new[] { MapSystemOperationMode.TOPIC, MapSystemHardware.TOPIC })
-        {
-            mediator.Tell(new Subscribe(topic, device.Ref), device.Ref);
-        }
+        Answer<MapSystemOperationMode>(MapSystemOperationMode.TOPIC, map => (MappedSystemOperationMode.TOPIC,
+            new MappedSystemOperationMode(map.CorrelationId, new SystemOperationModeDetails(_operationMode))));
+        Answer<MapSystemHardware>(MapSystemHardware.TOPIC, map => (MappedSystemHardware.TOPIC, new MappedSystemHardware(map.CorrelationId,
+            new SystemHardwareDetails("Ixdalin", "SN-1", "DIP 7380", "DIP-7380-8HD", "dip", "8", "16", "Rack", "DIVAR IP", "CTN-1"))));
     }
 
     /// <summary>

@@ -1,6 +1,3 @@
-using Akka.Actor;
-using Akka.Cluster.Tools.PublishSubscribe;
-using Akka.TestKit;
 using Microsoft.Extensions.DependencyInjection;
 using SelreDor.UI.About.ViewModels;
 using SelreDor.UI.Akka.Features.OperationMode.Services;
@@ -100,36 +97,14 @@ public abstract class UiTestKit : CommanderNodeTestKit
 
     private void PlayDevice()
     {
-        var mediator = DistributedPubSub.Get(Sys).Mediator;
-        var device = CreateTestProbe();
-        device.SetAutoPilot(new DelegateAutoPilot((_, message) =>
-        {
-            switch (message)
-            {
-                case MapSystemOperationMode map:
-                    mediator.Tell(new Publish(MappedSystemOperationMode.TOPIC,
-                        new MappedSystemOperationMode(map.CorrelationId, new SystemOperationModeDetails(OperationMode))));
-                    break;
-                case MapSystemHardware map:
-                    mediator.Tell(new Publish(MappedSystemHardware.TOPIC, new MappedSystemHardware(map.CorrelationId,
-                        new SystemHardwareDetails("Ixdalin", "SN-1", "DIP 7380", "DIP-7380-8HD", "dip", "8", "16", "Rack", "DIVAR IP", "CTN-1"))));
-                    break;
-                case MapOperatingSystem map:
-                    mediator.Tell(new Publish(MappedOperatingSystem.TOPIC, new MappedOperatingSystem(map.CorrelationId,
-                        Ixdalin.Foundation.Result.Ok<OperatingSystemDetails, Exception>(new OperatingSystemDetails("Windows Server IoT 2022", "10.0.20348", "20348", "2", DateTime.Today)))));
-                    break;
-                case CollectPackagesInstalled collect:
-                    mediator.Tell(new Publish(CollectedPackagesInstalled.TOPIC, new CollectedPackagesInstalled(collect.CorrelationId,
-                        Installed.Select(x => KeyValuePair.Create(x.Name, new PackageSummary(x.Name, x.Version, "Ixdalin"))).ToList())));
-                    break;
-            }
-            return AutoPilot.KeepRunning;
-        }));
-        foreach (var topic in new[] { MapSystemOperationMode.TOPIC, MapSystemHardware.TOPIC, MapOperatingSystem.TOPIC, CollectPackagesInstalled.TOPIC })
-        {
-            mediator.Tell(new Subscribe(topic, device.Ref), device.Ref);
-            device.ExpectMsg<SubscribeAck>(Wait);
-        }
+        Answer<MapSystemOperationMode>(MapSystemOperationMode.TOPIC, map => (MappedSystemOperationMode.TOPIC,
+            new MappedSystemOperationMode(map.CorrelationId, new SystemOperationModeDetails(OperationMode))));
+        Answer<MapSystemHardware>(MapSystemHardware.TOPIC, map => (MappedSystemHardware.TOPIC, new MappedSystemHardware(map.CorrelationId,
+            new SystemHardwareDetails("Ixdalin", "SN-1", "DIP 7380", "DIP-7380-8HD", "dip", "8", "16", "Rack", "DIVAR IP", "CTN-1"))));
+        Answer<MapOperatingSystem>(MapOperatingSystem.TOPIC, map => (MappedOperatingSystem.TOPIC, new MappedOperatingSystem(map.CorrelationId,
+            Ixdalin.Foundation.Result.Ok<OperatingSystemDetails, Exception>(new OperatingSystemDetails("Windows Server IoT 2022", "10.0.20348", "20348", "2", DateTime.Today)))));
+        Answer<CollectPackagesInstalled>(CollectPackagesInstalled.TOPIC, collect => (CollectedPackagesInstalled.TOPIC,
+            new CollectedPackagesInstalled(collect.CorrelationId, Installed.Select(x => KeyValuePair.Create(x.Name, new PackageSummary(x.Name, x.Version, "Ixdalin"))).ToList())));
     }
 
     /// <summary>A port of this machine that nothing listens on.</summary>
