@@ -48,7 +48,7 @@ public static class RemotePortalServer
         var app = builder.Build();
 
         if (app.Configuration["CertificateFile"] is { Length: > 0 } certificateFile)
-            File.WriteAllText(certificateFile, certificate.ExportCertificatePem());
+            File.WriteAllText(certificateFile, certificate.ExportCertificatePem() + "\n");
 
         var users = app.Configuration.GetSection("Users");
 

@@ -27,6 +27,11 @@ public sealed class CommanderFixture : IDisposable
     /// </summary>
     public readonly string Scoop;
 
+    /// <summary>
+    /// The folder of the packages' display infos, given to the Commander and the UI as the README's start does.
+    /// </summary>
+    public readonly string Packages;
+
     public readonly string TopicPrefix = $"commander-tests/{Guid.NewGuid():N}/";
     private readonly StringBuilder _commanderOutput = new(), _executorOutput = new();
     private readonly Process _commander;
@@ -39,6 +44,7 @@ public sealed class CommanderFixture : IDisposable
         string repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
         string host = Directory.CreateTempSubdirectory("commander-tests-").FullName;
         string scoop = Scoop = Path.Combine(host, "scoop");
+        Packages = Path.Combine(host, "packages");
         // The device's SMBIOS facts as the WMI stand-in reads them (a machine without SMBIOS gives none); the serial
         // carries type code 1234 (characters 3-6), the example row of 054's mapping table.
         string dmi = Directory.CreateDirectory(Path.Combine(host, "dmi")).FullName;
@@ -63,6 +69,7 @@ public sealed class CommanderFixture : IDisposable
                 $"--BelraRoMqtt:CommandTopic={TopicPrefix}command/{{deviceId}}/req/#",
                 $"--BelraRoMqtt:EventTopic={TopicPrefix}event/{{tenantId}}/{{deviceId}}",
                 $"--Metadata:DestinationFolder={bucket}",
+                $"--Metadata:PackageDisplayInfoRepository={Packages}",
                 "--Security:Certificate:SubjectName=Commander.Tests",
             },
             host, scoop, path, _commanderOutput);

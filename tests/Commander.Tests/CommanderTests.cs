@@ -17,6 +17,7 @@ using Ixdalin.SelreDor.SDK.Features.Software.Actors;
 using Ixdalin.SelreDor.SDK.Features.Software.DTOs;
 using Ixdalin.SelreDor.SDK.Features.Software.Messages.Commands;
 using Ixdalin.SelreDor.SDK.Features.Software.Messages.Events;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using MQTTnet;
@@ -177,7 +178,7 @@ public sealed class CommanderTests : Akka.TestKit.Xunit2.TestKit, IClassFixture<
         foreach (var name in new[] { component, "metadata" }) Directory.CreateDirectory(Path.Combine(folder, name));
         File.WriteAllBytes(Path.Combine(folder, component, $"{component}-{version}.zip"), Zip(("tool.sh", "#!/bin/sh\necho drive\n")));
         var metadata = Path.Combine(folder, "metadata", $"{component}.zip");
-        File.WriteAllBytes(metadata, SignedMetadata(component, version));
+        File.WriteAllBytes(metadata, SignedMetadata(component, version, ("PackageDisplayInfo.json", $"{{\"PackageName\":\"Drive Tool\",\"ComponentName\":\"{component}\"}}")));
         AwaitCondition(() => Cluster.Get(Sys).State.Members.Any(m => m.Address.Port == 5374 && m.Status == MemberStatus.Up), Wait);
         using var ui = await StartUi();
         try
@@ -207,6 +208,13 @@ public sealed class CommanderTests : Akka.TestKit.Xunit2.TestKit, IClassFixture<
             Assert.Equal(new[] { "START", "INSTALLING", "INSTALLING", "FINISH_SUCCESS" }, statuses);
             Assert.True(File.Exists(Path.Combine(_commander.Scoop, "apps", component, version, "tool.sh")));
             Assert.Contains($"scoop install '{component}'", _commander.ExecutorOutput);
+            // The display info names the package in the UI's installed list: 071's settings, with the folder that the
+            // README's start gives the UI, find it.
+            var settings = new ConfigurationBuilder().AddJsonFile(Path.GetFullPath(Path.Combine(AppContext.BaseDirectory,
+                    "../../../../../071_SelreDorUI/appsettings.json")))
+                .AddCommandLine(new[] { $"--PackageDisplayInfo:BaselinePath={_commander.Packages}" }).Build().GetSection("PackageDisplayInfo");
+            var displayInfo = Assert.Single(Directory.EnumerateFiles(settings["BaselinePath"]!, settings["Filename"]!, SearchOption.AllDirectories));
+            Assert.Contains("Drive Tool", File.ReadAllText(displayInfo));
         }
         finally
         {
@@ -240,8 +248,9 @@ public sealed class CommanderTests : Akka.TestKit.Xunit2.TestKit, IClassFixture<
     /// <summary>
     /// A component's metadata zip: its manifest, signed with the certificate the Commander trusts, naming the package
     /// by a url whose last two segments the Commander takes under the metadata's own address.
+    /// The files <paramref name="beside"/> it (its display info) are not signed.
     /// </summary>
-    private byte[] SignedMetadata(string component, string version)
+    private byte[] SignedMetadata(string component, string version, params (string Name, string Content)[] beside)
     {
         var manifest = new JObject
         {
@@ -252,7 +261,7 @@ public sealed class CommanderTests : Akka.TestKit.Xunit2.TestKit, IClassFixture<
         var signed = new JObject { ["Signature"] = SignatureService.CreateSHA256HashService()
             .GetRSASignatureAsString(manifest.ToString(), HashEncode.BASE64, _commander.SigningCertificate) };
         signed.Merge(manifest);
-        return Zip(($"{component}.json", signed.ToString()));
+        return Zip(beside.Prepend(($"{component}.json", signed.ToString())).ToArray());
     }
 
     private static byte[] Zip(params (string Name, string Content)[] entries)

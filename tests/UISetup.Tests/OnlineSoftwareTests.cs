@@ -29,7 +29,8 @@ public sealed class OnlineSoftwareTests : UiTestKit
     protected override Dictionary<string, string?> Settings()
     {
         var settings = base.Settings();
-        settings["AutoUpdate:Path"] = _store;
+        // Relative, as in the UI's own settings, while the scanners hand the picker full paths.
+        settings["AutoUpdate:Path"] = Path.GetRelativePath(Environment.CurrentDirectory, _store);
         return settings;
     }
 

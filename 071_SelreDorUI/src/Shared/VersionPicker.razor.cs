@@ -78,7 +78,7 @@ public partial class VersionPicker : ComponentBase, IDisposable
 
     private string TruncateFullPath(string input)
     {
-        if (input.StartsWith(AutoUpdateOptions.Value.Path))
+        if (input.StartsWith(Path.GetFullPath(AutoUpdateOptions.Value.Path)))
             return VersionPickerResource.ONLINE_REPOSITORY;
 
         var expanded = ExpandFullPath(input);
@@ -97,7 +97,7 @@ public partial class VersionPicker : ComponentBase, IDisposable
     }
     private string ExpandFullPath(string input)
     {
-        if (input.StartsWith(AutoUpdateOptions.Value.Path))
+        if (input.StartsWith(Path.GetFullPath(AutoUpdateOptions.Value.Path)))
             return VersionPickerResource.ONLINE_REPOSITORY;
 
         if (input.StartsWith(@"\\"))
