@@ -129,14 +129,16 @@ public sealed class InstallCommandTests : TestKit, IDisposable
     }
 
     /// <summary>
-    /// Publishes the command as 069 and 066 do, again while the manager still answers BUSY (its start-up check),
-    /// and gives the names of the statuses up to the last one.
+    /// Publishes the command as 069 and 066 do, once the manager has subscribed, again while it still answers BUSY (its
+    /// start-up check), and gives the names of the statuses up to the last one.
     /// </summary>
     private List<string> RunCommand(SelreDorCommand command, Func<InstallationStatus, bool> last)
     {
         var mediator = DistributedPubSub.Get(Sys).Mediator;
         var statuses = new List<string>();
         var deadline = DateTime.UtcNow + Wait;
+        // A message published before the manager's subscription is in reaches no one.
+        AwaitCondition(() => mediator.Ask<CurrentTopics>(GetTopics.Instance, Wait).Result.Topics.Contains(nameof(SelreDorCommand)), Wait);
         mediator.Tell(new Publish(nameof(SelreDorCommand), command));
         while (true)
         {
