@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 
 namespace UI.Tests;
 
@@ -36,18 +37,35 @@ public sealed class WebUiTests : IDisposable
     public async Task The_start_page_is_served_with_the_Blazor_app()
     {
         using var client = new HttpClient();
-        HttpResponseMessage? response = null;
-        for (var attempt = 0; response is null && attempt < 60; attempt++)
-        {
-            try { response = await client.GetAsync(Url + "/"); }
-            catch (HttpRequestException) { await Task.Delay(1000); }
-        }
+        var response = await GetOnceStartedAsync(client, "/");
 
-        Assert.NotNull(response);
         Assert.Equal(System.Net.HttpStatusCode.OK, response.StatusCode);
         var page = await response.Content.ReadAsStringAsync();
         Assert.Contains("<title>SelreDor</title>", page);
         Assert.Contains("Blazor:", page);
+    }
+
+    [Fact]
+    public async Task The_pages_load_Bootstrap_before_their_own_stylesheets()
+    {
+        using var client = new HttpClient();
+        var page = await (await GetOnceStartedAsync(client, "/")).Content.ReadAsStringAsync();
+        var first = Regex.Match(page, "<link rel=\"stylesheet\" href=\"([^\"]+)\"").Groups[1].Value;
+
+        var stylesheet = await client.GetAsync(Url + "/" + first);
+
+        Assert.Equal(System.Net.HttpStatusCode.OK, stylesheet.StatusCode);
+        Assert.Contains(".d-none{display:none!important}", await stylesheet.Content.ReadAsStringAsync());
+    }
+
+    private static async Task<HttpResponseMessage> GetOnceStartedAsync(HttpClient client, string path)
+    {
+        for (var attempt = 0; attempt < 60; attempt++)
+        {
+            try { return await client.GetAsync(Url + path); }
+            catch (HttpRequestException) { await Task.Delay(1000); }
+        }
+        throw new TimeoutException($"The UI did not answer {Url}{path}.");
     }
 
     public void Dispose()
