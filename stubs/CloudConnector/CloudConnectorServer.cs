@@ -10,6 +10,7 @@ public static class CloudConnectorServer
     {
         public string? CompanyId;
         public string? RemoteId;
+        public string? ProvisioningCallback;
     }
 
     public static WebApplication Build(string[] args)
@@ -85,11 +86,13 @@ public static class CloudConnectorServer
                 if (device.CompanyId is null)
                     return Results.BadRequest();
                 device.RemoteId ??= Guid.NewGuid().ToString();
+                device.ProvisioningCallback = callback;
             }
             CallBack(callbacks, HttpMethod.Put, callback, new JsonObject { ["provisioned"] = true });
             return Results.Accepted();
         });
 
+        // A removed provisioning is told to the callback URL that the provisioning carried.
         app.MapDelete("/provisioning", () =>
         {
             lock (device)
@@ -97,6 +100,7 @@ public static class CloudConnectorServer
                 if (device.RemoteId is null)
                     return Results.NotFound();
                 device.RemoteId = null;
+                CallBack(callbacks, HttpMethod.Put, device.ProvisioningCallback, new JsonObject { ["provisioned"] = false });
                 return Results.Ok();
             }
         });

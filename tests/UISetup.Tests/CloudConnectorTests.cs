@@ -79,11 +79,10 @@ public sealed class CloudConnectorTests : UiTestKit
         var remoteId = System.Text.Json.Nodes.JsonNode.Parse(client.GetStringAsync(_connectorUrl + "provisioning").Result)!["remoteId"]!.GetValue<string>();
         page.WaitForAssertion(() => Assert.Contains(remoteId, page.Find("#remoteIdLabel").TextContent), Wait);
 
-        // Disconnected: the connector keeps no certificate, and the page, opened again, offers the sign-in.
+        // Disconnected: the connector keeps no certificate and calls the UI back, and the page offers the sign-in again.
         page.Find("#loadingButton").Click();
         AwaitCondition(() => client.GetAsync(_connectorUrl + "certificate").Result.StatusCode == HttpStatusCode.NotFound, Wait);
-        var reopened = site.Pages.Render<SelreDor.UI.Pages.CloudConnector.Index>();
-        reopened.WaitForAssertion(() => Assert.NotNull(reopened.Find("#connectButton")), Wait);
+        page.WaitForAssertion(() => Assert.NotNull(page.Find("#connectButton")), Wait);
     }
 
     /// <summary>
