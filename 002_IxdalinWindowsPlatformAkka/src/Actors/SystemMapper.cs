@@ -35,9 +35,9 @@ public class SystemMapper : ReceiveActor
         {
             _log.ReceiveMessageInfo(Name, msg, Sender);
 
-            // Environment.TickCount counts milliseconds since boot, so 90000 becomes an uptime of
+            // Environment.TickCount64 counts milliseconds since boot, so 90000 becomes an uptime of
             // 00:01:30.
-            var result = new MappedUpTimeInfo(msg.CorrelationId, TimeSpan.FromMilliseconds(Environment.TickCount));
+            var result = new MappedUpTimeInfo(msg.CorrelationId, TimeSpan.FromMilliseconds(Environment.TickCount64));
 
             Sender.Tell(result);
             Context.Stop(Self);
