@@ -47,7 +47,7 @@ public record ProcessServiceAction : ProcessCommand
     }
 
 #nullable disable
-    public ProcessServiceAction(Guid CorrealarionId, string serviceName, ProcessActionService action, TimeSpan timeOut) : base(Guid.NewGuid())
+    public ProcessServiceAction(Guid CorrealarionId, string serviceName, ProcessActionService action, TimeSpan timeOut) : base(CorrealarionId)
     {
         ServiceName = serviceName;
         Action = action;
