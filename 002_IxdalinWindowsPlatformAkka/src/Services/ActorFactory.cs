@@ -108,15 +108,16 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
         /// <returns>The created processor actor reference.</returns>
         private static IActorRef CreateProcessorActor<T>(Props props, IUntypedActorContext context, int retries = 0) where T : ProcessedEvent
         {
-            // Retries are counted within a 10,000 ms (10 s) window. Every exception maps to
-            // Restart, so the retry limit is the only point at which the child stops.
-            RetryFallbackStrategy<T> supervisor = new(retries, 10_000, _ => Directive.Restart);
+            // Retries are counted over the child's whole life (no time window), so slow attempts
+            // cannot reset the count. Every exception maps to Restart, so the retry limit is the
+            // only point at which the child stops.
+            RetryFallbackStrategy<T> supervisor = new(retries, -1, _ => Directive.Restart);
 
             // The processor runs as the child of a backoff supervisor that applies the strategy
-            // above. Restarts are delayed between 1,000 s and 2,000 s, with up to 20% random
+            // above. Restarts are delayed between 1,000 ms and 2,000 ms, with up to 20% random
             // variation (randomFactor 0.2).
             Props supervisedProps = BackoffSupervisor.PropsWithSupervisorStrategy(
-                    props, childName: nameof(SystemCallsProcessor), minBackoff: TimeSpan.FromSeconds(1_000), maxBackoff: TimeSpan.FromSeconds(2000), randomFactor: 0.2, supervisor
+                    props, childName: nameof(SystemCallsProcessor), minBackoff: TimeSpan.FromMilliseconds(1_000), maxBackoff: TimeSpan.FromMilliseconds(2000), randomFactor: 0.2, supervisor
                 );
 
             // The returned reference is the backoff supervisor, not the processor, and messages
