@@ -5,6 +5,7 @@ using Ixdalin.WindowsPlatform.Akka.Exceptions;
 using Ixdalin.WindowsPlatform.Akka.Messages.Commands;
 using Ixdalin.WindowsPlatform.Akka.Messages.Events;
 using Ixdalin.WindowsPlatform.Akka.Services.Contract;
+using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
@@ -22,6 +23,8 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
 
         private const string COMMAND_FILE = "CMD.exe";
         private ProcessStartInfo _processStartInfo;
+        private Task<string> _standardOutputTask;
+        private Task<string> _standardErrorTask;
 
         #endregion Fields
 
@@ -128,10 +131,14 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
         {
             base.Execute();
 
-            Process process = CreateProcess();
-            // Timeout is in milliseconds. WaitForExit returns once it elapses, even if the process
-            // is still running.
-            process.WaitForExit(ProcessSystemCall.Timeout);
+            using Process process = CreateProcess();
+            // Timeout is in milliseconds. If the process is still running once it elapses, the
+            // process tree is killed and its non-zero exit code is reported as an error.
+            if (!process.WaitForExit(ProcessSystemCall.Timeout))
+            {
+                process.Kill(true);
+                process.WaitForExit();
+            }
 
             return GenerateOutput(process);
         }
@@ -146,14 +153,23 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
         {
             await base.ExecuteAsync();
 
-            Process process = CreateProcess();
+            using Process process = CreateProcess();
 
-            // The token cancels after Timeout milliseconds. If that happens before exit, the await
-            // throws OperationCanceledException and no output is generated.
-            CancellationTokenSource cts = new(ProcessSystemCall.Timeout);
+            // The token cancels after Timeout milliseconds. If that happens before exit, the
+            // process tree is killed, the await throws OperationCanceledException and no output
+            // is generated.
+            using CancellationTokenSource cts = new(ProcessSystemCall.Timeout);
             CancellationToken ct = cts.Token;
 
-            await process.WaitForExitAsync(ct);
+            try
+            {
+                await process.WaitForExitAsync(ct);
+            }
+            catch (OperationCanceledException)
+            {
+                process.Kill(true);
+                throw;
+            }
 
             return GenerateOutput(process);
         }
@@ -178,6 +194,11 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
                 Log.Debug("[{CorrelationId}][{ExecutionId}] Waiting to command start execute...", ProcessSystemCall.CorrelationId, ProcessSystemCall.ExecutionId);
             }
 
+            // Each stream is read while the process runs, and only when it was redirected,
+            // because reading a stream that was not redirected throws InvalidOperationException.
+            _standardOutputTask = ProcessSystemCall.ReturnOutput ? process.StandardOutput.ReadToEndAsync() : Task.FromResult(string.Empty);
+            _standardErrorTask = ProcessSystemCall.ReturnWarningOutput || ProcessSystemCall.ReturnErrorOutput ? process.StandardError.ReadToEndAsync() : Task.FromResult(string.Empty);
+
             return process;
         }
 
@@ -192,10 +213,9 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
         {
             ProcessedSystemCall processedSystemCall = new(ProcessSystemCall.CorrelationId, ProcessSystemCall.ExecutionId);
 
-            // Each stream is read only when it was redirected, because reading a stream that was
-            // not redirected throws InvalidOperationException.
-            string standardOutput = ProcessSystemCall.ReturnOutput ? process.StandardOutput.ReadToEnd() : string.Empty; // Out 
-            string logMessage = ProcessSystemCall.ReturnWarningOutput || ProcessSystemCall.ReturnErrorOutput ? process.StandardError.ReadToEnd() : string.Empty;  // Warning or Err 
+            // The streams were read from the start of the process, and only when redirected.
+            string standardOutput = _standardOutputTask.GetAwaiter().GetResult(); // Out 
+            string logMessage = _standardErrorTask.GetAwaiter().GetResult();  // Warning or Err 
 
             if (!string.IsNullOrEmpty(standardOutput))
             {
