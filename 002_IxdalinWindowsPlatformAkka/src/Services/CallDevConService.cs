@@ -24,6 +24,8 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
 
         private string _tempExePath;
         private ProcessStartInfo _processStartInfo;
+        private Task<string> _standardOutputTask;
+        private Task<string> _standardErrorTask;
         private readonly string COMMAND_FILE = "devcon.exe";
 
         #endregion Fields
@@ -157,10 +159,14 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
         {
             base.Execute();
 
-            Process process = CreateProcess();
-            // Timeout is in milliseconds. WaitForExit returns once it elapses, even if the process
-            // is still running.
-            process.WaitForExit(ProcessSystemCall.Timeout);
+            using Process process = CreateProcess();
+            // Timeout is in milliseconds. If the process is still running once it elapses, it is
+            // killed and its non-zero exit code is reported as an error.
+            if (!process.WaitForExit(ProcessSystemCall.Timeout))
+            {
+                process.Kill();
+                process.WaitForExit();
+            }
 
             return GenerateOutput(process);
         }
@@ -175,14 +181,22 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
         {
             await base.ExecuteAsync();
 
-            Process process = CreateProcess();
+            using Process process = CreateProcess();
 
-            // If the token cancels before the process exits, the await throws
-            // OperationCanceledException and no output is generated.
-            CancellationTokenSource cts = new(ProcessSystemCall.Timeout);
+            // If the token cancels before the process exits, the process is killed, the await
+            // throws OperationCanceledException and no output is generated.
+            using CancellationTokenSource cts = new(ProcessSystemCall.Timeout);
             CancellationToken ct = cts.Token;
 
-            await process.WaitForExitAsync(ct);
+            try
+            {
+                await process.WaitForExitAsync(ct);
+            }
+            catch (OperationCanceledException)
+            {
+                process.Kill();
+                throw;
+            }
 
             return GenerateOutput(process);
         }
@@ -207,6 +221,9 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
                 Log.Debug("[{CorrelationId}][{ExecutionId}] Waiting to command start execute...", ProcessSystemCall.CorrelationId, ProcessSystemCall.ExecutionId);
             }
 
+            _standardOutputTask = ProcessSystemCall.ReturnOutput ? process.StandardOutput.ReadToEndAsync() : Task.FromResult(string.Empty);
+            _standardErrorTask = ProcessSystemCall.ReturnWarningOutput || ProcessSystemCall.ReturnErrorOutput ? process.StandardError.ReadToEndAsync() : Task.FromResult(string.Empty);
+
             return process;
         }
 
@@ -221,10 +238,10 @@ namespace Ixdalin.WindowsPlatform.Akka.Services
         {
             ProcessedSystemCall processedSystemCall = new(ProcessSystemCall.CorrelationId, ProcessSystemCall.ExecutionId);
 
-            // Each stream is read only when it was redirected, because reading a stream that was
-            // not redirected throws InvalidOperationException.
-            string standardOutput = ProcessSystemCall.ReturnOutput ? process.StandardOutput.ReadToEnd() : string.Empty; // Out 
-            string logMessage = ProcessSystemCall.ReturnWarningOutput || ProcessSystemCall.ReturnErrorOutput ? process.StandardError.ReadToEnd() : string.Empty;  // Warning or Err 
+            // Each stream is read, from process start, only when it was redirected, because reading
+            // a stream that was not redirected throws InvalidOperationException.
+            string standardOutput = _standardOutputTask.GetAwaiter().GetResult(); // Out 
+            string logMessage = _standardErrorTask.GetAwaiter().GetResult();  // Warning or Err 
 
             if (!string.IsNullOrEmpty(standardOutput))
             {
