@@ -62,30 +62,14 @@ public partial class WindowsHardwareInfoService : IHardwareInfoService
     [SupportedOSPlatform("Windows")]
     static string GetRam()
     {
-        // Only the first module whose Capacity converts is read. Zero means no module gave a
+        // The Capacity of every module that converts is summed. Zero means no module gave a
         // value, and that yields null.
-        var capacity =
-            GetKeyValueULong(new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMemory"), "Capacity");
-
-        if (capacity.Equals(0UL))
-            return null;
-
-        // For example, 17179869184 gives "16 GB".
-        return $"{capacity / 1073741824} GB";
-    }
-
-    [SupportedOSPlatform("Windows")]
-    private static ulong GetKeyValueULong(ManagementObjectSearcher searcher, string key)
-    {
-        foreach (var managementBaseObject in searcher.Get())
+        ulong capacity = 0;
+        foreach (var managementBaseObject in new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMemory").Get())
         {
             try
             {
-                // A non-ManagementObject throws here, is caught, and the loop moves on to the next
-                // object.
-                _ = (ManagementObject)managementBaseObject; // check for invalid cast
-                // A null property converts to 0, so it is returned as 0 rather than skipped.
-                return Convert.ToUInt64(managementBaseObject.Properties[key].Value);
+                capacity += Convert.ToUInt64(managementBaseObject.Properties["Capacity"].Value);
             }
             catch (Exception ex)
             {
@@ -93,6 +77,10 @@ public partial class WindowsHardwareInfoService : IHardwareInfoService
             }
         }
 
-        return 0;
+        if (capacity.Equals(0UL))
+            return null;
+
+        // For example, 17179869184 gives "16 GB".
+        return $"{capacity / 1073741824} GB";
     }
 }
