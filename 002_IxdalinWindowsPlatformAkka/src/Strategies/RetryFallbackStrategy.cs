@@ -30,7 +30,7 @@ namespace Ixdalin.WindowsPlatform.Akka.Strategies
         {
             // Failures reaching this strategy are expected to be PlatformContextException; only
             // those with ShowError set are logged here.
-            PlatformContextException ex = (PlatformContextException)cause;
+            PlatformContextException ex = cause as PlatformContextException;
 
             if (ex != null && ex.ShowError)
             {
@@ -49,7 +49,12 @@ namespace Ixdalin.WindowsPlatform.Akka.Strategies
         /// <param name="children">A collection of child restart statistics.</param>
         public override void ProcessFailure(IActorContext context, bool restart, IActorRef child, Exception cause, ChildRestartStats stats, IReadOnlyCollection<ChildRestartStats> children)
         {
-            PlatformContextException platformException = (PlatformContextException)cause;
+            // Other causes have no asker to answer, so only the base handling runs for them.
+            if (cause is not PlatformContextException platformException)
+            {
+                base.ProcessFailure(context, restart, child, cause, stats, children);
+                return;
+            }
 
             // MaxNrOfRetriesCount counts restarts already used, so the log shows the upcoming
             // attempt. For example, with 3 allowed and 0 used it prints "Retrying 1 of 3". With 0
