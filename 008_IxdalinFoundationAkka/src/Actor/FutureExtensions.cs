@@ -175,9 +175,15 @@ namespace Ixdalin.Foundation.Akka.Actor
             var attempt = 0;
             while (attempt < attempts)
             {
+                var remaining = totalTimeout - (DateTime.UtcNow - startedAt);
+                if (remaining <= TimeSpan.Zero)
+                {
+                    throw AskTimeoutExceptionFactory.Create(totalTimeout);
+                }
+                var timeout = attemptTimeout.HasValue && attemptTimeout.Value > TimeSpan.Zero && attemptTimeout.Value < remaining ? attemptTimeout.Value : remaining;
                 try
                 {
-                    return await self.Ask<T>(message, attemptTimeout);
+                    return await self.Ask<T>(message, timeout);
                 }
                 catch { }
 
