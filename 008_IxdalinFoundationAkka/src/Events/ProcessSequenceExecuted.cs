@@ -53,7 +53,16 @@ namespace Ixdalin.Foundation.Akka.Events
             // worked out again on each call.
             if (_hashCode == 0)
             {
-                _hashCode = System.HashCode.Combine(Events, RequesterId);
+                var hash = new System.HashCode();
+                if (Events is not null)
+                {
+                    foreach (var item in Events)
+                    {
+                        hash.Add(item);
+                    }
+                }
+                hash.Add(RequesterId);
+                _hashCode = hash.ToHashCode();
             }
 
             return _hashCode;
