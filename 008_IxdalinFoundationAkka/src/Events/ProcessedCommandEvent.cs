@@ -74,7 +74,7 @@ namespace Ixdalin.Foundation.Akka.Events
 
         public override bool Equals(object? obj)
         {
-            return base.Equals(obj);
+            return Equals(obj as ProcessedCommandEvent<TId, TOk, TError>);
         }
 
         /// <summary>
