@@ -41,6 +41,11 @@ namespace Ixdalin.SelreDor.SDK.Akka.Actors
         /// </summary>
         private ICancelable? _operationTask;
 
+        /// <summary>
+        /// The request currently awaiting a reply.
+        /// </summary>
+        private MapSystemHardwareDetails? _currentRequest;
+
         #endregion
 
 
@@ -128,6 +133,7 @@ namespace Ixdalin.SelreDor.SDK.Akka.Actors
                 _log.Info(nameof(MapSystemHardwareDetails), $"RequesterId: {msg.RequesterId} - Operation Timeout: {msg.Timeout}");
 
                 // Enter into the busy state
+                _currentRequest = msg;
                 Become(Busy);
 
                 // Operation Timeout
@@ -164,6 +170,10 @@ namespace Ixdalin.SelreDor.SDK.Akka.Actors
             {
                 // Output
                 _log.Info(nameof(MappedSystemHardwareDetails), "Busy", $"RequesterId: {msg.RequesterId} - Ok: {msg.Info.IsOk} - Error: {msg.Info.IsError}");
+
+                // Reply to an earlier request
+                if (!Equals(msg.RequesterId, _currentRequest?.RequesterId))
+                    return;
 
                 // Timeout not needed anymore
                 _operationTask?.Cancel();
