@@ -91,6 +91,12 @@ namespace Ixdalin.SelreDor.SDK.Features.Hardware.Actors
             {
                 _log.ReceiveMessageInfo(Name, msg, Sender);
 
+                // A reply for an earlier request is dropped; the current request keeps waiting.
+                if (msg.CorrelationId != _operationId)
+                {
+                    return;
+                }
+
                 // Cancel the timer so no ReceiveTimeout arrives after the reply.
                 SetReceiveTimeout(null);
 
