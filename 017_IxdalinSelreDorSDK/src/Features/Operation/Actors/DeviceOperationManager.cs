@@ -114,6 +114,11 @@ public class DeviceOperationManager : ReceiveActor
         Receive<MappedDeviceOperationMode>(msg =>
         {
             _log.ReceiveMessageInfo(Name, msg, Sender);
+            // A reply that belongs to an earlier request is dropped; the current request keeps waiting.
+            if (msg.CorrelationId != _operationId)
+            {
+                return;
+            }
             // Clears the receive timeout so a ReceiveTimeout cannot follow a reply that already
             // arrived.
             SetReceiveTimeout(null);
