@@ -83,6 +83,11 @@ public class PackagesInstalledMapper : ReceiveActor
         Receive<MappedPackagesInstalled>(msg =>
         {
             _log.ReceiveMessageInfo(Name, msg, Sender);
+            if (msg.CorrelationId != _operationId)
+            {
+                return;
+            }
+
             SetReceiveTimeout(null);
             // Forwarded unchanged to the original requester, not to the handler that sent it.
             _sender.Tell(msg);
