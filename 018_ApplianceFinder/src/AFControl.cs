@@ -195,9 +195,8 @@ namespace ApplianceFinder
                     var resourceDirectory = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(dlg.FileName), RESOURCES_DIRECTORY);
                     if (System.IO.Directory.Exists(resourceDirectory))
                     {
-                        // Only files directly inside Resources are checked, because GetFiles does
-                        // not descend into subfolders.
-                        var fileNames = System.IO.Directory.GetFiles(resourceDirectory);
+                        // Files in Resources and in all of its subfolders are checked.
+                        var fileNames = System.IO.Directory.GetFiles(resourceDirectory, "*", System.IO.SearchOption.AllDirectories);
                         foreach (var certificatedFileName in fileNames)
                         {
                             // One resource file that fails the check rejects the whole installer.
@@ -259,7 +258,7 @@ namespace ApplianceFinder
             var resourceDirectory = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(installerFileName), RESOURCES_DIRECTORY);
             if (System.IO.Directory.Exists(resourceDirectory))
             {
-                var fileNames = System.IO.Directory.GetFiles(resourceDirectory);
+                var fileNames = System.IO.Directory.GetFiles(resourceDirectory, "*", System.IO.SearchOption.AllDirectories);
                 foreach (var certificatedFileName in fileNames)
                 {
                     if (!ApplianceInstallerInfo.HasCorrectCertificationSubjectName(certificatedFileName))
@@ -328,6 +327,7 @@ namespace ApplianceFinder
                 {
                     AFView.TheView.DisableProgressSpinner();
                     AFView.TheView.EnableMainWindow();
+                    m_refreshTimer.Start();
                     return;
                 }
 
@@ -396,6 +396,7 @@ namespace ApplianceFinder
                     m_progressBarIsInit = false;
                 }
                 m_InstallerProgressTimer.Stop();
+                m_refreshTimer.Start();
             }
             else
             {
