@@ -106,6 +106,14 @@ namespace Ixdalin.BelraRo.Akka.Features.Hardware.Actors
 
         private void Disconnected()
         {
+            Receive<CancelProvision>(msg =>
+            {
+                _log.ReceiveMessageInfo(Name, msg, Sender);
+
+                _startupDelay?.Cancel();
+                ResetSelfState();
+            });
+
             Receive<FinishProvision>(msg =>
             {
                 _log.ReceiveMessageInfo(Name, msg, Sender);
@@ -141,8 +149,8 @@ namespace Ixdalin.BelraRo.Akka.Features.Hardware.Actors
 
         private void Connected()
         {
-            // CancelProvision has a handler only in this behaviour, so it takes effect only after
-            // the start-up delay has elapsed.
+            // CancelProvision is also handled in Disconnected, where it cancels a pending
+            // start-up delay.
             Receive<CancelProvision>(msg =>
             {
                 _log.ReceiveMessageInfo(Name, msg, Sender);
