@@ -85,6 +85,12 @@ public class HealthManager : ReceiveActor
 
     private void Disconnected()
     {
+        Receive<CancelProvision>(msg =>
+        {
+            _log.ReceiveMessageInfo(Name, msg, Sender);
+            ResetSelfState();
+        });
+
         Receive<FinishProvision>(msg =>
         {
             _log.ReceiveMessageInfo(Name, msg, Sender);
