@@ -72,7 +72,14 @@ internal sealed class OperationModeManagerMapActor : ReceiveActor
             // to this actor to be published.
             _deviceOperationManager.Tell(command);
         });
-        // Only Ok outcomes match this handler; an error outcome matches no handler in this actor.
+        // Error and Ok outcomes are told apart by their predicates; errors are logged and published
+        // as a failed result.
+        Receive<DeviceOperationModePersisted>(msg => msg.Outcome.IsError, msg =>
+        {
+            _log.Error(msg.Outcome.Error, $"Error while persisting operation mode: {msg.Outcome.Error.Message}");
+            var @event = new OperationModePersisted(Ixdalin.Foundation.Result.Error<string>(msg.Outcome.Error));
+            Context.System.EventStream.Publish(@event);
+        });
         Receive<DeviceOperationModePersisted>(msg => msg.Outcome.IsOk, msg =>
         {
             var value = msg.Outcome.Ok.OperationMode;
