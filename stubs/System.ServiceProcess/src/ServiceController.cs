@@ -66,6 +66,9 @@ public class ServiceController : Component
 
     public ServiceControllerStatus Status => ProcessIds().Any() ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
 
+    /// <summary>Status is read live, so there is nothing cached to refresh.</summary>
+    public void Refresh() { }
+
     public bool CanStop => Status == ServiceControllerStatus.Running;
 
     public static ServiceController[] GetServices()

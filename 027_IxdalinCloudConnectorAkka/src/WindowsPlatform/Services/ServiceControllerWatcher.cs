@@ -25,7 +25,7 @@ public class ServiceControllerWatcher : ServiceController, IDisposable
     }
 
     /// <summary>
-    /// Only the Running and Stopped states start a wait; pending or paused states raise nothing.
+    /// Running and Stopped states start a wait; pending states wait, without raising, until settled; paused states raise nothing.
     /// Each wait blocks a pool thread until the opposite state is reached, raises its event on that
     /// thread, then re-arms with a new token, so OnStop and OnStart alternate.
     /// </summary>
@@ -59,6 +59,21 @@ public class ServiceControllerWatcher : ServiceController, IDisposable
                 _token = new();
 
                 Initialize(_token);
+            }, cancellationTokenSource.Token);
+        }
+        if (Status == ServiceControllerStatus.StartPending || Status == ServiceControllerStatus.StopPending)
+        {
+            Task.Run(() =>
+            {
+                // A failed start settles on Stopped rather than Running, so the wait ends on
+                // whichever state follows the pending one.
+                while (Status is ServiceControllerStatus.StartPending or ServiceControllerStatus.StopPending)
+                {
+                    Thread.Sleep(250);
+                    Refresh();
+                }
+
+                Initialize(cancellationTokenSource);
             }, cancellationTokenSource.Token);
         }
     }
