@@ -36,7 +36,7 @@ namespace SystemManager.Requirements.CA
 
             foreach (var uninstallKeyPath in UNINSTALL_KEYS)
             {
-                var uninstallKey = Registry.LocalMachine.OpenSubKey(uninstallKeyPath);
+                var uninstallKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Default).OpenSubKey(uninstallKeyPath);
                 if (uninstallKey == null)
                 {
                     continue;
