@@ -211,12 +211,14 @@ namespace SystemManager.Package.CA
             };
 
             Process proc = Process.Start(psi);
+            var error = proc.StandardError.ReadToEndAsync();
+            var output = proc.StandardOutput.ReadToEnd();
             proc.WaitForExit();
 
             // Error output is logged before standard output, so the log does not keep the
             // command's own ordering.
-            session.Log(proc.StandardError.ReadToEnd());
-            session.Log(proc.StandardOutput.ReadToEnd());
+            session.Log(error.Result);
+            session.Log(output);
             // The exit code is only logged, and a nonzero code does not stop the cleanup.
             session.Log("Package: " + package + " uninstalled: " + proc.ExitCode);
 
@@ -238,10 +240,12 @@ namespace SystemManager.Package.CA
             };
 
             Process proc = Process.Start(psi);
+            var error = proc.StandardError.ReadToEndAsync();
+            var output = proc.StandardOutput.ReadToEnd();
             proc.WaitForExit();
 
-            session.Log(proc.StandardError.ReadToEnd());
-            session.Log(proc.StandardOutput.ReadToEnd());
+            session.Log(error.Result);
+            session.Log(output);
             session.Log("Cache cleaned: " + proc.ExitCode);
 
             return proc;
