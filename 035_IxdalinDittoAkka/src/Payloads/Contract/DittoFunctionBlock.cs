@@ -19,7 +19,7 @@ internal abstract class DittoFunctionBlock
     /// </summary>
     public bool ShouldSerializeDefinition()
     {
-        return Definition.Any();
+        return Definition != null && Definition.Any();
     }
 
     public JObject ToJObject(NullValueHandling nullHandling = NullValueHandling.Ignore)
