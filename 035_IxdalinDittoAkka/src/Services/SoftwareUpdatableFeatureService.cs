@@ -23,7 +23,7 @@ namespace Ixdalin.Ditto.Akka.Services
         /// <summary>
         /// Any missing key leaves its field null. Content that cannot be parsed gives a result with
         /// every field null. A key found more than once, for example at the top level and again
-        /// inside a nested object, makes ToDictionary throw.
+        /// inside a nested object, keeps the first value found.
         /// </summary>
         public ISoftwareUpdatableOperationResult GetSoftwareUpdatableOperationValues(byte[] content)
         {
@@ -58,7 +58,7 @@ namespace Ixdalin.Ditto.Akka.Services
             if (json is null)
                 return new Dictionary<string, object>();
 
-            return GetKeyValues(json, keys).ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
+            return GetKeyValues(json, keys).GroupBy(kvp => kvp.Key).ToDictionary(g => g.Key, g => g.First().Value);
         }
 
         private JObject GetJson(byte[] content)
