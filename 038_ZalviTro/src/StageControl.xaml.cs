@@ -35,6 +35,8 @@ namespace ZalviTro
         private Duration _fadeInDuration = new Duration(TimeSpan.FromSeconds(0.65));
         private Duration _fadeOutDuration = new Duration(TimeSpan.FromSeconds(0.65));
 
+        private static bool _frameRateOverridden;
+
         public StageControl()
         {
             InitializeComponent();
@@ -45,9 +47,13 @@ namespace ZalviTro
 
             // This override changes the default for every Timeline in the process, giving 30 fps,
             // not only this control's animations.
-            Timeline.DesiredFrameRateProperty.OverrideMetadata(
-                typeof(Timeline),
-                new FrameworkPropertyMetadata { DefaultValue = 30 });
+            if (!_frameRateOverridden)
+            {
+                Timeline.DesiredFrameRateProperty.OverrideMetadata(
+                    typeof(Timeline),
+                    new FrameworkPropertyMetadata { DefaultValue = 30 });
+                _frameRateOverridden = true;
+            }
         }
 
         /// <summary>
@@ -102,6 +108,8 @@ namespace ZalviTro
                     // Reached only when neither control holds the outgoing view.
                     MessageBox.Show("Error in assigning transition containers", "Error", MessageBoxButton.OK,
                         MessageBoxImage.Hand);
+                    _fadeInUserControl = _fadeOutUserControl;
+                    _fadeOutUserControl = null;
                 }
         }
 
