@@ -254,9 +254,11 @@ internal sealed class WindowsTimeSettingsService : ITimeSettingsService, IDispos
 
         process.Start();
 
+        var errorTask = process.StandardError.ReadToEndAsync();
+
         var output = process.StandardOutput.ReadToEnd();
 
-        var error = process.StandardError.ReadToEnd();
+        var error = errorTask.Result;
 
         process.WaitForExit();
 
@@ -280,7 +282,7 @@ internal sealed class WindowsTimeSettingsService : ITimeSettingsService, IDispos
         var endPoint = new IPEndPoint(Dns.GetHostEntry(ntpServer).AddressList[0], 123);
 
         //NTP uses UDP
-        using Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+        using Socket socket = new Socket(endPoint.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
         socket.Connect(endPoint);
 
         //Stops code hang if NTP is blocked
