@@ -148,9 +148,8 @@ public class CloudConnectorManager : ReceiveActor
         {
             _log.ReceiveMessageInfo(Name, msg, Sender);
             Become(WaitingCertificate);
-            // The receive timeout fires if no message arrives within the period. It covers only
-            // the certificate stage: it is cleared before WaitingProvision, so provisioning itself
-            // waits with no limit.
+            // The receive timeout fires if no message arrives within the period. It covers the
+            // certificate stage and is set again for the provisioning stage.
             SetReceiveTimeout(_options.TimeoutProvisioning);
             // Kept because ProvisionDevice needs the same data once the certificate exists.
             _registerData = msg.Data;
@@ -192,7 +191,7 @@ public class CloudConnectorManager : ReceiveActor
            msg =>
            {
                _log.ReceiveMessageInfo(Name, msg, Sender);
-                SetReceiveTimeout(null);
+                SetReceiveTimeout(_options.TimeoutProvisioning);
                 Become(WaitingProvision);
                ProvisionDevice provisionDevice = new(msg.CorrelationId, _registerData);
                _mediator.Tell(new Publish(ProvisionDevice.TOPIC, provisionDevice));
@@ -204,11 +203,20 @@ public class CloudConnectorManager : ReceiveActor
     /// </summary>
     private void WaitingProvision()
     {
+        Receive<ReceiveTimeout>(msg =>
+        {
+            _log.ReceiveMessageInfo(Name, msg, Sender, "Stage : {status}");
+            SetReceiveTimeout(null);
+            RegistrationStatus status = RegistrationStatus.NOT_REGISTERED;
+            ChangeBehavior(status);
+            Notify(Guid.NewGuid(), status);
+        });
         Receive<DeviceProvisioned>(
             msg => !msg.Status.Success,
             msg =>
             {
                 _log.ReceiveMessageInfo(Name, msg, Sender);
+                SetReceiveTimeout(null);
                 RegistrationStatus status = RegistrationStatus.NOT_REGISTERED;
                 ChangeBehavior(status);
                 Notify(msg.CorrelationId, msg.Status);
@@ -218,6 +226,7 @@ public class CloudConnectorManager : ReceiveActor
                       msg =>
                       {
                           _log.ReceiveMessageInfo(Name, msg, Sender);
+                          SetReceiveTimeout(null);
                           RegistrationStatus status = RegistrationStatus.REGISTERED;
                           ChangeBehavior(status);
                           Notify(msg.CorrelationId, msg.Status);
