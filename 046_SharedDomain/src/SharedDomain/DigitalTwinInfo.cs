@@ -81,7 +81,7 @@ public struct DigitalTwinInfo
             /// </summary>
             public static IEnumerable<string> SoftwareUpdatableOperationKeysList() => new List<string>()
             {
-                "path", DigitalTwinInfo.SoftwareUpdatableInfo.Key.CorrelactionId, DigitalTwinInfo.SoftwareUpdatableInfo.Key.Name, DigitalTwinInfo.SoftwareUpdatableInfo.Key.Timeout, DigitalTwinInfo.SoftwareUpdatableInfo.Key.URL
+                "path", DigitalTwinInfo.SoftwareUpdatableInfo.Key.CorrelactionId, DigitalTwinInfo.SoftwareUpdatableInfo.Key.Name, DigitalTwinInfo.SoftwareUpdatableInfo.Key.Version, DigitalTwinInfo.SoftwareUpdatableInfo.Key.Timeout, DigitalTwinInfo.SoftwareUpdatableInfo.Key.URL
             };
 
             /// <summary>
