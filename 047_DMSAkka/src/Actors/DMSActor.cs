@@ -115,8 +115,8 @@ public sealed class DMSActor : ReceiveActor
     }
 
     /// <summary>
-    /// While waiting, command sequences and certificate results have no handler here. They go to
-    /// Unhandled and are dropped.
+    /// While waiting, command sequences, certificate results and batch completions are handled
+    /// as in Ready, without ending the mapping wait.
     /// </summary>
     private void GettingDMSInfo()
     {
@@ -124,6 +124,24 @@ public sealed class DMSActor : ReceiveActor
         {
             _log.Debug("New MapDMSInfo message received. Aborting current operation.");
             HandleMapDMSInfoWhileWaitingForAnswer(msg);
+        });
+
+        Receive<DMSCommandSequence>(msg =>
+        {
+            _log.Info("DMSCommandSequence", $"Requester: {msg.RequesterId}");
+            HandleDMSCommandSequence(msg);
+        });
+
+        Receive<CertificateInfoResult>(msg =>
+        {
+            _log.Info("CertificateInfoResult", $"Requester: {msg.RequesterId}");
+            HandleCertificateInfo(msg);
+        });
+
+        Receive<DMSCommandSequenceExecuted>(msg =>
+        {
+            _log.Info("DMSCommandSequenceExecuted", $"Requester: {msg.RequesterId}");
+            HandleDMSCommandSequenceExecuted();
         });
 
         // On an error reply, the mapping child is stopped and nothing is published.
@@ -183,7 +201,17 @@ public sealed class DMSActor : ReceiveActor
 
     private void HandleDMSCommandSequence(DMSCommandSequence msg)
     {
-        ResetChildActor();
+        // A running mapping child is left alone, so a sequence taken during the mapping wait does
+        // not end it. An earlier process or certificate child is stopped.
+        if (_dmsProcessActor != null)
+        {
+            Context.Stop(_dmsProcessActor);
+        }
+
+        if (_dmsCertificateActor != null)
+        {
+            Context.Stop(_dmsCertificateActor);
+        }
 
         // The batch is kept until certificate details arrive. A newer sequence overwrites it.
         _dmsCommandSequence = msg;
@@ -198,6 +226,12 @@ public sealed class DMSActor : ReceiveActor
     private void HandleCertificateInfo(CertificateInfoResult msg)
     {
         Context.Stop(Sender);
+
+        // A reply from a certificate child replaced by a newer sequence is not for the stored batch.
+        if (!Sender.Equals(_dmsCertificateActor))
+        {
+            return;
+        }
 
         // If the certificate lookup failed, the batch still runs, with DMSInfo built from null.
         DMSInfo dmsInfo = msg.Info.IsOk ? _dmsMapService.GetDmsInfo(msg.Info.Ok) : _dmsMapService.GetDmsInfo(null);
