@@ -73,6 +73,7 @@ public sealed class HttpActor: ReceiveActor
         {
             _sender = Sender;
             _requestId = msg.RequesterId;
+            _responses.Clear();
             // Messages must hold at least one request: Dequeue on an empty queue throws
             // InvalidOperationException.
             msg.Messages.ForEach(request => { _requests.Enqueue(request); });
