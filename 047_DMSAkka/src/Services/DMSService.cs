@@ -167,7 +167,8 @@ namespace DMS.Akka.Services
         }        
         /// <summary>
         /// Produces {"mode": &lt;mode&gt;, "password": &lt;Base64 RSA-OAEP ciphertext&gt;}. When
-        /// certificate or mode is null, it produces {"password": ""} with no mode field.
+        /// certificate or mode is null, or mode names neither SHA-256 nor SHA-1, it produces
+        /// {"password": ""} with no mode field.
         /// </summary>
         private string BuildMessageWithEncryptPassword(char[] password, string certificate, string mode)
         {
@@ -191,6 +192,11 @@ namespace DMS.Akka.Services
                 encryptedPassword = publicKey.Encrypt(passwordBytes, RSAEncryptionPadding.OaepSHA256);
             else if (mode.Contains("SHA-1"))
                 encryptedPassword = publicKey.Encrypt(passwordBytes, RSAEncryptionPadding.OaepSHA1);
+            if (encryptedPassword == null)
+            {
+                content.Add("password", string.Empty);
+                return content.ToString();
+            }
             content.Add("mode", mode);
             content.Add("password", Convert.ToBase64String(encryptedPassword));
             return content.ToString();
