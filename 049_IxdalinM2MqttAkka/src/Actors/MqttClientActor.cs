@@ -77,7 +77,10 @@ namespace Ixdalin.M2Mqtt.Akka.Actors
 			_mqttClientService.UnregisterMqttClientEvents(OnConnectionClosed,
 														OnMqttMsgPublishReceived,
 														OnMqttMsgSubscribed);
-			_subscribers.Clear();
+			lock (_subscribers)
+			{
+				_subscribers.Clear();
+			}
 			base.PostStop();
 		}
 
@@ -88,6 +91,7 @@ namespace Ixdalin.M2Mqtt.Akka.Actors
 		protected override void PreRestart(Exception reason, object message)
 		{
 			Self.Tell(message, Sender);
+			base.PreRestart(reason, message);
 		}
 
 		#region Behaviors
@@ -213,7 +217,10 @@ namespace Ixdalin.M2Mqtt.Akka.Actors
 			// it is added only once even if it subscribes again.
 			if (noSubscription > 0 && !_subscribers.Contains(msg.Subscriber))
 			{
-				_subscribers.Add(msg.Subscriber);
+				lock (_subscribers)
+				{
+					_subscribers.Add(msg.Subscriber);
+				}
 
 				Context.Watch(msg.Subscriber);
 			}
@@ -232,7 +239,10 @@ namespace Ixdalin.M2Mqtt.Akka.Actors
 
 			// This drops the subscriber from fan-out entirely, even if it still has other topics.
 			// The watch remains until the subscriber terminates.
-			_subscribers.Remove(msg.Subscriber);
+			lock (_subscribers)
+			{
+				_subscribers.Remove(msg.Subscriber);
+			}
 
 			if (_mqttClientService.MqttClientIsConnected())
 			{
@@ -249,7 +259,10 @@ namespace Ixdalin.M2Mqtt.Akka.Actors
 		{
 			Context.Unwatch(subscriber);
 
-			_subscribers.Remove(subscriber);
+			lock (_subscribers)
+			{
+				_subscribers.Remove(subscriber);
+			}
 		}
 
 		#endregion Internal Methods
@@ -269,9 +282,12 @@ namespace Ixdalin.M2Mqtt.Akka.Actors
 			_log.Debug("Publish received on topic " + e.Topic + ".");
 
 			// No topic filtering happens here; each receiver must check Topic.
-			foreach (var subscriber in _subscribers)
+			lock (_subscribers)
 			{
-				subscriber.Tell(new MqttBodyMessage(e.Topic, e.Message));
+				foreach (var subscriber in _subscribers)
+				{
+					subscriber.Tell(new MqttBodyMessage(e.Topic, e.Message));
+				}
 			}
 		}
 
