@@ -76,7 +76,10 @@ public sealed class MqttClientManager : ReceiveActor
             OnMqttMsgPublishReceived,
             OnMqttMsgSubscribed);
         
-        _subscribers.Clear();
+        lock (_subscribers)
+        {
+            _subscribers.Clear();
+        }
         
         base.PostStop();
     }
@@ -188,7 +191,10 @@ public sealed class MqttClientManager : ReceiveActor
         // only once. It is watched so that Terminated removes it.
         if (result > 0 && !_subscribers.Contains(msg.Subscriber))
         {
-            _subscribers.Add(msg.Subscriber);
+            lock (_subscribers)
+            {
+                _subscribers.Add(msg.Subscriber);
+            }
             Context.Watch(msg.Subscriber);
         }
 
@@ -204,7 +210,10 @@ public sealed class MqttClientManager : ReceiveActor
     {
         _mqttClientService.UnsubscribeFromBroker(msg);
         // Removing a subscriber that is not in the list has no effect.
-        _subscribers.Remove(msg.Subscriber);
+        lock (_subscribers)
+        {
+            _subscribers.Remove(msg.Subscriber);
+        }
 
         if (_mqttClientService.MqttClientIsConnected())
         {
@@ -215,7 +224,10 @@ public sealed class MqttClientManager : ReceiveActor
     private void UnwatchSubscriber(IActorRef subscriber)
     {
         Context.Unwatch(subscriber);
-        _subscribers.Remove(subscriber);
+        lock (_subscribers)
+        {
+            _subscribers.Remove(subscriber);
+        }
     }
 
     private void OnConnectionClosed(object sender, EventArgs e)
@@ -230,10 +242,13 @@ public sealed class MqttClientManager : ReceiveActor
         _log.Debug("[{ReceiverName}] Publish received on topic {Topic}.", Name, e.Topic);
         
         // publish message (e.message) as new event.
-        foreach (var subscriber in _subscribers)
+        lock (_subscribers)
         {
-            // Each subscriber gets its own message with a new id.
-            subscriber.Tell(new MqttBodyMessage(Guid.NewGuid(), e.Topic, e.Message));
+            foreach (var subscriber in _subscribers)
+            {
+                // Each subscriber gets its own message with a new id.
+                subscriber.Tell(new MqttBodyMessage(Guid.NewGuid(), e.Topic, e.Message));
+            }
         }
     }
 
