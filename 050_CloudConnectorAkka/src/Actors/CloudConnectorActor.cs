@@ -86,6 +86,7 @@ internal class CloudConnectorActor : ReceiveActor
         _log.Debug("Stopped.");
 
         _registrationPoolingScheduler.CancelIfNotNull();
+        _connectionPoolingScheduler.CancelIfNotNull();
         _topicsSubscribe.ForEach(topic => _mediator.Tell(new Unsubscribe(topic, Self)));
         
         base.PostStop();
@@ -156,12 +157,12 @@ internal class CloudConnectorActor : ReceiveActor
             _log.Info(nameof(DeviceUnregistered), nameof(WaitingRegistration), msg.Status.Name);
 
             _registrationPoolingScheduler = CreateSchedulerToFetchRegistrationStatus();
-            RegistrationStatus status = RegistrationStatus.REGISTERED;
+            RegistrationStatus status = RegistrationStatus.NOT_REGISTERED;
 
             if (!msg.Status.Success)
             {
                 _connectionPoolingScheduler = CreateSchedulerToFetchConnectionStatus();
-                status = RegistrationStatus.NOT_REGISTERED;
+                status = RegistrationStatus.REGISTERED;
             }
 
             ChangeBehavior(status);
