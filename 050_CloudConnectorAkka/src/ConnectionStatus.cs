@@ -12,7 +12,7 @@ namespace CloudConnector.Akka
         public static readonly ConnectionStatus UNKNOWN = new ConnectionStatus(0, nameof(UNKNOWN), false, "Current status of Cloud Connector was not recognized.");
         public static readonly ConnectionStatus CLOUD_CONNECTOR_DOWN = new ConnectionStatus(1, nameof(CLOUD_CONNECTOR_DOWN), false, "Cloud Connector is not available");
         public static readonly ConnectionStatus OFFLINE = new ConnectionStatus(2, nameof(OFFLINE), false, "Cloud Connector is not connected with Remote Portal.");
-        public static readonly ConnectionStatus ONLINE = new ConnectionStatus(3, nameof(ONLINE), false, "Cloud Connector is connected with Remote Portal.");
+        public static readonly ConnectionStatus ONLINE = new ConnectionStatus(3, nameof(ONLINE), true, "Cloud Connector is connected with Remote Portal.");
 
         /// <summary>
         /// Leaves Success at its default of false and sets no value, name or description here.
