@@ -9,12 +9,12 @@ namespace CloudConnector.Akka.ValueObject
         private readonly String _password;
 
         /// <summary>
-        /// Stores the Base64 of the ASCII bytes, so "abc" becomes "YWJj". A null password throws.
+        /// Stores the Base64 of the UTF-8 bytes, so "abc" becomes "YWJj". A null password throws.
         /// </summary>
         public DeviceRegistrationFormData(String username, String password)
         {
             _username = username;
-            _password = Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(password));
+            _password = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(password));
         }
 
         public String Username => _username;
