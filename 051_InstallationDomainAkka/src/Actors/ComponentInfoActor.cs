@@ -20,6 +20,7 @@ public class ComponentInfoActor : ReceiveActor
     public ComponentInfoActor()
     {
         _log = new Logging(Name, Context.GetLogger<SerilogLoggingAdapter>());
+        _timeout = TimeSpan.FromSeconds(5);
         Become(Ready);
     }
     
@@ -132,6 +133,15 @@ public class ComponentInfoActor : ReceiveActor
     private MappedSoftwareInfo GetPlataformSoftwareInfo()
     {
         InitPlataformInfoActor();
-        return _infoPlatformActor.Ask<MappedSoftwareInfo>(new MapSoftwareInfo(), _timeout).GetAwaiter().GetResult();
+        // A platform that does not answer in time counts as an error, so the requester still
+        // gets a reply.
+        try
+        {
+            return _infoPlatformActor.Ask<MappedSoftwareInfo>(new MapSoftwareInfo(), _timeout).GetAwaiter().GetResult();
+        }
+        catch (AskTimeoutException ex)
+        {
+            return new MappedSoftwareInfo(Guid.Empty, ex);
+        }
     }
 }
