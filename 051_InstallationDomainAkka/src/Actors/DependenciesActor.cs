@@ -77,8 +77,8 @@ public sealed class DependenciesActor : ReceiveActor
 
                 Become(ProcessingDependencies);
 
-                // With an empty list nothing is published, so no reply ever triggers the
-                // completion check.
+                // With an empty list nothing is published, so the completion check is run
+                // directly after the loop.
                 msg.Dependencies.ForEach(dependency =>
                 {
                     // Order follows input position, starting at 0. A repeated name makes
@@ -87,6 +87,8 @@ public sealed class DependenciesActor : ReceiveActor
 
                     _mediator.Tell(new Publish(nameof(ValidateMetadata), new ValidateMetadata(dependency), sendOneMessageToEachGroup: false));
                 });
+
+                CheckAllDependenciesValidated();
             }
         });
     }
