@@ -179,9 +179,11 @@ public class FileDownloadActor : ReceiveActor
             // absolute, which makes the Uri constructor throw.
             var downloadFailure = new DownloadFailure(msg.Guid, 0, errorMessage, msg.RepositoryUrl, DownloadErrorCode.CONNECTION_FAILURE);
             _requestor.Tell(downloadFailure);
+            SetReceiveTimeout(null);
+            return;
         }
 
-        // Reached after both the try path and the catch path.
+        // Reached only after the try path completes.
         Become(Downloading);
     }
 
