@@ -220,6 +220,7 @@ namespace InstallationDomain.Akka.Actors
                 if (_selreDorCommand.ComponentName == _options.Commander.Name)
                 {
                     var subSequenceResultMessage = new SelreDorCommandProcessed(_selreDorCommand.RequesterId, new Exception("Executor node has not been initialized."));
+                    Become(Ready);
                     _sender.Tell(subSequenceResultMessage);
                     return;
                 }
