@@ -140,6 +140,13 @@ namespace InstallationDomain.Akka.Actors
                 _requests.Add(message.RequesterId);
                 actor.Tell(message);
             }
+
+            if (_requests.Count == 0)
+            {
+                ValidatedFilesIntegrity notification = new ValidatedFilesIntegrity(_requesterId, _results);
+                _mediator.Tell(new Publish(nameof(ValidatedFilesIntegrity), notification, false));
+                Become(Ready);
+            }
         }
 
         private X509Certificate2 GetCertificate()
