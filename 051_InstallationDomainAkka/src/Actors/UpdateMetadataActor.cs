@@ -190,7 +190,6 @@ namespace InstallationDomain.Akka.Actors
                 // Manifests are written to DestinationFolder before the sync command is requested,
                 // and that command carries the same folder.
                 HandleValidatedFiles();
-                RequestSequenceCommandsForSyncMetadata();
             });
         }
 
@@ -264,6 +263,8 @@ namespace InstallationDomain.Akka.Actors
                         _fileAccess.WriteAllText(destinationFile, JsonConvert.SerializeObject(manifest));
                     }
                 }
+
+                RequestSequenceCommandsForSyncMetadata();
             }
             catch (Exception ex)
             {
@@ -353,7 +354,7 @@ namespace InstallationDomain.Akka.Actors
         {
             _log.Warning("Ask Timeout Exceeded");
             var errors = new List<Ixdalin.Foundation.Result<Ixdalin.Foundation.Akka.Events.ProcessExecuted, Ixdalin.Foundation.Akka.Events.ProcessError>>();
-            var error = new Ixdalin.Foundation.Akka.Events.ProcessError(ex.InnerException.ToString(), 408, null, null);
+            var error = new Ixdalin.Foundation.Akka.Events.ProcessError(ex.InnerException?.ToString() ?? ex.ToString(), 408, null, null);
             errors.Add(Ixdalin.Foundation.Result.Error<Ixdalin.Foundation.Akka.Events.ProcessExecuted, Ixdalin.Foundation.Akka.Events.ProcessError>(error));
 
             return new Ixdalin.Foundation.Akka.Events.ProcessSequenceExecuted(errors);
