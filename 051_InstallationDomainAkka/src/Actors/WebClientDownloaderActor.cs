@@ -12,7 +12,7 @@ namespace InstallationDomain.Akka.Actors
 
     /// <summary>
     /// Wraps one WebClient, so a single requester is tracked at a time. The result is sent from the
-    /// completion event, not from the awaited task.
+    /// completion event, not from the returned task.
     /// </summary>
     public class WebClientDownloaderActor : ReceiveActor
     {
@@ -48,13 +48,14 @@ namespace InstallationDomain.Akka.Actors
 
         private void Ready()
         {
-            ReceiveAsync<DownloadFile>(async (msg) =>
+            Receive<DownloadFile>(msg =>
             {
                 _log.Info(nameof(DownloadFile), $"URL: {msg.RepositoryUrl} - Filename: {msg.Filename}");
                 // Stored because the completion event runs outside message handling, where Sender
                 // is not available.
                 _sender = Sender;
-                await _webClient.DownloadFileTaskAsync(msg.RepositoryUrl, msg.Filename);
+                _webClient.DownloadFileTaskAsync(msg.RepositoryUrl, msg.Filename)
+                    .ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted);
             });
             Receive<CancelDownload>(_ =>
             {
