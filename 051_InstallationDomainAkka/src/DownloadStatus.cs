@@ -7,7 +7,7 @@ namespace InstallationDomain.Akka;
 /// </summary>
 public class DownloadStatus : Enumeration {
     public static readonly DownloadStatus Success = new(0, "Success");
-    public static readonly DownloadStatus Cancelled = new(0, "Cancelled");
+    public static readonly DownloadStatus Cancelled = new(1, "Cancelled");
 
     public DownloadStatus(int value, string name) : base(value, name) { }
 }
