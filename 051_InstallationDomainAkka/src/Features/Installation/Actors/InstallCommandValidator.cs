@@ -53,7 +53,7 @@ namespace InstallationDomain.Akka.Features.Installation.Actors
                 var errorResponse = new InstallCommandValidated(
                                             msg.CorrelationId,
                                             msg.ComponentName,
-                                            new SelreDorCommand(),
+                                            _sysCommand,
                                             SelreDorCommandStatus.METADATA_INVALID);
 
                 _sender.Tell(errorResponse);
@@ -105,13 +105,13 @@ namespace InstallationDomain.Akka.Features.Installation.Actors
                 {
                     _log.ReceiveMessageInfo(Name, msg, Sender);
 
+                    // Kept for the comparison below and carried in the command as
+                    // CurrentVersion.
+                    _currentVersion = msg.Outcome.Ok.Version;
+
                     if (IsAlreadyInstalled(msg.Outcome.Ok.Version))
                     {
                         _log.Debug("Switch to Update");
-
-                        // Kept for the comparison below and carried in the command as
-                        // CurrentVersion.
-                        _currentVersion = msg.Outcome.Ok.Version;
 
                         _sysCommand = _sysCommand with
                         {
