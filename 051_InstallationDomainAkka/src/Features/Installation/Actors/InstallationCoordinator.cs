@@ -187,7 +187,7 @@ internal sealed class InstallationCoordinator : ReceiveActor
 
             // The main command is replaced by its metadata entry with the same ComponentName, so
             // later steps use the metadata's fields.
-            _selreDorCommand = msg.Commands.ToList().Find(command => command.ComponentName.Equals(_selreDorCommand!.ComponentName));
+            _selreDorCommand = msg.Commands.ToList().Find(command => command.ComponentName.Equals(_selreDorCommand!.ComponentName)) ?? _selreDorCommand;
             _allCommands = new(msg.Commands);
 
             Become(ValidatingCommands);
@@ -315,6 +315,10 @@ internal sealed class InstallationCoordinator : ReceiveActor
             // One hash request is sent per checked component. Results are gathered in
             // HandleFileHashValidated.
             _allCommands.Except(_skipHashValidations).ForEach(command => _hashValidator.Tell(new ValidateFileHash(msg.CorrelationId, command.BinariesFileSHA256, new DirectoryInfo(command.BinariesDestination).FullName)));
+            if (!_allCommands.Except(_skipHashValidations).Any())
+            {
+                StartExecution();
+            }
         });
     }
 
@@ -499,6 +503,11 @@ internal sealed class InstallationCoordinator : ReceiveActor
             return;
         }
 
+        StartExecution();
+    }
+
+    void StartExecution()
+    {
         Become(ExecutingCommand);
         _log.Info($"Original timeout: {_selreDorCommand!.Timeout}");
 
