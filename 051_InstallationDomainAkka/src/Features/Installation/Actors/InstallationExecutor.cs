@@ -190,6 +190,7 @@ public sealed class InstallationExecutor : ReceiveActor, IWithTimers
             {
                 if (_selreDorCommand.ComponentName == _options.Commander.Name)
                 {
+                    Become(Ready);
                     var install = new SelreDorCommandProcessed(_selreDorCommand.CorrelationId,
                         new Exception("Executor node has not been initialized."));
                     _sender.Tell(install);
@@ -220,7 +221,7 @@ public sealed class InstallationExecutor : ReceiveActor, IWithTimers
         // error in any successful step's output, but only while no heal has happened yet.
         Receive<Ixdalin.Foundation.Akka.Events.ProcessSequenceExecuted>(msg =>
             {
-                return msg.Events
+                return msg.Events != null && msg.Events
                         .Where(x => x.IsOk && x.Ok.StandardOut != null)
                         .Any(x => 
                             GitHealer.GitErrorRegex.IsMatch(x.Ok.StandardOut)) &&
@@ -392,7 +393,7 @@ public sealed class InstallationExecutor : ReceiveActor, IWithTimers
         _log.Warning("Ask Timeout Exceeded");
         var operationResults = new List<Ixdalin.Foundation.Result<ProcessExecuted, ProcessError>>();
         var errorCode = 408;
-        var error = new ProcessError(ex.InnerException.ToString(), errorCode, null, null);
+        var error = new ProcessError((ex.InnerException ?? ex).ToString(), errorCode, null, null);
         operationResults.Add(Result.Error<ProcessExecuted, ProcessError>(error));
         return new Ixdalin.Foundation.Akka.Events.ProcessSequenceExecuted(operationResults);
     }
