@@ -178,7 +178,7 @@ public sealed class MetadataUpdater : ReceiveActor
                         var events = new List<Result<ProcessExecuted, ProcessError>>();
 
                         var processError = new ProcessError(
-                            ex.InnerException!.ToString(), 408);
+                            (ex.InnerException ?? ex).ToString(), 408);
 
                         events.Add(Result.Error<ProcessExecuted, ProcessError>(processError));
 
@@ -258,7 +258,10 @@ public sealed class MetadataUpdater : ReceiveActor
                 Regex.Replace(Environment.ExpandEnvironmentVariables(binaryUrl), @"(?<!\\)\\(?!\\)", @"\\");
             // Replaces every occurrence of the original url text in the file, not only the url
             // field.
-            metaDataString = metaDataString.Replace(match.Groups[1].Value, binaryUrl);
+            if (!string.IsNullOrEmpty(match.Groups[1].Value))
+            {
+                metaDataString = metaDataString.Replace(match.Groups[1].Value, binaryUrl);
+            }
 
             _fileAccess.WriteAllText(destinationPath, metaDataString);
         }
