@@ -364,6 +364,9 @@ internal sealed class MetadataManager : ReceiveActor
         {
             _log.ReceiveMessageInfo(Name, msg, Sender);
 
+            // Update done -> Stop updater
+            Context.Stop(Sender);
+
             // The full ordered queue is reported whatever the update status is, unlike the earlier
             // failure paths, which report only the current command.
             ReportMetadataProcessed((MetadataProcessedStatus)msg.Status, _allCommands);
