@@ -11,7 +11,7 @@ public class ExtractionStatus : Enumeration
     public static readonly ExtractionStatus SUCCESS = new(1, nameof(SUCCESS), true);
     public static readonly ExtractionStatus NO_COMPRESSED_FILE_SUPPORTED = new(2, nameof(NO_COMPRESSED_FILE_SUPPORTED), false);
     
-    public static readonly ExtractionStatus PROTECTED_OR_CORRUPTED = new(2, nameof(PROTECTED_OR_CORRUPTED), false);
+    public static readonly ExtractionStatus PROTECTED_OR_CORRUPTED = new(5, nameof(PROTECTED_OR_CORRUPTED), false);
     public static readonly ExtractionStatus CONTENT_CORRUPTED = new(3, nameof(CONTENT_CORRUPTED), false);
     public static readonly ExtractionStatus METADATA_MISSING = new(4, nameof(METADATA_MISSING), false);
 
