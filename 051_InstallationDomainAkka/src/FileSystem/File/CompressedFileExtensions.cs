@@ -15,7 +15,7 @@ namespace InstallationDomain.Akka.FileSystem.File
             // ".zip".
             string extension = Path.GetExtension(url.Split('?')[0]);
             return CompressedExtensions
-                .Any(e => e.Contains(extension));
+                .Any(e => e == extension);
         }
     }
 }
