@@ -15,7 +15,7 @@ namespace InstallationDomain.Akka.FileSystem.File
             Path = path;
             Extension = System.IO.Path.GetExtension(Path);
             IsCompressed = CompressedFileExtensions.CompressedExtensions
-                .Any(extension => extension.Contains(Extension));
+                .Any(extension => extension == Extension);
         }
 
         public string Path { get; }
