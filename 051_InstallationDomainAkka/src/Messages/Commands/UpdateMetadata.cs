@@ -21,9 +21,9 @@ namespace InstallationDomain.Akka.Messages.Commands
             MetadataFileUrl = metadataFileUrl;
             // Backslashes become slashes first so the split below also works on Windows-style
             // paths.
-            var slashedMetadataFileUrl = MetadataFileUrl.Replace('\\','/');
+            var slashedMetadataFileUrl = (MetadataFileUrl ?? string.Empty).Replace('\\','/');
             var removedPath = slashedMetadataFileUrl.Split('/').TakeLast(2).Aggregate((aggregate, next) => aggregate + "/" + next);
-            MetadataFilePrefixUrl = slashedMetadataFileUrl.Replace(removedPath,"");
+            MetadataFilePrefixUrl = removedPath.Length == 0 ? slashedMetadataFileUrl : slashedMetadataFileUrl.Replace(removedPath,"");
             IsValid = guid != Guid.Empty && !string.IsNullOrWhiteSpace(ComponentName) && !string.IsNullOrWhiteSpace(MetadataFileUrl) && CompressedFileExtensions.IsExtensionSupported(metadataFileUrl);
         }
 
