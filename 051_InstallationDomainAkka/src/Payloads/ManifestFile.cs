@@ -65,7 +65,7 @@ public record ManifestFile
             // Path.Combine adds the platform separator when baseUrl lacks a trailing one.
             Url = Path.Combine(baseUrl, localPath);
         }
-        else if (!string.IsNullOrWhiteSpace(Architecture!.Bit64!.Url))
+        else if (!string.IsNullOrWhiteSpace(Architecture?.Bit64?.Url))
         {
             var localPath = Architecture.Bit64.Url!.Replace('\\', '/')
                                                 .Split('/')
