@@ -103,8 +103,8 @@ public class HttpSequenceActor : ReceiveActor
             _sender = Sender;
             _correlationId = msg.CorrelationId;
 
-            // An empty sequence is answered immediately with whatever is in the response list,
-            // with no worker created.
+            // An empty sequence is answered immediately with an empty result, with no worker
+            // created.
             if (!msg.Requests.Any())
             {
                 this.RetrieveResponsesToSender();
@@ -148,6 +148,8 @@ public class HttpSequenceActor : ReceiveActor
 
             _responses.Add(msg);
 
+            _requests.Clear();
+
             this.RetrieveResponsesToSender();
         });
         Receive<HttpRequestExecuted>(msg => msg.Response.IsOk, msg =>
@@ -179,7 +181,9 @@ public class HttpSequenceActor : ReceiveActor
     {
         // Replies go to the requester captured in Ready, together with the accumulated results in
         // the order they were executed.
-        _sender.Tell(new HttpRequestSequenceExecuted(_correlationId, _responses));
+        _sender.Tell(new HttpRequestSequenceExecuted(_correlationId, _responses.ToList()));
+
+        _responses.Clear();
 
         Become(Ready);
     }
