@@ -20,7 +20,7 @@ public record MappedDIPHardwareDrives : MappedEventResult<Guid, IReadOnlyDiction
     /// <summary>
     /// Get Event topic
     /// </summary>
-    public static readonly string TOPIC = nameof(MappedDIPHardware);
+    public static readonly string TOPIC = nameof(MappedDIPHardwareDrives);
 
     #endregion Public Constants
 
