@@ -20,7 +20,7 @@ public record MappedDIPNetworkInterfaces : MappedEventResult<Guid, IReadOnlyDict
     /// <summary>
     /// Get Event topic
     /// </summary>
-    public static readonly string TOPIC = nameof(MappedDIPHardware);
+    public static readonly string TOPIC = nameof(MappedDIPNetworkInterfaces);
 
     #endregion Public Constants
 
