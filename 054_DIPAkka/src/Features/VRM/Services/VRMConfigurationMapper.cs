@@ -21,9 +21,12 @@ namespace DIP.Akka.Features.VRM.Services {
             // With no local addresses no device can match, so an error result is reported.
             if (!state.UnicastAddresses.Any()) {
                 state.CallbackActorRef.Tell(new MappedVRMConfiguration(state.CorrelationId, new ArgumentNullException()));
+                return;
             }
 
             var devices = NetworkScanner.getDeviceList();
+            Exception? error = null;
+            bool matched = false;
 
             // GetUpperBound(0) is the last index, so every device in the list is visited.
             for (int i = 0; i <= devices.GetUpperBound(0); i++) {
@@ -39,11 +42,16 @@ namespace DIP.Akka.Features.VRM.Services {
                     if (state.UnicastAddresses.Any(address => address.Trim().Equals(unitIpAddress?.Trim(), StringComparison.CurrentCultureIgnoreCase))) {
                         state.CallbackActorRef.Tell(new MappedVRMConfiguration(state.CorrelationId, new Dictionary<string, string> { { "MAC", mac } }));
                         NetworkScanner.releaseDetailBuffers();
+                        matched = true;
                         break;
                     }
                 } catch (Exception ex) {
-                    state.CallbackActorRef.Tell(new MappedVRMConfiguration(state.CorrelationId, ex));
+                    error ??= ex;
                 }
+            }
+
+            if (!matched) {
+                state.CallbackActorRef.Tell(new MappedVRMConfiguration(state.CorrelationId, error ?? new KeyNotFoundException()));
             }
         }
 
