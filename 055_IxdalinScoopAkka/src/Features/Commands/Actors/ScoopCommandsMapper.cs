@@ -34,15 +34,15 @@ public class ScoopCommandsMapper : ReceiveActor
         Receive<MapScoopExecutableCommands>(msg =>
         {
             _log.ReceiveMessageInfo(Name, msg, Sender);
-            // SelectMany is lazy. Command generation, the manifest path lookup and argument
-            // indexing run only when the sequence is enumerated, and again on each enumeration.
-            // Any resulting exceptions surface there, not in this handler.
+            // The sequence is materialized here, so command generation, the manifest path lookup
+            // and argument indexing run once, in this handler.
+            // Any resulting exceptions surface here.
             var commands = msg.Commands.SelectMany(command =>
                 ScoopCommandFactory.GenerateScoopExecutableCommand(
                     command.Command,
                     EnrichArguments(command.Command, command.Arguments),
                     command.ComponentName)
-            );
+            ).ToArray();
             var commandResponse = new MappedScoopExecutableCommands(msg.CorrelationId, commands);
             // The result is published to every subscriber of the topic rather than replied to
             // Sender. The incoming correlation id is carried over so the result can be matched to
