@@ -22,7 +22,7 @@ public static class ScoopCommandFactory
             ScoopCommandType.syncBucket =>
             [
                 ScoopExecutableCommand.NewPowershell(CleanBucket(arguments[0], arguments[1]), componentName),
-                ScoopExecutableCommand.NewPowershell(SyncBucket(arguments[0]), componentName)
+                ScoopExecutableCommand.NewPowershell(SyncBucket(arguments[1]), componentName)
             ],
             ScoopCommandType.getInstalledApps => [ScoopExecutableCommand.NewPowershell(GetInstalledApps(), componentName)],
             _ => null
@@ -46,7 +46,7 @@ public static class ScoopCommandFactory
 
     public static string Uninstall(string componentName)
     {
-        return $@"sudo scoop uninstall {Quote(componentName)}";
+        return $@"sudo scoop uninstall {Quote(componentName)} --global";
     }
 
     public static string CleanCache(string componentName)
