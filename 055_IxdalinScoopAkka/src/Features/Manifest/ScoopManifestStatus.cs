@@ -14,7 +14,7 @@ public class ScoopManifestStatus : EnumerationWithDescription
     public static readonly ScoopManifestStatus EMPTY = new(3, nameof(EMPTY), false, "Scoop Repository empty");
     public static readonly ScoopManifestStatus CONTENT_CORRUPTED = new(4, nameof(CONTENT_CORRUPTED), false, "Scoop Repository Corrupted");
     public static readonly ScoopManifestStatus NOT_FOUNDED = new(5, nameof(NOT_FOUNDED), false, "Manifest Not Founded");
-    public static readonly ScoopManifestStatus WRONG_FORMAT = new(5, nameof(WRONG_FORMAT), false, "Manifest with wrong format");
+    public static readonly ScoopManifestStatus WRONG_FORMAT = new(6, nameof(WRONG_FORMAT), false, "Manifest with wrong format");
 
     private ScoopManifestStatus(int value, string name, bool success, string description) : base(value, name, description) => this.Success = success.ThrowIfNull(nameof(success));
 
