@@ -141,11 +141,18 @@ public class ScoopManifestHandler : IManifestHandler<ScoopManifestStatus>
             if (token is JArray jArray)
             {
                 var objects = jArray.ToArray();
+                if ("bin".Equals(key) && objects.Length > 0)
+                {
+                    yield return Pair.New(key, (object)objects.Select(item => item.ToString()).ToArray());
+                    continue;
+                }
+
                 var value = string.Empty;
                 foreach (var item in objects)
                     value += $"{item}*";
-                // Array items are joined with '*': ["a","b"] gives "a*b", and an empty array gives
-                // "". So every value produced here is a string.
+                // A non-empty bin array is kept as string[], so NormalizeValues takes its first
+                // entry. Other array items are joined with '*': ["a","b"] gives "a*b", and an empty
+                // array gives "".
                 yield return Pair.New(key, (object)(value.Length > 0 ? value.Substring(0, value.Length - 1) : value));
             }
             else
