@@ -32,7 +32,10 @@ namespace SelreDor.UI.SignalR
 
             // Hub instances are short-lived, so ids go into the shared set passed in rather than
             // instance state.
-            _connectionIds.Add(Context.ConnectionId);
+            lock (_connectionIds)
+            {
+                _connectionIds.Add(Context.ConnectionId);
+            }
 
             return base.OnConnectedAsync();
         }
@@ -51,7 +54,10 @@ namespace SelreDor.UI.SignalR
 
             // Removing here keeps the helpers' logged count equal to open connections; an absent
             // id is ignored.
-            _connectionIds.Remove(Context.ConnectionId);
+            lock (_connectionIds)
+            {
+                _connectionIds.Remove(Context.ConnectionId);
+            }
 
             return base.OnDisconnectedAsync(exception);
         }
