@@ -128,6 +128,7 @@ internal sealed class NetworkDriveConfiguratorActor : ReceiveActor, IWithStash
     {
         // The letter is kept in a field so PreRestart can remove the connection and unhide the
         // drive if this handler throws.
+        _letter = null;
         _letter = GetAvailableDriveLetter();
         var driveLetter = new DriveLetter(_letter);
         // The drive is hidden before connecting, so the letter never shows up half-mapped. The
