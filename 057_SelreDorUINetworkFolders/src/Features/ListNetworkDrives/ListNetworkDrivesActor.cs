@@ -68,6 +68,12 @@ internal sealed class ListNetworkDrivesActor : ReceiveActor, IWithTimers
         Self.Tell(new GetNetworkDrivesQuery(CancellationToken.None));
     }
 
+    protected override void PostRestart(Exception reason)
+    {
+        base.PostRestart(reason);
+        Become(Ready);
+    }
+
     private void Handle(RemapNetworkDrives c)
     {
         // Covers FirstDriveLetter through Z inclusive. For example, 'E' gives 'Z' - 'E' + 1 = 22
@@ -130,7 +136,7 @@ internal sealed class ListNetworkDrivesActor : ReceiveActor, IWithTimers
                 continue;
             }
 
-            using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+            var cts = new CancellationTokenSource(TimeSpan.FromSeconds(10));
             var query = new GetNetworkDriveStatusQuery(networkDrive.Id, cts.Token);
             _statusWorker.ActorRef.Tell(query);
         }
@@ -174,7 +180,10 @@ internal sealed class ListNetworkDrivesActor : ReceiveActor, IWithTimers
                 var secret = await _securityManager.ActorRef.Ask<SecretRetrievedEvent>(new RetreiveSecretCommand(persistedNetworkDrive.Id.ToString()));
                 if (secret.Success)
                 {
-                    using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(20));
+                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(20));
+                    // A cancelled mapping sends no reply, so the timeout itself releases the id.
+                    var self = Self;
+                    cts.Token.Register(() => self.Tell(new NetworkDriveMapped(msg.Id, NetworkConnectionResult.Failure(ConnectionError.UNKNOWN))));
                     var command = new MapNetworkDrive(
                         persistedNetworkDrive.Id,
                         new NetworkPath(persistedNetworkDrive.Path),
