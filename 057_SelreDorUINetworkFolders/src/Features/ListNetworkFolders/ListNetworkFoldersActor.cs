@@ -60,6 +60,10 @@ internal sealed class ListNetworkFoldersActor : ReceiveActor, IWithTimers {
     if (message is GetNetworkFoldersQuery) {
       _bus.Publish(new NetworkFoldersObtained([]));
     }
+  }
+
+  protected override void PostRestart(Exception reason) {
+    base.PostRestart(reason);
     Become(Ready);
     Self.Tell(new GetNetworkFoldersQuery(CancellationToken.None));
   }
@@ -116,7 +120,7 @@ internal sealed class ListNetworkFoldersActor : ReceiveActor, IWithTimers {
     }
 
     foreach (var drive in _networkFolders) {
-      using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+      var cts = new CancellationTokenSource(TimeSpan.FromSeconds(10));
       var msg = new GetNetworkFolderStatusQuery(new Domain.ValueObjects.DriveLetter(drive.DriveLetter), cts.Token);
       _statusWorker.ActorRef.Tell(msg);
     }
@@ -157,7 +161,11 @@ internal sealed class ListNetworkFoldersActor : ReceiveActor, IWithTimers {
         return;
       }
 
-      using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(20));
+      var cts = new CancellationTokenSource(TimeSpan.FromSeconds(20));
+      // A cancelled mapping sends no reply, so the timeout itself releases the id.
+      var self = Self;
+      var id = data.Id;
+      cts.Token.Register(() => self.Tell(new NetworkFolderMapped(id, NetworkConnectionResult.Failure(ConnectionError.UNKNOWN))));
       var dto = new MapNetworkFolder(
           data.Id,
           new Domain.ValueObjects.NetworkPath(data.Path),
