@@ -66,14 +66,14 @@ internal sealed class NetUseProcessService : INetworkDriveService
                                                               NetworkCredentials credentials,
                                                               CancellationToken cancellationToken)
     {
-        // The credentials go into single-quoted PowerShell literals, so their contents are never
-        // expanded. The cd runs only when net use succeeded ($?), so success also means the share
-        // is reachable.
-        var psCommand = $"$password='{EscapeSingleQuoted(credentials.Password)}'; " +
+        // The username goes into a single-quoted PowerShell literal and the password is read from
+        // the process environment, so their contents are never expanded. The cd runs only when net
+        // use succeeded ($?), so success also means the share is reachable.
+        var psCommand = "$password=$env:NETUSE_PASSWORD; " +
                       $"$username='{EscapeSingleQuoted(credentials.Username)}'; " +
                       $"net use '{EscapeSingleQuoted(path.Value)}' /user:$username $password; if ($?) {{ cd '{EscapeSingleQuoted(path.Value)}' }}";
 
-        return ExecuteCommandAsync(psCommand, cancellationToken)
+        return ExecuteCommandAsync(psCommand, credentials.Password ?? string.Empty, cancellationToken)
                                 .ContinueWith(x =>
                                 {
                                     var output = x.Result;
@@ -90,11 +90,11 @@ internal sealed class NetUseProcessService : INetworkDriveService
                                                               NetworkCredentials credentials,
                                                               CancellationToken cancellationToken)
     {
-        var psCommand = $"$password='{EscapeSingleQuoted(credentials.Password)}'; " +
+        var psCommand = "$password=$env:NETUSE_PASSWORD; " +
                        $"$username='{EscapeSingleQuoted(credentials.Username)}'; " +
                        $"net use {driveLetter.Value}: '{EscapeSingleQuoted(path.Value)}' /user:$username $password /persistent:yes";
 
-        return ExecuteCommandAsync(psCommand, cancellationToken)
+        return ExecuteCommandAsync(psCommand, credentials.Password ?? string.Empty, cancellationToken)
                         .ContinueWith(x =>
                         {
                             var output = x.Result;
@@ -110,7 +110,10 @@ internal sealed class NetUseProcessService : INetworkDriveService
     /// The whole command is passed as one -Command argument, and ArgumentList quotes it. Both
     /// streams are read only after the process has exited.
     /// </summary>
-    private async Task<ProcessOutput> ExecuteCommandAsync(string arguments, CancellationToken cancellationToken)
+    private Task<ProcessOutput> ExecuteCommandAsync(string arguments, CancellationToken cancellationToken)
+        => ExecuteCommandAsync(arguments, null, cancellationToken);
+
+    private async Task<ProcessOutput> ExecuteCommandAsync(string arguments, string password, CancellationToken cancellationToken)
     {
         var process = new Process();
 
@@ -125,6 +128,10 @@ internal sealed class NetUseProcessService : INetworkDriveService
             };
             processInfo.ArgumentList.Add("-Command");
             processInfo.ArgumentList.Add(arguments);
+            if (password != null)
+            {
+                processInfo.Environment["NETUSE_PASSWORD"] = password;
+            }
 
             process.StartInfo = processInfo;
             process.Start();
