@@ -321,7 +321,7 @@ namespace SelreDor.UI.Akka.Actors
         /// </summary>
         /// <param name="folder">The folder.</param>
         private void RemoveFilesRetrictions(string folder) =>
-            _fileSystemFacade.Directory.GetFiles(folder, string.Empty, SearchOption.AllDirectories)
+            _fileSystemFacade.Directory.GetFiles(folder, "*", SearchOption.AllDirectories)
                 .ForEach(file => _fileSystemFacade.File.SetAttributes(file, FileAttributes.Normal));
     }
 }
