@@ -276,6 +276,12 @@ namespace SelreDor.UI.Akka.Actors
                 _hashValidationResults.Add(_hashValidations[msg.RequesterId], msg.IsValid);
                 ReplyToSender();
             });
+
+            Receive<Status.Failure>(msg =>
+            {
+                _log.Error(nameof(Status.Failure), msg.Cause?.Message ?? string.Empty);
+                _sender.Tell(new OperationModeValidated(_file, msg.Cause));
+            });
         }
 
         private bool IsOperationModeValid(string operationModeName, string directory, string[] packages, string eulaFileName)
