@@ -209,7 +209,7 @@ namespace SelreDor.UI.Akka.Actors
             {
                 _log.Error(nameof(SignatureValidated), "Signature invalid");
                 Context.Stop(Sender);
-                _sender.Tell(new OperationModeValidated(_file, new Exception("Signature Invalid")));
+                _sender.Tell(new PackageDescriptionValidated(_file, new Exception("Signature Invalid")));
             });
 
             // This has no predicate and matches every SignatureValidated, so it must stay
@@ -258,6 +258,12 @@ namespace SelreDor.UI.Akka.Actors
                 // different names; a duplicate key makes Add throw.
                 _hashValidationResults.Add(_hashValidations[msg.RequesterId], msg.IsValid);
                 ReplyToSender();
+            });
+
+            Receive<Status.Failure>(msg =>
+            {
+                _log.Error(nameof(Status.Failure), msg.Cause?.Message ?? "");
+                _sender.Tell(new PackageDescriptionValidated(_file, msg.Cause));
             });
         }
         #endregion Message Handlers
