@@ -32,5 +32,5 @@ public sealed record OperationModeDescriptionAttributes()
             Signature,
             FileNameHash,
             Packages,
-            Dependencies.ToDictionary(dependency => dependency.Key, dependency => dependency.Value.ToDependency()));
+            (Dependencies ?? new Dictionary<string, DependencyAttributes>()).ToDictionary(dependency => dependency.Key, dependency => dependency.Value.ToDependency()));
 }
