@@ -371,6 +371,11 @@ public class AutoUpdater : ReceiveActor, IWithStash, IWithTimers
                     .Item2
                     .Via(autoUpdateStream.Flow)
                     .RunWith(autoUpdateStream.Sink, actorSystem);
+
+                if (this.cancellationTokenSource.IsCancellationRequested)
+                {
+                    return FinishEvent.Create(false);
+                }
             }
             catch (Exception exception)
             {
@@ -388,10 +393,13 @@ public class AutoUpdater : ReceiveActor, IWithStash, IWithTimers
     private void AddRepositoryWatcher(string configuration)
     {
         // Remove existing watcher
-        if (this._filesSystemWatcher.TryGetValue(configuration, out var existingWatcher))
+        lock (this._filesSystemWatcher)
         {
-            existingWatcher.Dispose();
-            this._filesSystemWatcher.Remove(configuration);
+            if (this._filesSystemWatcher.TryGetValue(configuration, out var existingWatcher))
+            {
+                existingWatcher.Dispose();
+                this._filesSystemWatcher.Remove(configuration);
+            }
         }
 
         // Cancellation may have deleted the store, and FileSystemWatcher needs an existing
@@ -433,13 +441,17 @@ public class AutoUpdater : ReceiveActor, IWithStash, IWithTimers
 
             // Only the first event finds the watcher. Later ones from the same deletion return
             // here, so the withdrawal is published once.
-            if (!this._filesSystemWatcher.TryGetValue(configuration, out var currentWatcher))
+            lock (this._filesSystemWatcher)
             {
-                return;
-            }
+                if (!this._filesSystemWatcher.TryGetValue(configuration, out var currentWatcher)
+                    || !ReferenceEquals(currentWatcher, watcher))
+                {
+                    return;
+                }
 
-            currentWatcher.Dispose();
-            this._filesSystemWatcher.Remove(configuration);
+                currentWatcher.Dispose();
+                this._filesSystemWatcher.Remove(configuration);
+            }
 
             if (e.ChangeType == WatcherChangeTypes.Deleted)
             {
@@ -450,7 +462,10 @@ public class AutoUpdater : ReceiveActor, IWithStash, IWithTimers
             }
         };
 
-        this._filesSystemWatcher.Add(configuration, watcher);
+        lock (this._filesSystemWatcher)
+        {
+            this._filesSystemWatcher.Add(configuration, watcher);
+        }
     }
 
     /// <summary>
