@@ -26,7 +26,7 @@ public record LazyPackageDescription : IArtifact
     [JsonIgnore]
     public string AbsolutePath { get; set; }
     [JsonIgnore]
-    public string Directory => AbsolutePath.Split('/')[0] + "/";
+    public string Directory => AbsolutePath[..(AbsolutePath.LastIndexOf('/') + 1)];
     [JsonIgnore]
     public KeyValuePair<string, ArtifactSource> ArtifactSource { get; set; }
     [JsonIgnore]
