@@ -34,7 +34,7 @@ public sealed class DrivesService : Services.Contract.IDrivesService
     /// </summary>
     public IEnumerable<IDriveInfo> GetNetworkDrives()
     {
-        var drives = DriveInfo.GetDrives()
+        var drives = _fileSystem.DriveInfo.GetDrives()
             .Where(d => d.DriveType == DriveType.Network);
 
         foreach (var drive in drives)
