@@ -202,6 +202,11 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
                     // the package's full path. When several match, the first one in
                     // ArtifactSources is used.
                     var artifactValue = _autoUpdateOptions.ArtifactSources.FirstOrDefault(x => installSoftwarePackage.PackageInstaller.FullPath.Contains(Path.Combine(_autoUpdateOptions.Path, x.Key)));
+                    if (artifactValue.Key == null)
+                    {
+                        _loggingAdapter.Error("No artifact source matches {0}", installSoftwarePackage.PackageInstaller.FullPath);
+                        return;
+                    }
 
                     var metadataUrl = new Uri(new Uri(installSoftwarePackage.PackageInstaller.RemoteUrl),
                                   $"{installSoftwarePackage.PackageInstaller.Directory.Replace(Path.Combine(_autoUpdateOptions.Path, artifactValue.Key), string.Empty)}/{installSoftwarePackage.PackageInstaller.MetadataFilePath}").ToString();
@@ -294,6 +299,13 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
                 installOperationMode => installOperationMode.IsRemotePackage(),
                 installOperationMode =>
                 {
+                    var artifactValue = _autoUpdateOptions.ArtifactSources.FirstOrDefault(x => installOperationMode.OperationModeItem.FullPath.Contains(Path.Combine(_autoUpdateOptions.Path, x.Key)));
+                    if (artifactValue.Key == null)
+                    {
+                        _loggingAdapter.Error("No artifact source matches {0}", installOperationMode.OperationModeItem.FullPath);
+                        return;
+                    }
+
                     // The name is recorded before the install starts, so a status change that
                     // arrives later can be tied to this mode. A second operation-mode command
                     // overwrites it.
@@ -302,8 +314,6 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
                                                                 installOperationMode.OperationModeItem.Version);
 
                     var sha256 = string.Empty;
-
-                    var artifactValue = _autoUpdateOptions.ArtifactSources.FirstOrDefault(x => installOperationMode.OperationModeItem.FullPath.Contains(Path.Combine(_autoUpdateOptions.Path, x.Key)));
 
                     var metadataUrl = new Uri(new Uri(installOperationMode.OperationModeItem.RemoteUrl),
                                    $"{installOperationMode.OperationModeItem.Directory.Replace(Path.Combine(_autoUpdateOptions.Path, artifactValue.Key), string.Empty)}/{installOperationMode.OperationModeItem.MetadataFileName}").ToString();
