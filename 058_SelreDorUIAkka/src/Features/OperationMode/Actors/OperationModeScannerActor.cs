@@ -640,6 +640,11 @@ public sealed class OperationModeScannerActor : ReceiveActor
     {
         _log.Debug("Stopped.");
         _topicsSubscribe.ForEach(topic => _eventStream.Unsubscribe(Self, topic));
+        foreach (var fileSystemWatcher in _filesSystemWatcher.Values)
+        {
+            fileSystemWatcher.Dispose();
+        }
+        _filesSystemWatcher.Clear();
         base.PostStop();
     }
 
@@ -732,7 +737,7 @@ public sealed class OperationModeScannerActor : ReceiveActor
 
                                 // Ask waits for the ArtifactFoundEvent handler's reply. An empty
                                 // string means success, and any other text is the error.
-                                hasError =
+                                hasError |=
                                     await self
                                     .Ask<string>(
                                         OperationModeEntity
@@ -772,9 +777,14 @@ public sealed class OperationModeScannerActor : ReceiveActor
                 // ArtifactLostEvent.
                 fsw.Deleted += (object sender, FileSystemEventArgs args) =>
                 {
+                    HashSet<OperationModeEntity> operationModesCopy;
+                    lock (_operationModes)
+                    {
+                        operationModesCopy = _operationModes.ToHashSet();
+                    }
+
                     foreach (var operationMode in
-                        _operationModes
-                        .ToHashSet()
+                        operationModesCopy
                         .Where(operationMode =>
                             !_fileSystem.Directory.Exists(operationMode.OperationModeDirectory) ||
                             !_fileSystem.Path.Exists(operationMode.OperationModeDescriptionPath)
@@ -837,7 +847,10 @@ public sealed class OperationModeScannerActor : ReceiveActor
         {
             _log.Error($"{nameof(OperationModeValidatorActor.OperationModeValidatedEvent)} - Operation Mode Invalid: {operationModeValidated.OperationMode.OperationModeDescriptionPath}, Cause: {operationModeValidated.Error.Message}");
 
-            _operationModes.Remove(operationModeValidated.OperationMode.RemoveFromRepository());
+            lock (_operationModes)
+            {
+                _operationModes.Remove(operationModeValidated.OperationMode.RemoveFromRepository());
+            }
         });
 
         Receive<OperationModeValidatorActor.OperationModeValidatedEvent>(operationModeValidated =>
@@ -932,7 +945,13 @@ public sealed class OperationModeScannerActor : ReceiveActor
 
                 // A validator is started only for a path not already tracked. A rescanned file is
                 // not validated again.
-                if (_operationModes.Add(artifactFound.OperationMode.AddInRepository()))
+                bool added;
+                lock (_operationModes)
+                {
+                    added = _operationModes.Add(artifactFound.OperationMode.AddInRepository());
+                }
+
+                if (added)
                 {
                     _actorFactory.CreateActor(nameof(OperationModeValidatorActor), Context)
                         .Tell(artifactFound.OperationMode.ToValidateOperationModeCommand());
@@ -952,7 +971,13 @@ public sealed class OperationModeScannerActor : ReceiveActor
 
             // The unavailable event goes out whenever the mode was still tracked, whether or not
             // it had been announced available.
-            if (_operationModes.Remove(artifactLost.OperationMode.RemoveFromRepository()))
+            bool removed;
+            lock (_operationModes)
+            {
+                removed = _operationModes.Remove(artifactLost.OperationMode.RemoveFromRepository());
+            }
+
+            if (removed)
             {
                 _notifyActor.Tell(artifactLost.OperationMode.ToOperationModeUnavailableEvent());
             }
