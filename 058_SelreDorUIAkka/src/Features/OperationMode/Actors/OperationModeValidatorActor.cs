@@ -102,8 +102,8 @@ namespace SelreDor.UI.Akka.Features.OperationMode.Actors
                            _log.Info($"{nameof(ValidateOperationModeCommand)} - Hash valid");
                        });
                        return validateOperationMode.OperationMode;
-                   }).PipeTo(sender, Self,
-                                            operationMode => OperationModeValidatedEvent.Create(operationMode.Result),
+                   }).Unwrap().PipeTo(sender, Self,
+                                            operationMode => OperationModeValidatedEvent.Create(operationMode),
                                             exception => OperationModeValidatedEvent.Create(validateOperationMode.OperationMode, exception));
             });
         }
