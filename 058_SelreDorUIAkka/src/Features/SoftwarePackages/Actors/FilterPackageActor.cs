@@ -50,7 +50,7 @@ public sealed class FilterPackageActor : ReceiveActor
     public static Props CreateProps(PackageDisplayInfoOptions options,
                                     INotificationActorFactory notifyActorFactory,
                                     IFileSystem fileSystem) =>
-        Props.Create<FilterPackageActor>(options, notifyActorFactory, fileSystem);
+        Props.Create<FilterPackageActor>(options, notifyActorFactory, fileSystem, (ICanTell)null);
 
     public static Props CreateProps(PackageDisplayInfoOptions options,
                                     INotificationActorFactory notifyActorFactory,
@@ -222,7 +222,7 @@ public sealed class FilterPackageActor : ReceiveActor
     {
         // Blocks this actor until the coordinator replies or the one-minute timeout elapses. A
         // timeout surfaces as an exception thrown here, inside the message handler.
-        var task = _infoActor.Ask<PackageDisplayInfoMapped>(new MapPackageDisplayInfo(content), _timeout);
+        var task = (_infoActor ?? SystemActors.PackageDisplayInfoActor(Context)).Ask<PackageDisplayInfoMapped>(new MapPackageDisplayInfo(content), _timeout);
         return task.GetAwaiter().GetResult();
     }
 }
