@@ -144,8 +144,8 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnboundedStash
 
             // Keeps only the first six characters of the SKU. For example, "ABCDEFGH" becomes
             // "ABCDEF". A null SKU leaves the model null, and a SKU shorter than six characters
-            // makes the range throw.
-            _dipModel = msg.SKU?[0..6];
+            // is kept whole.
+            _dipModel = msg.SKU?[0..Math.Min(6, msg.SKU.Length)];
 
             _log.Debug("DIP model: " + _dipModel);
 
@@ -170,6 +170,13 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnboundedStash
 
     private void Ready()
     {
+        Receive<CheckDeletedPackagesCommand>(_ =>
+        {
+            _packages
+            .Where(package => !_fileSystem.Directory.Exists(package.PackageDirectory) || !_fileSystem.Path.Exists(package.PackageDescriptionSummaryPath))
+            .ForEach(removedOperationMode => Self.Tell(removedOperationMode.ToArtifactLostEvent()));
+        });
+
         Receive<CollectAvailablePackagesCommand>(collectAvailablePackages =>
         {
             _log.Debug("CollectAvailablePackagesCommand - Packages requested");
@@ -299,9 +306,7 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnboundedStash
                 // lost.
                 fileSystemWatcher.Deleted += (sender, args) =>
                 {
-                    _packages
-                    .Where(package => !_fileSystem.Directory.Exists(package.PackageDirectory) || !_fileSystem.Path.Exists(package.PackageDescriptionSummaryPath))
-                    .ForEach(removedOperationMode => self.Tell(removedOperationMode.ToArtifactLostEvent()));
+                    self.Tell(CheckDeletedPackagesCommand.Instance);
                 };
 
                 // The watcher is stored under the drive name, the same key DrivesLostEvent uses to
@@ -497,6 +502,11 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnboundedStash
         public static CollectAvailablePackagesCommand Create(Guid RequesterId) => new(RequesterId);
     }
 
+    private sealed record CheckDeletedPackagesCommand
+    {
+        public static readonly CheckDeletedPackagesCommand Instance = new();
+    }
+
     public sealed record ArtifactFoundEvent(PackageEntity Package)
     {
         public static ArtifactFoundEvent Create(PackageEntity package) => new(package);
@@ -646,7 +656,7 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnboundedStash
         /// </summary>
         public PackageEntity SetEulaContent(IFileSystem fileSystem)
         {
-            if (PackageDescriptionSummary?.SoftwareComponent?.EULAFile == "")
+            if (string.IsNullOrEmpty(PackageDescriptionSummary?.SoftwareComponent?.EULAFile))
             {
                 return this;
             }
