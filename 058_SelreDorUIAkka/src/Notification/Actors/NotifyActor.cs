@@ -179,10 +179,6 @@ namespace SelreDor.UI.Akka.Notification.Actors
                                                    {
                                                        _log.Info(nameof(InstallationUpdated), $"Package Name: {msg.Package.Name}, Installation Status: {msg.Status}");
                                                        await _hubHelper.NotifyInstallationUpdatedAsync(msg);
-                                                       // The actor stops after its first
-                                                       // InstallationUpdated, so any message sent to it
-                                                       // afterwards never reaches the hub.
-                                                       Context.Stop(Self);
                                                    });
 
             this.ReceiveAsync<OperationModeCollected>(async msg =>
