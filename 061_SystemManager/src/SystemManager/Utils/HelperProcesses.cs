@@ -28,7 +28,7 @@ namespace SystemManager.Utils
                         // If the process still runs after the wait, ExitCode throws and the catch
                         // returns false.
                         session.Log($"Killing the process executed, exite code: {processToKill.ExitCode}");
-                        result = processToKill.ExitCode == 0;
+                        result = processToKill.HasExited;
                     }
                 }
                 
