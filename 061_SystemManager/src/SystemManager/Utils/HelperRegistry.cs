@@ -66,7 +66,7 @@ namespace SystemManager.Utils
         public static T GetRegistryValue<T>(Session session, string path, string value)
         {
             var localMachineRegistry = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-            var targetKey = localMachineRegistry.OpenSubKey(path, true);
+            var targetKey = localMachineRegistry.OpenSubKey(path, false);
             var result = default(T);
 
             if (targetKey == null)
