@@ -55,6 +55,16 @@ namespace SystemManager.Utils
 
             foreach (string dir in dirs)
             {
+                DirectoryInfo dirInfo = new DirectoryInfo(dir);
+                // A junction or symbolic link is removed as a link without descending into its target.
+                if (dirInfo.Attributes.HasFlag(FileAttributes.ReparsePoint))
+                {
+                    dirInfo.Attributes = FileAttributes.Normal;
+                    Directory.Delete(dir, false);
+                    session.Log("{0} removed!", dir);
+                    continue;
+                }
+
                 RemoveFolder(session, dir);
             }
 
