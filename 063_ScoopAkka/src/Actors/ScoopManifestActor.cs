@@ -72,8 +72,8 @@ namespace Scoop.Akka.Actors
         {
             Receive<GetComponentInfo>(msg =>
             {
-                _log.Info(nameof(GetComponentInfo), $"Component: {msg.componentName}");
-                msg.keys.ForEach(key => _log.Info("Key: " + key));
+                _log.Info(nameof(GetComponentInfo), $"Component: {msg.ComponentName}");
+                msg.Keys.ForEach(key => _log.Info("Key: " + key));
                 GetComponentManifestKeyValues(msg);
             });
             Receive<ValidateManifests>(msg =>
