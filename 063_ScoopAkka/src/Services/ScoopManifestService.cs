@@ -114,7 +114,8 @@ public class ScoopManifestService
     }
 
     /// <summary>
-    /// Array values are joined with '*', so ["a","b"] gives a*b, and scalars use their string form.
+    /// A non-empty bin array is returned as a string array, other array values are joined with '*',
+    /// so ["a","b"] gives a*b, and scalars use their string form.
     /// Keys absent from the JSON are skipped.
     /// </summary>
     private IEnumerable<KeyValuePair<string, object>> GetKeyValues(JObject obj, IEnumerable<string> keys)
@@ -128,6 +129,12 @@ public class ScoopManifestService
                 if (currentToken is JArray)
                 {
                     var valuesNodes = (currentToken as JArray)!.ToArray();
+                    if ("bin" == key && valuesNodes.Length > 0)
+                    {
+                        yield return Pair.New<string, object>(key, valuesNodes.Select(item => $"{item}").ToArray());
+                        continue;
+                    }
+
                     string stringValue = string.Empty;
                     foreach (var item in valuesNodes)
                     {
