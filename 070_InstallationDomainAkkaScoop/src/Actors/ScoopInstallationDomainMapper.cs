@@ -342,14 +342,19 @@ namespace InstallationDomain.Akka.Scoop.Actors
 
             switch (command.Command)
             {
-                // Uninstall maps to a single RemoveBucket with no arguments; the component name
-                // only tags the command.
+                // Uninstall removes the component, then removes the bucket named by
+                // MetadataRepository.
                 case SelreDorCommandType.Uninstall:
                 {
+                    var uninstall = new ScoopCommand(ScoopCommandType.Uninstall,
+                                                     new[] { command.ComponentName },
+                                                     command.ComponentName);
+
                     var removeBucket = new ScoopCommand(ScoopCommandType.RemoveBucket,
-                                                        Array.Empty<string>(),
+                                                        new[] { command.MetadataRepository },
                                                         command.ComponentName);
 
+                    commands.Add(uninstall);
                     commands.Add(removeBucket);
 
                     break;
