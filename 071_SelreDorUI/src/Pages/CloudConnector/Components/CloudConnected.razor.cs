@@ -114,6 +114,9 @@ public partial class CloudConnected
                 CloudConnectorHubConnection.On<RegistrationDetails>(
                     "OnRegistrationInfo",
                     HandleRegistrationDetails);
+                CloudConnectorHubConnection.On<RegistrationInfoErrorCode>(
+                    "OnRegistrationInfoError",
+                    HandleRegistrationDetailsError);
 
                 // The ID is requested only after the handlers are attached, so a reply sent as
                 // OnRegistrationInfo reaches HandleRegistrationDetails.
