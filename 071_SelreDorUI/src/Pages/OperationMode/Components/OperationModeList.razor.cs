@@ -213,7 +213,12 @@ public class OperationModeList : ComponentBase
             // are then taken from the service's pending operation mode.
             if (_installationViewModel == null)
             {
-                var operationMode = OperationModeService.GetPendingInstallOperationMode().OperationModeItem;
+                var pendingOperationMode = OperationModeService.GetPendingInstallOperationMode();
+                if (pendingOperationMode == null)
+                {
+                    return;
+                }
+                var operationMode = pendingOperationMode.OperationModeItem;
                 pendingInstallationUpdate = new InstallationUpdated(
                         operationMode.DisplayName, 
                         operationMode.Version,
