@@ -56,6 +56,8 @@ namespace SelreDor.UI.Shared
 
         private bool _disposed;
 
+        private HubConnection _registeredConnection;
+
         protected override void OnInitialized()
         {
             base.OnInitialized();
@@ -78,12 +80,13 @@ namespace SelreDor.UI.Shared
         {
             base.OnParametersSet();
 
-            if (SoftwareHubConnection is not null)
+            if (SoftwareHubConnection is not null && !ReferenceEquals(SoftwareHubConnection, _registeredConnection))
             {
+                _registeredConnection = SoftwareHubConnection;
                 // Intercept notifications of drives from the hub
                 RegisterListeners();
-                // Subscribes to the bus and hub events each time parameters are set with a
-                // non-null connection.
+                // Subscribes to the bus and hub events once for each non-null connection that is
+                // set.
                 RegisterBaseListeners();
             }
         }
