@@ -14,7 +14,7 @@ public sealed class NotificationType : Enumeration
 
     public static readonly NotificationType INFO = new(3, "INFO", Style.INFO, Components.Icon.INFO);
 
-    public static readonly NotificationType WARNING = new(3, "INFO", Style.WARNING, Components.Icon.WARNING);
+    public static readonly NotificationType WARNING = new(4, "WARNING", Style.WARNING, Components.Icon.WARNING);
 
     public Style Style { get; }
 
