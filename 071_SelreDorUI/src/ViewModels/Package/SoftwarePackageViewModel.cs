@@ -52,11 +52,11 @@ namespace SelreDor.UI.ViewModels.Package
                 availableVersions.Add(newAvailableVersion);
             }
 
-            // Rebuilds the list in version-text order, which also detaches it from any copy that
-            // shared the old list.
-            availableVersions = [.. availableVersions.OrderBy(x => x.AvailableVersion)];
+            // Rebuilds the list in numeric version order (unparseable text first, by text), which
+            // also detaches it from any copy that shared the old list.
+            availableVersions = [.. availableVersions.OrderBy(x => Version.TryParse(x.AvailableVersion, out var parsed) ? parsed : null).ThenBy(x => x.AvailableVersion)];
             // The list holds at least one entry here, so Last() cannot throw; the selection
-            // becomes the last entry in text order.
+            // becomes the last entry in that order.
             VersionSelectedToInstall = availableVersions.Last().AvailableVersion;
 
             return this;
