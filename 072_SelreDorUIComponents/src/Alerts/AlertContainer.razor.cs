@@ -95,6 +95,7 @@ public class AlertContainer : ComponentBase, IDisposable
 
         if (!timeout.HasValue)
         {
+            _timer?.Stop();
             return;
         }
 
