@@ -173,6 +173,7 @@ namespace SelreDor.UI.Components.Inputs
             foreach (var item in Enumerable.Range(DateTime.Now.Year - Options.Value.PreviousYearsCount, yearRange + 1))
                 years.Add(item);
             _years = years;
+            Year = _years.FirstOrDefault();
         }
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -228,15 +229,16 @@ namespace SelreDor.UI.Components.Inputs
         private void SelectDateTime()
         {
             HideDatePicker();
-            if (Value.HasValue && TimeFormat.Twelve.Equals(Format))
+            if (TimeFormat.Twelve.Equals(Format))
             {
                 // This builds a string such as "1:30 PM" and lets TimeOnly turn it into the
                 // 24-hour hour, here 13.
                 var tStr = TimeOnly.Parse($"{_hour}:{_minute} {_periodOfDay}");
                 _hour = tStr.Hour;
             }
-            // This throws if _selectedDay does not fit the chosen month, e.g. 31 kept after
-            // switching to April, or 0 when no day has been picked.
+            // The day is kept within the chosen month, e.g. 31 becomes 30 after switching to
+            // April, and 0 becomes 1 when no day has been picked.
+            _selectedDay = Math.Clamp(_selectedDay, 1, DateTime.DaysInMonth(_year, _month.Key + 1));
             Value = new DateTime(_year, _month.Key + 1, _selectedDay, _hour, _minute, _second);
             // Value is set locally first so that this component's state already matches when the
             // parent is told. The callback is not awaited.
