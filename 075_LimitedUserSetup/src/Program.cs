@@ -11,7 +11,7 @@ namespace LimitedUserSetup
 
         /// <summary>
         /// Starts a process and returns its redirected stdout lines, or else its exit code as a
-        /// single string. An empty expectedExitCodes list accepts any exit code.
+        /// single string (empty if it has not exited). An empty expectedExitCodes list accepts any exit code.
         /// </summary>
         public static string[] ExcecuteCommand(ProcessStartInfo startInfo, List<int> expectedExitCodes, bool waitForExit = true, bool log = true)
         {
@@ -20,6 +20,16 @@ namespace LimitedUserSetup
 
             var process = new Process() { StartInfo = startInfo };
             process.Start();
+
+            List<string> output = new List<string>();
+            if (startInfo.RedirectStandardOutput)
+            {
+                // Reads until end of stream, so this blocks until the child closes its stdout.
+                while (!process.StandardOutput.EndOfStream)
+                {
+                    output.Add(process.StandardOutput.ReadLine());
+                }
+            }
 
             if (waitForExit)
             {
@@ -35,17 +45,10 @@ namespace LimitedUserSetup
 
             if (startInfo.RedirectStandardOutput)
             {
-                List<string> output = new List<string>();
-                // Reads until end of stream, so this blocks until the child closes its stdout.
-                while (!process.StandardOutput.EndOfStream)
-                {
-                    output.Add(process.StandardOutput.ReadLine());
-                }
-
                 return output.ToArray();
             }
 
-            return new string[] { process.ExitCode.ToString() };
+            return new string[] { process.HasExited ? process.ExitCode.ToString() : string.Empty };
         }
 
         public static void Main(string[] args)
