@@ -7,7 +7,7 @@ public class SuperDoctorUnit : Enumeration
 {
     public static readonly SuperDoctorUnit CELSIUS        = new(0, "Celsius");
     public static readonly SuperDoctorUnit RPM            = new(1, "Rotations Per Minute");
-    public static readonly SuperDoctorUnit CLASSIFICATION = new(1, "Classification");
+    public static readonly SuperDoctorUnit CLASSIFICATION = new(2, "Classification");
 
     private SuperDoctorUnit(int value, string name) : base(value, name) { }
 
