@@ -91,6 +91,12 @@ namespace Ixdalin.SelreDor.SDK.Features.Hardware.Actors
             {
                 _log.ReceiveMessageInfo(Name, msg, Sender);
 
+                // A reply for an earlier request is dropped; the current request keeps waiting.
+                if (msg.CorrelationId != _operationId)
+                {
+                    return;
+                }
+
                 SetReceiveTimeout(null);
 
                 // Forwarded unchanged to the saved requester, not to Sender.

@@ -149,6 +149,11 @@ public class DeviceOperationManager : ReceiveActor
         Receive<DeviceOperationModePersisted>(msg =>
         {
             _log.ReceiveMessageInfo(Name, msg, Sender);
+            // A reply that belongs to an earlier request is dropped; the current request keeps waiting.
+            if (msg.CorrelationId != _operationId)
+            {
+                return;
+            }
             SetReceiveTimeout(null);
             _sender.Tell(msg);
             BecomeReady();
