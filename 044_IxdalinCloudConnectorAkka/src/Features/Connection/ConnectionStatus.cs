@@ -3,7 +3,7 @@ using Ixdalin.Foundation;
 namespace Ixdalin.CloudConnector.Akka.Features.Connection;
 
 /// <summary>
-/// Fixed set of four statuses with values 0 to 3; all four carry Success false.
+/// Fixed set of four statuses with values 0 to 3; only ONLINE carries Success true.
 /// </summary>
 public class ConnectionStatus : EnumerationWithDescription
 {
@@ -17,14 +17,14 @@ public class ConnectionStatus : EnumerationWithDescription
         new(2, "OFFLINE", false, "Cloud Connector is not connected with Remote Portal.");
 
     public static readonly ConnectionStatus ONLINE =
-        new(3, "ONLINE", false, "Cloud Connector is connected with Remote Portal.");
+        new(3, "ONLINE", true, "Cloud Connector is connected with Remote Portal.");
 
     public ConnectionStatus() { }
 
     private ConnectionStatus(int value, string name, bool success, string description) : base(value, name,
         description)
     {
-        // The boolean is stored as given; every instance above passes false.
+        // The boolean is stored as given.
         Success = success.ThrowIfNull();
     }
 
