@@ -88,9 +88,9 @@ namespace Ixdalin.RemotePortal.Akka.Http.Actors
                     _requesterId = msg.CorrelationId;
 
                     var idAndSecret = $"{msg.Data.Username}:{msg.Data.Password}";
-                    // Basic credentials are "user:password" as ASCII, Base64 encoded; "a:b"
-                    // becomes "YTpi". Encoding.ASCII turns non-ASCII characters into '?'.
-                    var idAndSecretEncoded = System.Convert.ToBase64String(Encoding.ASCII.GetBytes(idAndSecret));
+                    // Basic credentials are "user:password" as UTF-8, Base64 encoded; "a:b"
+                    // becomes "YTpi".
+                    var idAndSecretEncoded = System.Convert.ToBase64String(Encoding.UTF8.GetBytes(idAndSecret));
 
                     _headers = new Dictionary<string, string>
                     {
@@ -114,7 +114,7 @@ namespace Ixdalin.RemotePortal.Akka.Http.Actors
                 handler: (CollectUserCompanies msg) =>
                 {
                     var idAndSecret = $"{msg.Data.Username}:{msg.Data.Password}";
-                    var idAndSecretEncoded = System.Convert.ToBase64String(Encoding.ASCII.GetBytes(idAndSecret));
+                    var idAndSecretEncoded = System.Convert.ToBase64String(Encoding.UTF8.GetBytes(idAndSecret));
 
                     _headers = new Dictionary<string, string>
                     {

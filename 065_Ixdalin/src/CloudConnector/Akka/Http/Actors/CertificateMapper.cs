@@ -78,7 +78,7 @@ public class CertificateMapper : ReceiveActor
 
             // Basic auth value, e.g. user "a" and password "b" give "a:b", then "YTpi".
             string credentials = $"{msg.Data.Username}:{msg.Data.Password}";
-            string base64Credentials = Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(credentials));
+            string base64Credentials = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(credentials));
 
             _headers = new Dictionary<string, string>
             {

@@ -71,10 +71,10 @@ namespace CloudConnector.Akka.Http.Actors
                 _sender = Sender;
 
                 // HTTP Basic credentials are user and password joined by a colon, then Base64:
-                // "user" and "pw" give "dXNlcjpwdw==". Encoding.ASCII turns non-ASCII characters
-                // into '?'.
+                // "user" and "pw" give "dXNlcjpwdw==". The text is taken as UTF-8, so non-ASCII
+                // characters are kept.
                 var authPayload = $"{msg.Data.Username}:{msg.Data.Password}";
-                var credentials = Convert.ToBase64String(Encoding.ASCII.GetBytes(authPayload));
+                var credentials = Convert.ToBase64String(Encoding.UTF8.GetBytes(authPayload));
 
                 _headers = new Dictionary<string, string>
                 {
