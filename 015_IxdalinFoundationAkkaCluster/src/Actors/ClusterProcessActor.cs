@@ -98,7 +98,7 @@ namespace Ixdalin.Foundation.Akka.Cluster.Actors
         {
             _log.Warning("Ask Timeout Exceeded");
             var results = new List<Result<ProcessExecuted, ProcessError>>();
-            var error = new ProcessError(ex.InnerException.ToString(), 408);
+            var error = new ProcessError((ex.InnerException ?? ex).ToString(), 408);
             results.Add(Result.Error<ProcessExecuted, ProcessError>(error));
             return new ProcessSequenceExecuted(results);
         }
