@@ -24,6 +24,7 @@ public class ComponentsInstalledActor : ReceiveActor
         _options = options.ThrowIfNull(nameof(options));
         _componentsInstalledService = componentsInstalledService.ThrowIfNull(nameof(componentsInstalledService));
         _log = new Logging(Name, Context.GetLogger<SerilogLoggingAdapter>());
+        _timeout = TimeSpan.FromSeconds(5);
         Become(Ready);
     }
 
@@ -109,6 +110,15 @@ public class ComponentsInstalledActor : ReceiveActor
     private MappedSoftwareInfo GetPlataformSoftwareInfo()
     {
         InitPlataformInfoActor();
-        return _infoPlatformActor.Ask<MappedSoftwareInfo>(new MapSoftwareInfo(), _timeout).GetAwaiter().GetResult();
+        // A platform that does not answer in time counts as an error, so the requester still
+        // gets a reply.
+        try
+        {
+            return _infoPlatformActor.Ask<MappedSoftwareInfo>(new MapSoftwareInfo(), _timeout).GetAwaiter().GetResult();
+        }
+        catch (AskTimeoutException ex)
+        {
+            return new MappedSoftwareInfo(Guid.Empty, ex);
+        }
     }
 }
