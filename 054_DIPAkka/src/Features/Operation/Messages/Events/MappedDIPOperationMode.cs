@@ -14,10 +14,6 @@ namespace DIP.Akka.Features.Operation.Messages.Events {
 
         public MappedDIPOperationMode(Guid correlationId, Exception ex) : this(correlationId, Result.Error<DIPOperationModeDetails>(ex)) { }
 
-        /// <summary>
-        /// The topic string differs from the type name, so publishers and subscribers must use this
-        /// constant, not nameof.
-        /// </summary>
-        public static readonly string TOPIC = "MappedDIPHardware";
+        public static readonly string TOPIC = nameof(MappedDIPOperationMode);
     }
 }
