@@ -59,6 +59,7 @@ internal sealed class NetworkFolderConfiguratorActor : ReceiveActor
     {
         // Kept in a field so PreRestart can remove a mapping to this letter if a later step
         // throws.
+        _letter = null;
         _letter = GetAvailableDriveLetter();
 
         var (success, errorCode) = await _networkDriveService.TryConnectAsync(new DriveLetter(_letter), msg.Path, msg.Credentials, msg.CancellationToken);
