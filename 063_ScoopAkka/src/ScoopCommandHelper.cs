@@ -9,7 +9,7 @@ public static class ScoopCommandHelper
       => "sudo scoop install " + Quote(componentName) + " --global";
 
     public static string UnInstallCommand(string componentName)
-        => "sudo scoop uninstall " + Quote(componentName);
+        => "sudo scoop uninstall " + Quote(componentName) + " --global";
 
     public static string CleanCache(string componentName)
         => "sudo scoop cache rm " + Quote(componentName) + " ";
