@@ -149,13 +149,13 @@ public sealed class OperationModeScannerActor : ReceiveActor
         }
 
         /// <summary>
-        /// Needs OperationModeDescription to be set first, because it reads Eula. Only an exactly
+        /// Needs OperationModeDescription to be set first, because it reads Eula. A missing or
         /// empty Eula skips the read here; ValidateOperationMode also treats whitespace as no
         /// licence.
         /// </summary>
         public OperationModeEntity SetEulaContent(IFileSystem fileSystem)
         {
-            if (OperationModeDescription?.Eula == "")
+            if (string.IsNullOrEmpty(OperationModeDescription?.Eula))
             {
                 return this;
             }

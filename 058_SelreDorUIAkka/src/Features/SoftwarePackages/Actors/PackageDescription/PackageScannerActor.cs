@@ -124,6 +124,11 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnboundedStash
         _log.Debug("Stopped.");
 
         _topicsSubscribe.ForEach(topic => _eventStream.Unsubscribe(Self, topic));
+        foreach (var fileSystemWatcher in _filesSystemWatcher.Values)
+        {
+            fileSystemWatcher.Dispose();
+        }
+        _filesSystemWatcher.Clear();
 
         base.PostStop();
     }
@@ -266,9 +271,8 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnboundedStash
 
                                 // The reply from the ArtifactFoundEvent handler is a string: empty
                                 // means the package was accepted, and anything else is the error
-                                // text. hasError is overwritten for each file, so the last file
-                                // decides whether the pass is retried.
-                                hasError = await self
+                                // text. Any file with an error has the pass retried.
+                                hasError |= await self
                                        .Ask<string>(PackageEntity
                                        .Create(_fileSystem, fileInfo, packagesRepository)
                                        .ToArtifactFoundEvent())
