@@ -82,12 +82,13 @@ namespace SelreDor.UI.ViewModels.Package
         }
 
         /// <summary>
-        /// Entries with equal version text collapse to the first one kept.
+        /// Entries with equal version text collapse to the first one kept, in the same numeric
+        /// version order as the list.
         /// </summary>
         public IEnumerable<SoftwarePackageVersionViewModel> GetAvailableVersions()
         {
             return AvailableVersions.GroupBy(version => version.AvailableVersion)
-                .Select(group => group.First()).OrderBy(version => version.AvailableVersion);
+                .Select(group => group.First()).OrderBy(version => Version.TryParse(version.AvailableVersion, out var parsed) ? parsed : null).ThenBy(version => version.AvailableVersion);
         }
 
         internal SoftwarePackageViewModel UpdateAvailableVersion()
