@@ -32,7 +32,7 @@ public class DrivesService : IDrivesService
     {
         // Enumeration is deferred until the result is iterated; each network drive is looked up by
         // name through the abstraction.
-        foreach (var drive in DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Network))
+        foreach (var drive in fileSystem.DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Network))
         {
             yield return fileSystem.DriveInfo.FromDriveName(drive.Name);
         }
