@@ -85,9 +85,9 @@ public class SoftwareManager : ReceiveActor, IWithUnboundedStash
     }
 
     /// <summary>
-    /// Clears the device id and pushes the waiting behavior, where only the three messages below
-    /// are handled. Other subscribed messages, including CancelProvision and InstallOperation, go
-    /// unhandled until the delay ends.
+    /// Clears the device id and pushes the waiting behavior, where only the four messages below
+    /// are handled. Other subscribed messages, such as InstallOperation, go unhandled until the
+    /// delay ends.
     /// </summary>
     private void ResetSelfState()
     {
@@ -113,6 +113,14 @@ public class SoftwareManager : ReceiveActor, IWithUnboundedStash
 
                 // The original Sender becomes the sender of the delayed message.
                 _startupDelay = Context.System.Scheduler.ScheduleTellOnceCancelable(interval, Self, new ProvisionStartupDelayed(msg.CorrelationId), Sender);
+            });
+
+            // A cancel during the start-up delay stops the pending delay and clears the device id.
+            Receive<CancelProvision>(msg =>
+            {
+                _log.ReceiveMessageInfo(Name, msg, Sender);
+                _startupDelay?.Cancel();
+                _deviceId = string.Empty;
             });
 
             // These are stashed because _deviceId and the collected state are not ready yet. They
