@@ -218,9 +218,15 @@ namespace Ixdalin.Foundation.Akka.Actor
             var attempt = 0;
             while (attempt < attempts)
             {
+                var remaining = totalTimeout - (DateTime.UtcNow - startedAt);
+                if (remaining <= TimeSpan.Zero)
+                {
+                    throw AskTimeoutExceptionFactory.Create(totalTimeout);
+                }
+                var timeout = attemptTimeout.HasValue && attemptTimeout.Value > TimeSpan.Zero && attemptTimeout.Value < remaining ? attemptTimeout.Value : remaining;
                 try
                 {
-                    return await self.Ask<T>(message, attemptTimeout, cancellationToken);
+                    return await self.Ask<T>(message, timeout, cancellationToken);
                 }
                 catch { }
 
@@ -339,9 +345,16 @@ namespace Ixdalin.Foundation.Akka.Actor
             var attempt = 0;
             while (attempt < attempts)
             {
+                var remaining = totalTimeout - (DateTime.UtcNow - startedAt);
+                if (remaining <= TimeSpan.Zero)
+                {
+                    exception = AskTimeoutExceptionFactory.CreateTotalTimeout(totalTimeout);
+                    break;
+                }
+                var timeout = attemptTimeout.HasValue && attemptTimeout.Value > TimeSpan.Zero && attemptTimeout.Value < remaining ? attemptTimeout.Value : remaining;
                 try
                 {
-                    var reply = await self.Ask<T>(message, attemptTimeout);
+                    var reply = await self.Ask<T>(message, timeout);
                     if (reply is not null)
                     {
                         return Result.Ok(reply);
@@ -384,9 +397,16 @@ namespace Ixdalin.Foundation.Akka.Actor
             var attempt = 0;
             while (attempt < attempts)
             {
+                var remaining = totalTimeout - (DateTime.UtcNow - startedAt);
+                if (remaining <= TimeSpan.Zero)
+                {
+                    exception = AskTimeoutExceptionFactory.CreateTotalTimeout(totalTimeout);
+                    break;
+                }
+                var timeout = attemptTimeout.HasValue && attemptTimeout.Value > TimeSpan.Zero && attemptTimeout.Value < remaining ? attemptTimeout.Value : remaining;
                 try
                 {
-                    var reply = await self.Ask<T>(message, attemptTimeout, cancellationToken);
+                    var reply = await self.Ask<T>(message, timeout, cancellationToken);
                     if (reply is not null)
                     {
                         return Result.Ok(reply);
