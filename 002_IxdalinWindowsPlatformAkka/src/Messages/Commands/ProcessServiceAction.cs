@@ -16,38 +16,38 @@ public record ProcessServiceAction : ProcessCommand
         Restart
     }
 
-    public static ProcessServiceAction StartService(Guid correalarionId, string serviceName, TimeSpan timeOut)
+    public static ProcessServiceAction StartService(Guid correlationId, string serviceName, TimeSpan timeOut)
     {
-        return new ProcessServiceAction(correalarionId, serviceName, ProcessActionService.Start, timeOut);
+        return new ProcessServiceAction(correlationId, serviceName, ProcessActionService.Start, timeOut);
     }
-    public static ProcessServiceAction StopService(Guid correalarionId, string serviceName, TimeSpan timeOut)
+    public static ProcessServiceAction StopService(Guid correlationId, string serviceName, TimeSpan timeOut)
     {
-        return new ProcessServiceAction(correalarionId, serviceName, ProcessActionService.Stop, timeOut);
+        return new ProcessServiceAction(correlationId, serviceName, ProcessActionService.Stop, timeOut);
     }
-    public static ProcessServiceAction RestartService(Guid correalarionId, string serviceName, TimeSpan timeOut)
+    public static ProcessServiceAction RestartService(Guid correlationId, string serviceName, TimeSpan timeOut)
     {
-        return new ProcessServiceAction(correalarionId, serviceName, ProcessActionService.Restart, timeOut);
+        return new ProcessServiceAction(correlationId, serviceName, ProcessActionService.Restart, timeOut);
     }
 
     /// <summary>
     /// Start and stop default to 10000 ms, that is 10 s.
     /// </summary>
-    public static ProcessServiceAction StartService(Guid correalarionId, string serviceName)
+    public static ProcessServiceAction StartService(Guid correlationId, string serviceName)
     {
-        return new ProcessServiceAction(correalarionId, serviceName, ProcessActionService.Start, TimeSpan.FromMilliseconds(10000));
+        return new ProcessServiceAction(correlationId, serviceName, ProcessActionService.Start, TimeSpan.FromMilliseconds(10000));
     }
-    public static ProcessServiceAction StopService(Guid correalarionId, string serviceName)
+    public static ProcessServiceAction StopService(Guid correlationId, string serviceName)
     {
-        return new ProcessServiceAction(correalarionId, serviceName, ProcessActionService.Stop, TimeSpan.FromMilliseconds(10000));
+        return new ProcessServiceAction(correlationId, serviceName, ProcessActionService.Stop, TimeSpan.FromMilliseconds(10000));
     }
-    public static ProcessServiceAction RestartService(Guid correalarionId, string serviceName)
+    public static ProcessServiceAction RestartService(Guid correlationId, string serviceName)
     {
         // Restart defaults to 20000 ms (20 s), double the start and stop default.
-        return new ProcessServiceAction(correalarionId, serviceName, ProcessActionService.Restart, TimeSpan.FromMilliseconds(20000));
+        return new ProcessServiceAction(correlationId, serviceName, ProcessActionService.Restart, TimeSpan.FromMilliseconds(20000));
     }
 
 #nullable disable
-    public ProcessServiceAction(Guid CorrealarionId, string serviceName, ProcessActionService action, TimeSpan timeOut) : base(CorrealarionId)
+    public ProcessServiceAction(Guid correlationId, string serviceName, ProcessActionService action, TimeSpan timeOut) : base(correlationId)
     {
         ServiceName = serviceName;
         Action = action;
