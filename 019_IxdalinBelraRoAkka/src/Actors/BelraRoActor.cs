@@ -515,7 +515,7 @@ namespace Ixdalin.BelraRo.Akka.Actors
 
         #region Ask PlatformInfo
 
-        private void InitPlataformInfo()
+        private void InitPlatformInfo()
         {
             // Same lazy lookup as InitDigitalTwinInfo, for an actor named PlatformInfo under
             // /user.
@@ -527,7 +527,7 @@ namespace Ixdalin.BelraRo.Akka.Actors
 
         private MappedHardwareInfo GetHardwareInfo()
         {
-            InitPlataformInfo();
+            InitPlatformInfo();
             return _infoPlatformActor
                 .Ask<MappedHardwareInfo>(new MapHardwareInfo(), _timeout)
                 .GetAwaiter().GetResult();
@@ -535,7 +535,7 @@ namespace Ixdalin.BelraRo.Akka.Actors
 
         private MappedHardwareDrivesInfo GetHardwareDrivesInfo()
         {
-            InitPlataformInfo();
+            InitPlatformInfo();
             return _infoPlatformActor
                 .Ask<MappedHardwareDrivesInfo>(new MapHardwareDrivesInfo(), _timeout)
                 .GetAwaiter().GetResult();
@@ -543,7 +543,7 @@ namespace Ixdalin.BelraRo.Akka.Actors
 
         private MappedNetworkInterfacesInfo GetNetworkInterfacesInfo()
         {
-            InitPlataformInfo();
+            InitPlatformInfo();
             return _infoPlatformActor
                 .Ask<MappedNetworkInterfacesInfo>(new MapNetworkInterfacesInfo(), _timeout)
                 .GetAwaiter().GetResult();
@@ -551,7 +551,7 @@ namespace Ixdalin.BelraRo.Akka.Actors
 
         private MappedOperationSystemInfo GetOperationSystemInfo()
         {
-            InitPlataformInfo();
+            InitPlatformInfo();
             return _infoPlatformActor
                 .Ask<MappedOperationSystemInfo>(new MapOperationSystemInfo(), _timeout)
                 .GetAwaiter().GetResult();

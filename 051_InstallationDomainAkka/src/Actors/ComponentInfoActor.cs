@@ -85,7 +85,7 @@ public class ComponentInfoActor : ReceiveActor
                     Become(Ready);
                 } else
                 {
-                    var platformSoftwareInfo = GetPlataformSoftwareInfo();
+                    var platformSoftwareInfo = GetPlatformSoftwareInfo();
                     if (platformSoftwareInfo.Info.IsError)
                     {
                         _log.Error("Error Getting Plataform Software Info.");
@@ -116,7 +116,7 @@ public class ComponentInfoActor : ReceiveActor
     /// <summary>
     /// Init Platform Info Actor
     /// </summary>
-    private void InitPlataformInfoActor()
+    private void InitPlatformInfoActor()
     {
         if (_infoPlatformActor == null)
         {
@@ -127,12 +127,12 @@ public class ComponentInfoActor : ReceiveActor
     }
 
     /// <summary>
-    /// Get Plataform Software Information
+    /// Get Platform Software Information
     /// </summary>
     /// <returns>MappedSoftwareInfo</returns>
-    private MappedSoftwareInfo GetPlataformSoftwareInfo()
+    private MappedSoftwareInfo GetPlatformSoftwareInfo()
     {
-        InitPlataformInfoActor();
+        InitPlatformInfoActor();
         // A platform that does not answer in time counts as an error, so the requester still
         // gets a reply.
         try

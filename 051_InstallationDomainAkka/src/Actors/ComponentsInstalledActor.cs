@@ -72,7 +72,7 @@ public class ComponentsInstalledActor : ReceiveActor
     {
         Receive<MappedComponentsInstalled>(msg => {
             _log.Info(nameof(MappedComponentsInstalled), $"Requestor {msg.RequestorId} - Components Installed: {msg.Components.Count()}");
-            var platformSoftwareInfo = GetPlataformSoftwareInfo();
+            var platformSoftwareInfo = GetPlatformSoftwareInfo();
             IEnumerable<KeyValuePair<string, DTO.Interface.IComponentDetails>> mergedComponents;
             if (platformSoftwareInfo.Info.IsError)
             {
@@ -93,7 +93,7 @@ public class ComponentsInstalledActor : ReceiveActor
     /// <summary>
     /// Init Platform Info Actor
     /// </summary>
-    private void InitPlataformInfoActor()
+    private void InitPlatformInfoActor()
     {
         if (_infoPlatformActor == null)
         {
@@ -104,12 +104,12 @@ public class ComponentsInstalledActor : ReceiveActor
     }
 
     /// <summary>
-    /// Get Plataform Software Information
+    /// Get Platform Software Information
     /// </summary>
     /// <returns>MappedSoftwareInfo</returns>
-    private MappedSoftwareInfo GetPlataformSoftwareInfo()
+    private MappedSoftwareInfo GetPlatformSoftwareInfo()
     {
-        InitPlataformInfoActor();
+        InitPlatformInfoActor();
         // A platform that does not answer in time counts as an error, so the requester still
         // gets a reply.
         try
