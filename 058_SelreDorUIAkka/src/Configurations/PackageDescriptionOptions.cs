@@ -86,7 +86,7 @@ namespace SelreDor.UI.Akka.Configurations
         public IReadOnlyDictionary<string, LegacyDependency> LegacyDependencies => _legacyDependencies;
 
         /// <summary>
-        /// GetBackoffTimeInSecconds computes the backoff time interval after each retry attempt,
+        /// GetBackoffTimeInMilliseconds computes the backoff time interval after each retry attempt,
         /// It's useful because it implements a <see href="https://en.wikipedia.org/wiki/Exponential_backoff">Backoff Algorithm</see>
         /// which increases the amount of time between each retry, reducing repetitive load.
         /// </summary>
@@ -94,7 +94,7 @@ namespace SelreDor.UI.Akka.Configurations
         /// The backoff time interval in milliseconds for the given retry attempt.
         /// </returns>
         /// <exception cref="ArgumentOutOfRangeException"></exception>
-        public int GetBackoffTimeInSecconds(int retryAttempt)
+        public int GetBackoffTimeInMilliseconds(int retryAttempt)
         {
             // Zero is the first attempt. Attempts above MaximumRetryAttempts are accepted and give
             // a negative exponent.

@@ -743,9 +743,9 @@ public sealed class OperationModeScannerActor : ReceiveActor
                                         OperationModeEntity
                                         .Create(_fileSystem, fileInfo, operationModesRepository)
                                         .ToArtifactFoundEvent()
-                                    ).ContinueWith(resutlTask =>
+                                    ).ContinueWith(resultTask =>
                                     {
-                                        var error = resutlTask.Result;
+                                        var error = resultTask.Result;
                                         if (!string.IsNullOrEmpty(error))
                                         {
                                             _log.Error($"{nameof(ArtifactFoundEvent)} - " + error);
@@ -764,7 +764,7 @@ public sealed class OperationModeScannerActor : ReceiveActor
                         if (hasError)
                         {
                             retryAttempt--;
-                            await Task.Delay(_operationModeDescriptionOptions.GetBackoffTimeInSecconds(retryAttempt));
+                            await Task.Delay(_operationModeDescriptionOptions.GetBackoffTimeInMilliseconds(retryAttempt));
                         }
                         else
                         {

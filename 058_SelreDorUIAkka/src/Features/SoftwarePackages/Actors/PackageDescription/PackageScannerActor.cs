@@ -276,9 +276,9 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnboundedStash
                                        .Ask<string>(PackageEntity
                                        .Create(_fileSystem, fileInfo, packagesRepository)
                                        .ToArtifactFoundEvent())
-                                       .ContinueWith(resutlTask =>
+                                       .ContinueWith(resultTask =>
                                        {
-                                           var result = resutlTask.Result;
+                                           var result = resultTask.Result;
                                            if (!string.IsNullOrEmpty(result))
                                            {
                                                _log.Error($"{nameof(ArtifactFoundEvent)} - " + result);
@@ -296,7 +296,7 @@ public sealed class PackageScannerActor : ReceiveActor, IWithUnboundedStash
                         if (hasError)
                         {
                             retryAttempt--;
-                            await Task.Delay(_packageDescriptionOptions.GetBackoffTimeInSecconds(retryAttempt));
+                            await Task.Delay(_packageDescriptionOptions.GetBackoffTimeInMilliseconds(retryAttempt));
                         }
                         else
                         {
