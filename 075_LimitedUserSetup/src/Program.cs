@@ -13,7 +13,7 @@ namespace LimitedUserSetup
         /// Starts a process and returns its redirected stdout lines, or else its exit code as a
         /// single string (empty if it has not exited). An empty expectedExitCodes list accepts any exit code.
         /// </summary>
-        public static string[] ExcecuteCommand(ProcessStartInfo startInfo, List<int> expectedExitCodes, bool waitForExit = true, bool log = true)
+        public static string[] ExecuteCommand(ProcessStartInfo startInfo, List<int> expectedExitCodes, bool waitForExit = true, bool log = true)
         {
             if (log)
                 Logger.Instance.WriteLog($"Start Process {startInfo.WorkingDirectory}\\{startInfo.FileName} {startInfo.Arguments}");

@@ -80,7 +80,7 @@ namespace LimitedUserSetup
                     UseShellExecute = false,
                     CreateNoWindow = true
                 };
-                Program.ExcecuteCommand(startInfo, new List<int> { 0 });
+                Program.ExecuteCommand(startInfo, new List<int> { 0 });
             }
         }
 

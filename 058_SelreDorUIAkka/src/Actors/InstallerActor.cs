@@ -299,7 +299,7 @@ namespace SelreDor.UI.Akka.Actors
             {
                 // Attributes are reset first because a recursive Directory.Delete fails on
                 // read-only files.
-                RemoveFilesRetrictions(folder);
+                RemoveFilesRestrictions(folder);
                 _fileSystemFacade.Directory.Delete(folder, true);
             }
         }
@@ -320,7 +320,7 @@ namespace SelreDor.UI.Akka.Actors
         /// Removes the files retrictions.
         /// </summary>
         /// <param name="folder">The folder.</param>
-        private void RemoveFilesRetrictions(string folder) =>
+        private void RemoveFilesRestrictions(string folder) =>
             _fileSystemFacade.Directory.GetFiles(folder, "*", SearchOption.AllDirectories)
                 .ForEach(file => _fileSystemFacade.File.SetAttributes(file, FileAttributes.Normal));
     }

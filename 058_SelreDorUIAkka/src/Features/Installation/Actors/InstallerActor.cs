@@ -558,7 +558,7 @@ namespace SelreDor.UI.Akka.Features.Installation.Actors
         /// <summary>
         /// Same steps as the remote operation-mode Receive in Ready.
         /// </summary>
-        private void RemoteInstallOperationModeHanler(InstallOperationModeCommand installOperationMode)
+        private void RemoteInstallOperationModeHandler(InstallOperationModeCommand installOperationMode)
         {
             _opModeInstalling = installOperationMode.OperationModeItem.DisplayName;
             var package = new PackageElementValueObject(installOperationMode.OperationModeItem.Name,
