@@ -111,6 +111,30 @@ public class DittoMapActorTests : TestKit
     }
 
     [Fact]
+    public void An_install_command_with_two_software_modules_is_parsed_with_the_first_module()
+    {
+        var command = new JObject
+        {
+            ["path"] = "/features/SoftwareUpdatable/inbox/messages/install",
+            ["value"] = new JObject
+            {
+                ["correlationId"] = "corr-43",
+                ["softwareModules"] = new JArray(
+                    new JObject { ["softwareModule"] = new JObject { ["name"] = "SelreDor", ["version"] = "2.15.1" } },
+                    new JObject { ["softwareModule"] = new JObject { ["name"] = "Gartevo", ["version"] = "1.0.0" } })
+            }
+        };
+
+        var mapped = Ask<MappedSoftwareUpdatableOperationInfo>(
+            new MapSoftwareUpdatableOperationInfo(Encoding.UTF8.GetBytes(command.ToString())));
+
+        Assert.True(mapped.Response.IsOk);
+        Assert.Equal("corr-43", mapped.Response.Ok.CorrelactionId);
+        Assert.Equal("SelreDor", mapped.Response.Ok.Name);
+        Assert.Equal("2.15.1", mapped.Response.Ok.Version);
+    }
+
+    [Fact]
     public void Content_that_is_no_json_object_gives_an_operation_with_no_values()
     {
         var mapped = Ask<MappedSoftwareUpdatableOperationInfo>(
