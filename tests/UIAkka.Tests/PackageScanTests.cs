@@ -48,13 +48,16 @@ public sealed class PackageScanTests : CommanderNodeTestKit
     /// <summary>The device's operation mode, as the Commander answers it (empty: none yet, as in the setup wizard).</summary>
     private string _operationMode = "GARTEVO";
 
+    /// <summary>The DIP's SKU, as the Commander answers it (its first six characters name the model).</summary>
+    private string _sku = "DIP-7380-8HD";
+
     public PackageScanTests()
     {
         // The device side of the Commander: its operation mode and the DIP's hardware (its SKU names the model).
         Answer<MapSystemOperationMode>(MapSystemOperationMode.TOPIC, map => (MappedSystemOperationMode.TOPIC,
             new MappedSystemOperationMode(map.CorrelationId, new SystemOperationModeDetails(_operationMode))));
         Answer<MapSystemHardware>(MapSystemHardware.TOPIC, map => (MappedSystemHardware.TOPIC, new MappedSystemHardware(map.CorrelationId,
-            new SystemHardwareDetails("Ixdalin", "SN-1", "DIP 7380", "DIP-7380-8HD", "dip", "8", "16", "Rack", "DIVAR IP", "CTN-1"))));
+            new SystemHardwareDetails("Ixdalin", "SN-1", "DIP 7380", _sku, "dip", "8", "16", "Rack", "DIVAR IP", "CTN-1"))));
     }
 
     /// <summary>
@@ -151,6 +154,18 @@ public sealed class PackageScanTests : CommanderNodeTestKit
         hub.Updates.Clear();
         services.GetRequiredService<ISoftwareProvider>().CollectAvailablePackages();
         Assert.Equal(new[] { "2.1.0", "2.2.0" }, AwaitAvailable(hub, 2).Select(a => a.PackageInstaller.Version).Order());
+    }
+
+    [Fact]
+    public void A_DIP_whose_SKU_is_shorter_than_six_characters_still_gets_its_available_packages()
+    {
+        _sku = "DIP73";
+        _drive.WritePackage("Gartevo", "gartevo", "2.1.0");
+        var (_, services) = StartUi();
+
+        var available = AwaitAvailable(services.GetRequiredService<RecordingSoftwareHubHelper>(), 1);
+
+        Assert.Equal("2.1.0", Assert.Single(available).PackageInstaller.Version);
     }
 
     [Fact]
