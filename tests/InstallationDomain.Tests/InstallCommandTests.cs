@@ -12,6 +12,7 @@ using Akka.DependencyInjection;
 using Akka.TestKit.Xunit2;
 using InstallationDomain.Akka;
 using InstallationDomain.Akka.Actors;
+using InstallationDomain.Akka.Messages.Commands;
 using InstallationDomain.Akka.Messages.Events;
 using InstallationDomain.Akka.Messages.Queries;
 using InstallationDomain.Akka.Scoop.Actors;
@@ -126,6 +127,28 @@ public sealed class InstallCommandTests : TestKit, IDisposable
 
         Assert.Equal(new[] { "START", "UPDATE_METADATA", "INSTALLING", "INSTALLATION_ERROR" }, statuses);
         Assert.False(Directory.Exists(Path.Combine(Root, "scoop", "apps", ComponentName)));
+    }
+
+    [Fact]
+    public void A_download_that_fails_at_once_leaves_the_downloader_ready_for_the_next_request()
+    {
+        ServeComponent(signatureValid: true);
+        var factory = DependencyResolver.For(Sys).Resolver
+            .GetService<InstallationDomain.Akka.Features.Installation.Services.Contract.IInstallationActorFactory>();
+        // Made as the factory makes it for UpdateMetadataActor, and asked twice as one actor.
+        var downloader = Sys.ActorOf(FileDownloadActor.CreateProps(factory));
+        var folder = Path.Combine(Root, "downloads");
+
+        // A relative url makes the Uri constructor throw, so the request fails before any download starts.
+        var relative = Guid.NewGuid();
+        downloader.Tell(new DownloadRequest(relative, $"repository/metadata/{ComponentName}.zip", folder, TimeSpan.FromMinutes(1)));
+        var failure = FishForMessage<DownloadFailure>(m => m.Guid == relative, Wait);
+        Assert.Equal(DownloadErrorCode.CONNECTION_FAILURE, failure.ErrorCode);
+
+        var valid = Guid.NewGuid();
+        downloader.Tell(new DownloadRequest(valid, $"{_baseUrl}repository/metadata/{ComponentName}.zip", folder, TimeSpan.FromMinutes(1)));
+        FishForMessage<DownloadCompleted>(m => m.Guid == valid, Wait);
+        Assert.True(File.Exists(Path.Combine(folder, $"{ComponentName}.zip")));
     }
 
     /// <summary>
