@@ -142,6 +142,23 @@ public class ComponentsTests : BunitContext
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("#alert-container-banner")));
     }
 
+    [Fact]
+    public async Task AlertContainer_keeps_an_error_shown_after_the_timeout_of_an_earlier_timed_success()
+    {
+        var alerts = Services.GetRequiredService<IAlertService>();
+        var cut = Render<AlertContainer>();
+
+        alerts.ShowTimedSuccess("Settings saved");
+        cut.WaitForAssertion(() => Assert.Equal("Settings saved", cut.Find("#alert-container-banner span").TextContent));
+        alerts.ShowError("Disk full");
+        cut.WaitForAssertion(() => Assert.Equal("Disk full", cut.Find("#alert-container-banner span").TextContent));
+
+        // Past the timed alert's five seconds: the error stays until it is hidden.
+        await Task.Delay(TimeSpan.FromSeconds(6));
+
+        Assert.Equal("Disk full", Assert.Single(cut.FindAll("#alert-container-banner span")).TextContent);
+    }
+
     private sealed record DriveFound(string Path) : IMessage;
 
     [Fact]
