@@ -4,6 +4,7 @@ using Akka.Cluster.Tools.PublishSubscribe;
 using AngleSharp.Dom;
 using Microsoft.Extensions.DependencyInjection;
 using SelreDor.UI.Resources;
+using SelreDor.UI.ViewModels.Package;
 using ServiceBus.Akka;
 using ServiceBus.Akka.Features.Subscription.Messages.Commands;
 using ServiceBus.Akka.Features.Subscription.Messages.Events;
@@ -63,5 +64,18 @@ public sealed class DipDetailsTests : UiTestKit
             Assert.Contains("Gartevo component", progress.QuerySelector("h5")!.TextContent);
             Assert.Equal("141.37", progress.QuerySelector("circle.progress-circle")!.GetAttribute("stroke-dashoffset"));
         }, Wait);
+    }
+
+    [Fact]
+    public void The_packages_list_offers_versions_in_numeric_order_and_selects_the_newest()
+    {
+        // As the packages list does: the installed package, then each version the scanners report.
+        var package = SoftwarePackageViewModel.Create("Gartevo", "1.8.0", false, "ReleaseNotes");
+        foreach (var version in new[] { "1.9.0", "1.10.0" })
+            package.AddOrReplaceAvailableVersion(PackageInstallerViewModel.Create("Gartevo", version, "", $"/drive/Gartevo/{version}",
+                $"/drive/Gartevo/{version}/gartevo.zip", "gartevo", TimeSpan.FromMinutes(30), "", "", 1));
+
+        Assert.Equal("1.10.0", package.VersionSelectedToInstall);
+        Assert.Equal(new[] { "1.9.0", "1.10.0" }, package.GetAvailableVersions().Select(x => x.AvailableVersion));
     }
 }
