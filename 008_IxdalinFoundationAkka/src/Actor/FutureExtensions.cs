@@ -180,7 +180,7 @@ namespace Ixdalin.Foundation.Akka.Actor
                 {
                     throw AskTimeoutExceptionFactory.Create(totalTimeout);
                 }
-                var timeout = attemptTimeout.HasValue && attemptTimeout.Value > TimeSpan.Zero && attemptTimeout.Value < remaining ? attemptTimeout.Value : remaining;
+                var timeout = AttemptTimeout(attemptTimeout, remaining);
                 try
                 {
                     return await self.Ask<T>(message, timeout);
@@ -223,7 +223,7 @@ namespace Ixdalin.Foundation.Akka.Actor
                 {
                     throw AskTimeoutExceptionFactory.Create(totalTimeout);
                 }
-                var timeout = attemptTimeout.HasValue && attemptTimeout.Value > TimeSpan.Zero && attemptTimeout.Value < remaining ? attemptTimeout.Value : remaining;
+                var timeout = AttemptTimeout(attemptTimeout, remaining);
                 try
                 {
                     return await self.Ask<T>(message, timeout, cancellationToken);
@@ -351,7 +351,7 @@ namespace Ixdalin.Foundation.Akka.Actor
                     exception = AskTimeoutExceptionFactory.CreateTotalTimeout(totalTimeout);
                     break;
                 }
-                var timeout = attemptTimeout.HasValue && attemptTimeout.Value > TimeSpan.Zero && attemptTimeout.Value < remaining ? attemptTimeout.Value : remaining;
+                var timeout = AttemptTimeout(attemptTimeout, remaining);
                 try
                 {
                     var reply = await self.Ask<T>(message, timeout);
@@ -403,7 +403,7 @@ namespace Ixdalin.Foundation.Akka.Actor
                     exception = AskTimeoutExceptionFactory.CreateTotalTimeout(totalTimeout);
                     break;
                 }
-                var timeout = attemptTimeout.HasValue && attemptTimeout.Value > TimeSpan.Zero && attemptTimeout.Value < remaining ? attemptTimeout.Value : remaining;
+                var timeout = AttemptTimeout(attemptTimeout, remaining);
                 try
                 {
                     var reply = await self.Ask<T>(message, timeout, cancellationToken);
@@ -438,5 +438,11 @@ namespace Ixdalin.Foundation.Akka.Actor
             return Result.Error<T>(exception);
         }
         #endregion Attempt strategy with cancellation token with explicit error return on exhausted attempts
+
+        /// <summary>
+        /// An attempt waits its own timeout when one is set and shorter than the time left, else the time left.
+        /// </summary>
+        private static TimeSpan AttemptTimeout(TimeSpan? attemptTimeout, TimeSpan remaining) =>
+            attemptTimeout.HasValue && attemptTimeout.Value > TimeSpan.Zero && attemptTimeout.Value < remaining ? attemptTimeout.Value : remaining;
     }
 }

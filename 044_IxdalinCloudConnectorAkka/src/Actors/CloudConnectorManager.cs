@@ -159,21 +159,26 @@ public class CloudConnectorManager : ReceiveActor
     }
 
     /// <summary>
+    /// A certificate or provisioning wait that times out returns to NotRegistered.
+    /// </summary>
+    private void HandleRegistrationTimeout(ReceiveTimeout msg)
+    {
+        _log.ReceiveMessageInfo(Name, msg, Sender, "Stage : {status}");
+        // Clear the timeout, or ReceiveTimeout keeps firing in NotRegistered, where it would
+        // go to Unhandled and be dropped.
+        SetReceiveTimeout(null);
+        RegistrationStatus status = RegistrationStatus.NOT_REGISTERED;
+        ChangeBehavior(status);
+        // A timeout carries no correlation id, so the notification gets a new one.
+        Notify(Guid.NewGuid(), status);
+    }
+
+    /// <summary>
     /// Waiting Device Certificate.
     /// </summary>
     private void WaitingCertificate()
     {
-        Receive<ReceiveTimeout>(msg =>
-        {
-            _log.ReceiveMessageInfo(Name, msg, Sender, "Stage : {status}");
-            // Clear the timeout, or ReceiveTimeout keeps firing in NotRegistered, where it would
-            // go to Unhandled and be dropped.
-            SetReceiveTimeout(null);
-            RegistrationStatus status = RegistrationStatus.NOT_REGISTERED;
-            ChangeBehavior(status);
-            // A timeout carries no correlation id, so the notification gets a new one.
-            Notify(Guid.NewGuid(), status);
-        });
+        Receive<ReceiveTimeout>(HandleRegistrationTimeout);
         // A failed certificate returns to NotRegistered. The notification carries the failure
         // status, not a registration status.
         Receive<DeviceCertificateCreated>(
@@ -203,14 +208,7 @@ public class CloudConnectorManager : ReceiveActor
     /// </summary>
     private void WaitingProvision()
     {
-        Receive<ReceiveTimeout>(msg =>
-        {
-            _log.ReceiveMessageInfo(Name, msg, Sender, "Stage : {status}");
-            SetReceiveTimeout(null);
-            RegistrationStatus status = RegistrationStatus.NOT_REGISTERED;
-            ChangeBehavior(status);
-            Notify(Guid.NewGuid(), status);
-        });
+        Receive<ReceiveTimeout>(HandleRegistrationTimeout);
         Receive<DeviceProvisioned>(
             msg => !msg.Status.Success,
             msg =>

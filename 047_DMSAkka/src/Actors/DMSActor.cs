@@ -95,6 +95,15 @@ public sealed class DMSActor : ReceiveActor
             HandleMapDMSInfo(msg);
         });
 
+        ReceiveCommandSequences();
+    }
+
+    /// <summary>
+    /// Command sequences, certificate results and batch completions, handled alike in Ready and
+    /// while waiting for DMS info.
+    /// </summary>
+    private void ReceiveCommandSequences()
+    {
         Receive<DMSCommandSequence>(msg =>
         {
             _log.Info("DMSCommandSequence", $"Requester: {msg.RequesterId}");
@@ -126,23 +135,7 @@ public sealed class DMSActor : ReceiveActor
             HandleMapDMSInfoWhileWaitingForAnswer(msg);
         });
 
-        Receive<DMSCommandSequence>(msg =>
-        {
-            _log.Info("DMSCommandSequence", $"Requester: {msg.RequesterId}");
-            HandleDMSCommandSequence(msg);
-        });
-
-        Receive<CertificateInfoResult>(msg =>
-        {
-            _log.Info("CertificateInfoResult", $"Requester: {msg.RequesterId}");
-            HandleCertificateInfo(msg);
-        });
-
-        Receive<DMSCommandSequenceExecuted>(msg =>
-        {
-            _log.Info("DMSCommandSequenceExecuted", $"Requester: {msg.RequesterId}");
-            HandleDMSCommandSequenceExecuted();
-        });
+        ReceiveCommandSequences();
 
         // On an error reply, the mapping child is stopped and nothing is published.
         Receive<MappedDMSInfo>(msg => msg.Info.IsError, msg =>
