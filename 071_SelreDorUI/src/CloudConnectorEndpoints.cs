@@ -13,6 +13,7 @@ using Microsoft.AspNetCore.Routing;
 using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.IO;
+using System.Net;
 using System.Text.Json;
 using System.Threading.Tasks;
 
@@ -35,7 +36,7 @@ public static class CloudConnectorEndpoints
             
             actor.ActorRef.Tell(new DeviceCertificateCreated(Guid.NewGuid(), status));
             return Results.Ok();
-        }).AllowAnonymous();
+        }).AllowAnonymous().AddEndpointFilter(FromThisMachineOnly);
 
         endpoint.MapPut("/api/connection/status", async (HttpContext context, IRequiredActor<CloudConnectorManager> actor) => 
         {
@@ -58,7 +59,7 @@ public static class CloudConnectorEndpoints
             
             actor.ActorRef.Tell(new ConnectionStatusUpdated(Guid.NewGuid(), status));
             return Results.Ok();
-        }).AllowAnonymous();
+        }).AllowAnonymous().AddEndpointFilter(FromThisMachineOnly);
         
         endpoint.MapPut("/api/provisioning/status", async (HttpContext context, IRequiredActor<CloudConnectorManager> actor) => 
         {
@@ -81,8 +82,17 @@ public static class CloudConnectorEndpoints
             
             actor.ActorRef.Tell(new RegistrationStatusUpdated(Guid.NewGuid(), status));
             return Results.Ok();
-        }).AllowAnonymous();
+        }).AllowAnonymous().AddEndpointFilter(FromThisMachineOnly);
     }
+
+    /// <summary>
+    /// The callbacks come from the cloud connector on this machine (the callback URLs name localhost), so a
+    /// request from another address is refused before it can change a status.
+    /// </summary>
+    private static async ValueTask<object?> FromThisMachineOnly(EndpointFilterInvocationContext context, EndpointFilterDelegate next)
+        => context.HttpContext.Connection.RemoteIpAddress is { } address && IPAddress.IsLoopback(address)
+            ? await next(context)
+            : Results.StatusCode(StatusCodes.Status403Forbidden);
 
     private static async Task<byte[]> ConvertStreamToByteArrayAsync(Stream body)
     {
