@@ -50,13 +50,17 @@ public class ExecutorTests : Akka.TestKit.Xunit2.TestKit
             new StartProcess("/bin/sh", "-c \"echo executed\"", waitForExit: true, redirectStandardOutput: true,
                 timeout: TimeSpan.FromSeconds(10)),
             new StartProcess("/bin/sh", "-c \"sleep 10\"", waitForExit: true, timeout: TimeSpan.FromMilliseconds(500)),
+            // More output than the pipe holds: the child must not wait for a reader until the timeout.
+            new StartProcess("/bin/sh", "-c \"yes | head -c 200000\"", waitForExit: true, redirectStandardOutput: true,
+                timeout: TimeSpan.FromSeconds(5)),
         })));
 
         var executed = ExpectMsg<ProcessSequenceExecuted>(TimeSpan.FromSeconds(20));
-        Assert.Equal(2, executed.Events.Count);
+        Assert.Equal(3, executed.Events.Count);
         Assert.Equal("executed", executed.Events[0].Ok.StandardOut);
         Assert.True(executed.Events[1].IsError);
         Assert.Contains("Timeout Expired", executed.Events[1].Error.Message);
+        Assert.Equal(new string('y', 100000), executed.Events[2].Ok.StandardOut);
     }
 
     protected override void Dispose(bool disposing)

@@ -6,6 +6,7 @@ using Ixdalin.Foundation.Diagnostics;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Threading.Tasks;
 
 namespace Ixdalin.Foundation.Akka.Actors
 {
@@ -24,6 +25,8 @@ namespace Ixdalin.Foundation.Akka.Actors
         private readonly ILoggingAdapter _log;
         private readonly List<Result<ProcessExecuted, ProcessError>> _events;
         private Guid _requesterId;
+        private Task<string> _standardOut;
+        private Task<string> _standardError;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ProcessActor"/> class.
@@ -154,6 +157,9 @@ namespace Ixdalin.Foundation.Akka.Actors
 
                 _log.Info("Executing Process.Start.");
                 var proc = Process.Start(startInfo);
+                // Redirected output is read while the process runs, so a child that fills the pipe is not blocked.
+                _standardOut = start.RedirectStandardOutput ? proc.StandardOutput.ReadToEndAsync() : null;
+                _standardError = start.RedirectStandardError ? proc.StandardError.ReadToEndAsync() : null;
 
                 // Prepare return state.
                 if (start.WaitForExit)
@@ -207,7 +213,7 @@ namespace Ixdalin.Foundation.Akka.Actors
             string stdOut = null;
             if (start.RedirectStandardOutput)
             {
-                stdOut = process.StandardOutput.ReadToEnd();
+                stdOut = _standardOut.GetAwaiter().GetResult();
                 if (!string.IsNullOrEmpty(stdOut))
                 {
                     stdOut = stdOut.Replace(System.Environment.NewLine, "");
@@ -217,7 +223,7 @@ namespace Ixdalin.Foundation.Akka.Actors
             string stdErr = null;
             if (start.RedirectStandardError)
             {
-                stdErr = process.StandardError.ReadToEnd();
+                stdErr = _standardError.GetAwaiter().GetResult();
                 if (!string.IsNullOrEmpty(stdErr))
                 {
                     stdErr = stdErr.Replace(System.Environment.NewLine, "");
