@@ -21,6 +21,7 @@ using ServiceBus.Akka.Messages.Commands;
 using ServiceBus.Akka.Messages.Events;
 using Ixdalin.SelreDor.SDK.Messages.Commands;
 using Ixdalin.SelreDor.SDK.Messages.Events;
+using Ixdalin.SelreDor.SDK.DTOs;
 using DownloadDetails = ServiceBus.Akka.Features.Subscription.Messages.Events.DownloadDetails;
 using SdkInstallationStatus = Ixdalin.SelreDor.SDK.InstallationStatus;
 using Tests.Shared;
@@ -143,6 +144,25 @@ public sealed class ServiceBusTests : CommanderNodeTestKit
         Assert.Equal("Module", pushed.SubPackage.DisplayName);
         Assert.Equal(new Ixdalin.SelreDor.SDK.Features.Software.Messages.Events.DownloadDetails(120, 30, 45), pushed.DownloadDetails);
         Assert.Equal(40, pushed.Progress);
+    }
+
+    [Fact]
+    public void ServiceBusActor_takes_a_new_install_of_a_requester_whose_last_install_was_already_up_to_date()
+    {
+        var platform = SubscribedProbe(Sys, nameof(RequestInstallPackage));
+        var requester = CreateTestProbe();
+        var serviceBus = Sys.ActorSelection("/user/" + nameof(ServiceBusActor)).ResolveOne(Wait).Result;
+        var install = new InstallPackage(Guid.NewGuid(), "install-1", new PackageOperation("gartevo", "2.1.0"), "http://127.0.0.1/metadata.zip");
+
+        serviceBus.Tell(install, requester.Ref);
+        var request = platform.ExpectMsg<RequestInstallPackage>(Wait);
+        _mediator.Tell(new Publish(nameof(RequestedInstallPackageStatus), new RequestedInstallPackageStatus(request.CorrelationId,
+            request.RequesterId, ClientOperationStatus.FINISHED_ERROR_ALREADYUPDATED, "already up to date")));
+        Assert.Equal(SdkInstallationStatus.FINISH_ERROR_ALREADYUPDATED, requester.ExpectMsg<PackageInstallationUpdated>(Wait).Status);
+
+        // The finished install no longer holds the requester id, so the same requester may install again.
+        serviceBus.Tell(install with { CorrelationId = "install-2" }, requester.Ref);
+        Assert.Equal("install-2", platform.ExpectMsg<RequestInstallPackage>(Wait).CorrelationId);
     }
 
     [Fact]
