@@ -47,6 +47,7 @@ namespace InstallationDomain.Akka.Actors
             _log = new Logging(Name, Context.GetLogger<SerilogLoggingAdapter>());
             _mediator = DistributedPubSub.Get(Context.System).Mediator;
             _requesterId = Guid.NewGuid();
+            _timeout = TimeSpan.FromSeconds(10);
             
             Become(Ready);
         }
@@ -142,6 +143,10 @@ namespace InstallationDomain.Akka.Actors
                         _sysCommand = _sysCommand with { Command = CommandType.update, CurrentVersion = _currentVersion};
                     }
                 }
+                else if (_sysCommand.Command.Equals(CommandType.update))
+                {
+                    _currentVersion = msg.Info.Ok.Version;
+                }
 
                 // An update must be strictly newer. For example, manifest "1.2" against current
                 // "1.2.0" compares equal and is rejected as ALREADY_UPDATED.
@@ -209,12 +214,19 @@ namespace InstallationDomain.Akka.Actors
 
         /// <summary>
         /// The selection is resolved on first use and then reused. GetResult makes the Ask
-        /// synchronous on the actor's thread.
+        /// synchronous on the actor's thread; an info actor that does not answer in time counts as an error.
         /// </summary>
         private Result<ReadOnlyDictionary<string, object>, Exception> GetComponentInfo(string componentName, IEnumerable<string> keys)
         {
             _infoActor ??= Context.System.ActorSelection($"akka://{Context.System.Name}/user/ComponentInfo");
-            return _infoActor.Ask<Result<ReadOnlyDictionary<string, object>, Exception>>(new GetComponentInfo(componentName, keys), _timeout).GetAwaiter().GetResult();
+            try
+            {
+                return _infoActor.Ask<Result<ReadOnlyDictionary<string, object>, Exception>>(new GetComponentInfo(componentName, keys), _timeout).GetAwaiter().GetResult();
+            }
+            catch (AskTimeoutException ex)
+            {
+                return Result.Error<ReadOnlyDictionary<string, object>, Exception>(ex);
+            }
         }
 
         /// <summary>
