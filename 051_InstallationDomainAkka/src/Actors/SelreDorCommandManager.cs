@@ -59,9 +59,11 @@ public class SelreDorCommandManager : ReceiveActor
         _mediator.Tell(new Publish(ValidateComponentInstallation.TOPIC, new ValidateComponentInstallation(Guid.NewGuid())));
     }
 
-    public static Props CreateProps(IDataPersistance installationPersistance)
+    public static Props CreateProps(IOptions<Features.Metadata.Configurations.MetadataOptions> metadataOptions,
+        IInstallationActorFactory actorFactory,
+        IDataPersistance installationPersistance)
     {
-        return Props.Create<SelreDorCommandManager>(installationPersistance);
+        return Props.Create<SelreDorCommandManager>(metadataOptions, actorFactory, installationPersistance);
     }
 
     /// <summary>

@@ -58,9 +58,9 @@ public class SelreDorCommandManagerActor : ReceiveActor
         _mediator.Tell(new Publish(nameof(ValidateComponentInstallation), new ValidateComponentInstallation()));
     }
 
-    public static Props CreateProps(IInstallationPersistance installationPersistance)
+    public static Props CreateProps(IInstallationActorFactory actorFactory, IInstallationPersistance installationPersistance)
     {
-        return Props.Create<SelreDorCommandManagerActor>(installationPersistance);
+        return Props.Create<SelreDorCommandManagerActor>(actorFactory, installationPersistance);
     }
 
     /// <summary>
