@@ -40,11 +40,11 @@ public class InstallationPersistance : IInstallationPersistance
         // registry is not read at all, and fromRegistry is false only on this path.
         if (Environment.GetEnvironmentVariable("LastOperationPendent", EnvironmentVariableTarget.Machine) != null)
         {
-            var operationPersisted = JObject.Parse(Environment.GetEnvironmentVariable("LastOperationPendent", EnvironmentVariableTarget.Machine));
             try
             {
-                // A missing field or an unparsable GUID throws inside the conversion and is
+                // Text that is not JSON, a missing field or an unparsable GUID throws here and is
                 // reported as false, not propagated.
+                var operationPersisted = JObject.Parse(Environment.GetEnvironmentVariable("LastOperationPendent", EnvironmentVariableTarget.Machine));
                 operation = ConverToOperationDetails(operationPersisted);
                 fromRegistry = false;
                 return true;
