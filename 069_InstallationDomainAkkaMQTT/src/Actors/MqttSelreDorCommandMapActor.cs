@@ -44,6 +44,7 @@ public class MqttSelreDorCommandMapActor : ReceiveActor
         _log = new Logging(Name, Context.GetLogger<SerilogLoggingAdapter>());
 
         _mediator = DistributedPubSub.Get(Context.System).Mediator;
+        _timeout = TimeSpan.FromSeconds(10);
         
         // Installs the Ready handlers as the active behavior before any message arrives.
         Become(Ready);
