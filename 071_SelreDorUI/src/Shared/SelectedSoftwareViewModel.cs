@@ -41,8 +41,8 @@ public sealed record SelectedSoftwareViewModel(
                 new()
             )
             .SetDirectory(package.GetVersionSelectedToInstall()?.Directory)
-            .SetRemoteUrl(package.GetVersionSelectedToInstall().RemoteUrl)
-            .SetPriority(package.GetVersionSelectedToInstall().Priority);
+            .SetRemoteUrl(package.GetVersionSelectedToInstall()?.RemoteUrl)
+            .SetPriority(package.GetVersionSelectedToInstall()?.Priority ?? default);
     }
 
     /// <summary>
