@@ -5,6 +5,7 @@ using SelreDor.UI.Components.Alerts;
 using SelreDor.UI.Components.Configurations;
 using SelreDor.UI.Components.Inputs;
 using SelreDor.UI.Components.Messaging;
+using SelreDor.UI.Components.Modals;
 using SelreDor.UI.Components.Models;
 using SelreDor.UI.Components.Steppers;
 using SelreDor.UI.Components.Tables;
@@ -160,6 +161,26 @@ public class ComponentsTests : BunitContext
     }
 
     private sealed record DriveFound(string Path) : IMessage;
+
+    [Fact]
+    public void ModalContainer_shows_the_dialog_that_the_answer_to_the_dialog_before_opens()
+    {
+        var cut = Render<ModalContainer>();
+        var service = Services.GetRequiredService<ModalService>();
+        Task<bool>? second = null;
+        cut.InvokeAsync(async () =>
+        {
+            if (await service.ShowAsync(new ShowModalArgs { HeaderTitle = "First", AcceptButton = "Next" }))
+            {
+                second = service.ShowAsync(new ShowModalArgs { HeaderTitle = "Second", AcceptButton = "Done" });
+            }
+        });
+
+        cut.FindAll("button").First(button => button.TextContent.Contains("Next")).Click();
+        cut.WaitForAssertion(() => Assert.Contains("Second", cut.Markup));
+        cut.FindAll("button").First(button => button.TextContent.Contains("Done")).Click();
+        Assert.True(second!.IsCompletedSuccessfully && second.Result);
+    }
 
     [Fact]
     public async Task ComponentBus_hands_a_published_message_to_the_subscribers_of_its_type()

@@ -9,7 +9,8 @@ public sealed class ModalService
     /// </summary>
     public Task<bool> ShowAsync(ShowModalArgs args)
     {
-        this._tcs = new TaskCompletionSource<bool>();
+        // The caller's continuation runs after the closing dialog is hidden, so it may show the next one.
+        this._tcs = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
         this.OnShowModal?.Invoke(args);
         return this._tcs.Task;
     }
