@@ -86,7 +86,7 @@ public sealed record PackageInstallerViewModel : IComparable<PackageInstallerVie
                                                                string releaseNotesFileNamePrefix,
                                                                out bool isNew)
     {
-        isNew = true;
+        isNew = false;
         // Names are matched case-insensitively here, so "Tool" and "tool" resolve to the same
         // existing entry.
         SoftwarePackageViewModel? softwarePackageViewModel = softwarePackagesViewModel.Find(softwarePackageViewModel => softwarePackageViewModel.PackageName.Equals(this.PackageName, StringComparison.OrdinalIgnoreCase));
@@ -97,7 +97,7 @@ public sealed record PackageInstallerViewModel : IComparable<PackageInstallerVie
             softwarePackageViewModel = SoftwarePackageViewModel.Create(this.PackageName, string.Empty, false, releaseNotesFileNamePrefix)
                                                                .SetComponentName(this.ComponentName)
                                                                .SetTimeout(this.Timeout);
-            isNew = false;
+            isNew = true;
         }
 
         // Flagged as installing only while an installation runs for this same package name; this
