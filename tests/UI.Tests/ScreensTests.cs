@@ -189,8 +189,10 @@ public sealed class ScreensTests : CommanderNodeTestKit
         var drives = _site!.Pages.Render<SelreDor.UI.NetworkFolders.Container>();
 
         drives.WaitForAssertion(() => Assert.Contains(@"\\server\share", drives.Find("table").TextContent), Wait);
-        drives.Find("#deleteButton-").Click();
-        drives.WaitForElement("#btnYES").Click();
+        // The list re-renders as drive states arrive: find and click in one dispatch, so the handler found is current.
+        await drives.InvokeAsync(() => drives.Find("#deleteButton-").Click());
+        drives.WaitForElement("#btnYES");
+        await drives.InvokeAsync(() => drives.Find("#btnYES").Click());
 
         drives.WaitForAssertion(() => Assert.DoesNotContain(@"\\server\share", drives.Markup), Wait);
         Assert.Empty(await ui.GetRequiredService<IPersistenceService>().GetNetworkDrivesAsync());
