@@ -137,10 +137,10 @@ namespace ServiceBus.Akka.Actors
                     var response = new PackageInstallationUpdated(msg.RequesterId, msg.CorrelationId, ConvertToPackageOperation(requester.Item3!), status, 0, msg.SenderMessage);
                     requester.Item1.Tell(response, Self);
 
-                    // Only the finished outcomes (success and the errors) remove the entry. Unknown status
-                    // names also map to Error, so they end tracking too. Other statuses keep it.
-                    if (status.Equals(InstallationStatus.FINISH_SUCCESS) || status.Equals(Ixdalin.SelreDor.SDK.InstallationStatus.FINISH_ERROR)
-                        || status.Equals(InstallationStatus.FINISH_ERROR_ALREADYUPDATED) || status.Equals(InstallationStatus.FINISH_ERROR_METADATA))
+                    // Only the finished outcomes (FINISH_SUCCESS and the errors after it in the enum) remove
+                    // the entry. Unknown status names also map to Error, so they end tracking too. Other
+                    // statuses keep it.
+                    if (status >= InstallationStatus.FINISH_SUCCESS)
                     {
                         _requesters.Remove(msg.RequesterId);
                         // Persisted after every removal so the stored map matches memory.
