@@ -19,10 +19,10 @@ public static class ActorRegistry
         // Shared registrations run first. TryRegister below keeps any actor already registered
         // under the same key.
         registry.ConfigureActorRegistrySecurity(system, resolver);
-        registry.TryRegister<ISecurityManager>(system.ActorOf(resolver.Props<WindowsSecurityManager>(), WindowsSecurityManager.ActorName));
         // Registered as IStorage, the key that WindowsSecurityManager receives as
-        // IRequiredActor<IStorage>.
+        // IRequiredActor<IStorage>, before the manager, which reads it as it starts.
         registry.TryRegister<IStorage>(system.ActorOf(resolver.Props<WindowsStorageActor>(), WindowsStorageActor.ActorName));
+        registry.TryRegister<ISecurityManager>(system.ActorOf(resolver.Props<WindowsSecurityManager>(), WindowsSecurityManager.ActorName));
         return registry;
     }
 }
