@@ -168,7 +168,9 @@ public sealed class InstallCommandTests : TestKit, IDisposable
             var changed = FishForMessage<InstallationStatusChanged>(m => m.RequesterId == command.RequesterId, deadline - DateTime.UtcNow);
             if (changed.Status == InstallationStatus.BUSY && statuses.Count == 0)
             {
-                System.Threading.Thread.Sleep(1000);
+                // Longer than the manager's 10-second wait for its start-up check's answer, which each message it
+                // receives starts again: published sooner, a lost answer would keep it BUSY.
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(11));
                 mediator.Tell(new Publish(nameof(SelreDorCommand), command));
                 continue;
             }
